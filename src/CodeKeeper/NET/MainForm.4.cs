@@ -1,0 +1,937 @@
+using System;
+using System.IO;
+using System.Drawing;
+using System.Collections;
+using System.Drawing.Drawing2D;
+using System.Drawing.Printing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Data;
+using System.Data.OleDb;
+using System.Xml;
+
+using DevComponents.DotNetBar;
+using Elnovik.Resources;
+using TXTextControl;
+using Keyoti.RapidSpell;
+
+namespace CodeKeeper.NET
+{
+	public partial class MainForm : System.Windows.Forms.Form
+	{
+		#region Private Methods
+
+		private void ng()
+		{
+			TreeNode tnode=ko.SelectedNode;
+			if(tnode==null) return;
+
+			BookmarkForm f=new BookmarkForm();
+			if(f.ShowDialog()==DialogResult.OK)
+			{
+				TreeNodeItem nItem=(TreeNodeItem)tnode.Tag;
+				string name=f.BookmarkName;
+				string descr=f.BookmarkDescr;
+				try
+				{
+					string sql="INSERT INTO bookmarks (name,descr,codeid)";
+					sql+=" VALUES (";
+					sql+="?,";
+					sql+="?,";
+					// The item id is concatenated as an integer rather than bound, so only name
+					// and descr take positional ? parameters, in the order they are added below.
+					sql+= nItem.ID +")";
+
+					OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+					// OleDb binds ? placeholders by position, not by the names given here, so the
+					// AddWithValue calls must follow the order of the ? marks in the SQL.
+					dbCmd.Parameters.AddWithValue("name",name ?? "");
+					dbCmd.Parameters.AddWithValue("descr",descr ?? "");
+					int ret=dbCmd.ExecuteNonQuery();
+					// ExecuteNonQuery returning -1 is treated as failure; any exception ends in
+					// the same message through the catch below.
+					if(ret==-1)
+					{
+						MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+						return;
+					}
+
+					// insert item's name,description ib listview 
+					string[] arr=new string[2];
+					arr[0]=name;
+					arr[1]=descr;
+					ListViewItem newItem=new ListViewItem(arr);
+
+					// insert tag value into database table so we get its identity value 
+					sql="SELECT max(id) FROM bookmarks";
+					DataSet ds=new DataSet();
+					dbCmd.CommandText=sql;
+					OleDbDataAdapter adapter=new OleDbDataAdapter(sql,jn);
+					adapter.Fill(ds,"bookmarks");
+					DataTable table=ds.Tables["bookmarks"];
+					DataRowCollection rows=table.Rows;
+					int newID=0;
+					foreach(DataRow row in rows)
+					{
+						newID=(int)row[0];
+					}
+
+					newItem.Tag=new BookmarkItem( nItem.ID, newID );
+					ke.Items.Add(newItem);
+				}
+				catch
+				{
+					MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					return;
+				}
+			}
+		}
+
+		private void nh()
+		{
+			SearchForm f=new SearchForm(jp);
+			if(f.ShowDialog()==DialogResult.OK)
+			{
+				string criteria=f.Criteria;
+				TreeNodeItem category=f.Category;
+				bool wholeWord=f.WholeWord;
+				bool inCode=f.InCode;
+				bool inNotes=f.InNotes;
+
+				int catID=category.ID;
+
+				string sql="SELECT id,name FROM codeitems ";
+				ArrayList likeParams=new ArrayList();
+				string and;
+				// Category id 0 means search every category, so the first condition then has to
+				// open the WHERE clause itself.
+				if(catID!=0)
+				{
+					sql += "WHERE parentID=" + catID;
+					and=" AND ";
+				}
+				else
+				{
+					and=" WHERE ";	
+				}
+				// Whole-word mode wraps the criteria in spaces, so a word at the very start or end
+				// of the text, or next to punctuation or a line break, is not matched.
+				if(wholeWord)
+				{
+					bool hasCodeInSql=false;
+					if(inCode)
+					{
+						// The opening parenthesis groups the code and notes tests so that OR does
+						// not escape the parentID filter; hasCodeInSql tracks whether it was
+						// opened so it is closed exactly once.
+						sql+=and+"(code like ? ";
+						likeParams.Add("% "+ criteria +" %");
+						// After the first test the joiner becomes OR, so matching either code or
+						// notes is enough.
+						and=" OR ";	
+						hasCodeInSql=true;
+					}
+					if(inNotes)
+					{
+						sql+=and;
+						if(!hasCodeInSql)
+						{
+							hasCodeInSql=true;
+							sql+="(";
+						}
+						sql+="notes like ? ";
+						likeParams.Add("% "+ criteria +" %");
+					}
+					if(hasCodeInSql)
+					{
+						sql+=")";
+					}
+				}
+				else
+				{
+					bool hasCodeInSql=false;
+					if(inCode)
+					{
+						sql+=and+"(code like ? ";
+						likeParams.Add("%"+ criteria +"%");
+						and=" OR ";	
+						hasCodeInSql=true;
+					}
+					if(inNotes)
+					{
+						sql+=and;
+						if(!hasCodeInSql)
+						{
+							hasCodeInSql=true;
+							sql+="(";
+						}
+						sql+=" notes like ? ";
+						likeParams.Add("%"+ criteria +"%");
+					}
+					if(hasCodeInSql)
+					{
+						sql+=")";
+					}
+				}
+				// With neither code nor notes chosen, no condition is added and every item in the
+				// scope is returned.
+				sql+="ORDER BY parentid,id";
+				DataSet ds=new DataSet();
+				OleDbDataAdapter adapter=new OleDbDataAdapter(sql,jn);
+				// One LIKE pattern is bound for each ? in the same order as the clauses were
+				// appended; the shared parameter name does not matter for positional binding.
+				foreach(string likeParam in likeParams)
+				{
+					adapter.SelectCommand.Parameters.AddWithValue("criteria",likeParam);
+				}
+				adapter.Fill(ds,"codeitems");
+				DataTable table=ds.Tables["codeitems"];
+				DataRowCollection rows=table.Rows;
+				// The previous results stay in the list when nothing matches; it is cleared only
+				// once there is something to show.
+				if(rows.Count==0)
+				{
+					MessageBox.Show(this,"Cannot find item with that criteria.","CodeKeeper .NET",MessageBoxButtons.OK,MessageBoxIcon.Information);
+					return;
+				}
+
+				kd.Items.Clear();
+
+				foreach(DataRow row in rows)
+				{
+					int id=(int)row[0];
+					string name=(string)row[1];
+					string[] arr=new string[1];
+					arr[0]=name;
+					ListViewItem nItem=new ListViewItem(arr);
+					nItem.Tag=id;
+					kd.Items.Add(nItem);	
+				}
+
+			}
+		}
+
+		private string mt (string nb)
+		{
+			return nb.Replace("\t","    ");
+		}
+
+		/// <summary>
+		/// Steps back in the navigation history. jt is set before changing the selection so the
+		/// selection handler can tell that the change came from history.
+		/// </summary>
+		private void ni()
+		{
+			if(js>0)
+			{
+				js--;
+				TreeNode tNode=(TreeNode)jr[js];
+				jt=true;
+				ko.SelectedNode=tNode;
+			}
+		}
+
+		/// <summary>
+		/// Steps forward in the history, stopping at the last entry.
+		/// </summary>
+		private void nj()
+		{
+			if(js<jr.Count-1)
+			{
+				js++;
+				TreeNode tNode=(TreeNode)jr[js];
+				jt=true;
+				ko.SelectedNode=tNode;
+			}
+		}
+
+		private string nb ( string jd )
+		{
+			return jd.Replace("'","''");
+		}
+
+		private string tz ( string jd )
+		{
+			return jd.Replace("'","''");
+		}
+
+		// only <,>,?,|,\,/ are invalid
+		private string nk ( string jd )
+		{
+			return jd.Replace("<"," ").Replace(">"," ").Replace("?"," ").Replace("|"," ").Replace("\\"," ").Replace("/"," ");
+		}
+
+		private void nl()
+		{
+			TreeNode tnode=ko.SelectedNode;
+			if(tnode==null) return;
+			TreeNodeItem nItem=(TreeNodeItem)tnode.Tag;
+			// ParentID -1 marks a node that cannot be edited or deleted here.
+			if(nItem.ParentID==-1)
+			{
+				return;
+			}
+			// Top-level nodes and read-only nodes are edited as categories, with only a name and
+			// notes; all other nodes are edited as code items.
+			if(nItem.ParentID==0 || nItem.ReadOnly)
+			{
+				// modify the category here
+				string sRtf;
+				// The current notes are read back from the editor as RTF so the dialog starts with
+				// the stored formatting.
+				md.Save(out sRtf,StringStreamType.RichTextFormat);
+
+				CategoryForm f=new CategoryForm(tnode.Text,sRtf,lh,lg,mq,mm);
+				if(f.ShowDialog()==DialogResult.OK)
+				{
+					string name=f.ItemName;
+					string notes=f.Notes;
+					nItem.Name=name;
+					try
+					{
+						string sql="UPDATE codeitems SET name=";
+						sql+="?,notes=?";
+						sql+=" WHERE id=" + nItem.ID;
+
+						OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+						dbCmd.Parameters.AddWithValue("name",name ?? "");
+						dbCmd.Parameters.AddWithValue("notes",notes ?? "");
+						int ret=dbCmd.ExecuteNonQuery();
+						if(ret==-1)
+						{
+							MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+							return;
+						}
+						tnode.Text=name;
+						md.Load(notes,StringStreamType.RichTextFormat);
+					}
+					catch
+					{
+						MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+						return;
+					}
+				}
+			}
+			else
+			{
+				bool old_indentor=mb.IndicatorMarginVisible;
+				bool old_line=mb.LineNumberMarginVisible;
+				bool old_select=mb.SelectionMarginVisible;
+				bool old_status=mb.StatusBarVisible;
+				bool old_grid=mb.GridLinesVisible;
+				bool old_syntax=mb.SyntaxColoringEnabled;
+				Font old_font=mb.Font;
+				int old_tabsize=mb.TabSize;
+				int old_indent=mb.IndentSize;
+				bool old_tabs=mb.KeepTabs;
+				string old_indentType;
+				// The indent type is passed as a string because ItemForm takes its name, not the
+				// enum.
+				if(mb.IndentType.ToString()=="None")
+					old_indentType="None";
+				else if(mb.IndentType.ToString()=="Block")
+					old_indentType="Block";
+				else
+					old_indentType="Smart";
+
+				// modify code item here
+				string sRtf;
+				md.Save(out sRtf,StringStreamType.RichTextFormat);
+
+				ItemForm f=new ItemForm(jp,nItem,new CodeItem(mb.Text,sRtf),tnode.Parent.Text,old_indentor,old_line,old_select,old_status,old_grid,lh,lg,li,old_font,old_tabsize,old_indent,old_tabs,old_indentType,old_syntax,mq,mm);
+				if(f.ShowDialog()==DialogResult.OK)
+				{
+					string name=f.ItemName;
+					string code=f.Code;
+					string notes=f.Notes;
+					li=f.LangFromItemForm;
+					nItem.Name=name;
+					try
+					{
+						string sql="UPDATE codeitems SET name=";
+						sql+="?,code=";
+						sql+="?,notes=";
+						sql+="?";
+						// Saving through the item editor always clears the read-only flag.
+						sql+=",readonly=false";
+						sql+=",langdb=?";
+						sql+=" WHERE id=" + nItem.ID;
+
+						OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+						dbCmd.Parameters.AddWithValue("name",name ?? "");
+						dbCmd.Parameters.AddWithValue("code",code ?? "");
+						dbCmd.Parameters.AddWithValue("notes",notes ?? "");
+						dbCmd.Parameters.AddWithValue("langdb",li ?? "");
+						int ret=dbCmd.ExecuteNonQuery();
+						if(ret==-1)
+						{
+							MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+							return;
+						}
+						tnode.Text=name;
+						mb.Text=code;
+						md.Load(notes,StringStreamType.RichTextFormat);
+						// The language is applied to the editor only while syntax coloring is on.
+						if(la)
+						{
+							ny(li);
+						}
+					}
+					catch
+					{
+						MessageBox.Show("Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+						return;
+					}
+				}
+			} // end of if
+		}
+
+		/// <summary>
+		/// Depth-first search of one subtree for the node whose tag has the given id; returns null
+		/// when no node matches.
+		/// </summary>
+		private TreeNode mt ( TreeNode tNode, int id )
+		{
+			TreeNodeItem cNode=(TreeNodeItem)tNode.Tag;
+			if(cNode.ID==id)
+			{
+				return tNode;
+			}
+			foreach(TreeNode node in tNode.Nodes)
+			{
+				TreeNode nNode=mt(node,id);
+				if(nNode!=null)
+				{
+					return nNode;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Selects and focuses the first node with this id across all roots; returns false when the
+		/// id is not in the tree.
+		/// </summary>
+		private bool ua(int id)
+		{
+			foreach(TreeNode node in ko.Nodes)
+			{
+				TreeNode result=mt(node,id);
+				if(result!=null)
+				{
+					ko.SelectedNode=result;
+					ko.Focus();
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private void nm()
+		{
+			TreeNode tnode=ko.SelectedNode;
+			if(tnode==null) return;
+			TreeNodeItem nItem=(TreeNodeItem)tnode.Tag;
+			if(nItem.ParentID==-1)
+			{
+				return;
+			}
+			if(nItem.ParentID==0 || nItem.ReadOnly)
+			{
+				DialogResult dResult=MessageBox.Show(this,"Are you sure you want to delete this category and all its items?","Delete Category",MessageBoxButtons.OKCancel,MessageBoxIcon.Question);
+				if(dResult==DialogResult.OK)
+				{
+					int parentID=nItem.ID;
+					try
+					{
+						// One statement removes the category row and its direct children; only one
+						// level of nesting is covered, and bookmarks that point to those children
+						// are not removed here.
+						string sql="DELETE FROM codeitems WHERE parentID=";
+						sql+=parentID;
+						sql+=" OR id=";
+						sql+=parentID;
+						OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+						int ret=dbCmd.ExecuteNonQuery();
+						if(ret==-1)
+						{
+							MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+							return;
+						}
+						jq.Nodes.Remove(tnode);
+						jp.Remove(nItem);
+					}
+					catch
+					{
+						MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					}
+				}
+			}
+			else
+			{
+				DialogResult dResult=MessageBox.Show(this,"Are you sure you want to delete this item?","Delete Item",MessageBoxButtons.OKCancel,MessageBoxIcon.Question);
+				if(dResult==DialogResult.OK)
+				{
+					int id=nItem.ID;
+					int parentID=nItem.ParentID;
+					try
+					{
+						string sql="DELETE FROM codeitems WHERE id=";
+						sql+=id;
+						OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+						int ret=dbCmd.ExecuteNonQuery();
+						if(ret==-1)
+						{
+							MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+						}
+						else
+						{
+							bool bFound=false;
+							// The item node is removed from the first top-level category under jq
+							// whose id equals its parent id.
+							for(int i=0;i<jq.Nodes.Count && bFound==false;i++)
+							{
+								TreeNode item=jq.Nodes[i];
+								TreeNodeItem nTag=(TreeNodeItem)item.Tag;
+								if(nTag.ID==parentID)
+								{
+									bFound=true;
+									item.Nodes.Remove(tnode);
+								}
+							}
+							// now delete from bookmarks
+							sql="DELETE FROM bookmarks WHERE codeid=";
+							sql+=id;
+							dbCmd.CommandText=sql;
+							ret=dbCmd.ExecuteNonQuery();
+							if(ret==-1)
+							{
+								MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+								return;
+							}
+							bFound=false;
+							// Only the first bookmark row for the item is removed from the list,
+							// even though the SQL above deletes all of them.
+							for(int i=0;i<ke.Items.Count && bFound==false;i++)
+							{
+								ListViewItem item=ke.Items[i];
+								BookmarkItem nTag=(BookmarkItem)item.Tag;
+								if(nTag.ItemID==id)
+								{
+									ke.Items.Remove(item);
+									bFound=true;
+								}
+							}
+						}
+						mx();
+						ko.Nodes[0].Expand();
+					}
+					catch
+					{
+						MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+						return;
+					}
+				}
+			}
+		}
+
+		private void nn()
+		{
+			if(ke.SelectedItems.Count==0) return;
+			ListViewItem item=ke.SelectedItems[0];
+			string name=item.SubItems[0].Text;
+			string descr=item.SubItems[1].Text;
+			BookmarkForm f=new BookmarkForm(name,descr);
+			if(f.ShowDialog()==DialogResult.OK)
+			{
+				name=f.BookmarkName;
+				descr=f.BookmarkDescr;
+				BookmarkItem bItem=(BookmarkItem)item.Tag;
+				int id=bItem.BookmarkID;
+				try
+				{
+					string sql="UPDATE bookmarks SET name=";
+					sql+="?,descr=";
+					sql+="? WHERE id=";
+					sql+=id;
+
+					OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+					dbCmd.Parameters.AddWithValue("name",name ?? "");
+					dbCmd.Parameters.AddWithValue("descr",descr ?? "");
+					int ret=dbCmd.ExecuteNonQuery();
+					if(ret==-1)
+					{
+						MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+						return;
+					}
+					string[] arr=new string[2];
+					arr[0]=name;
+					arr[1]=descr;
+					ListViewItem newItem=new ListViewItem(arr);
+					newItem.Tag=item.Tag;
+					// A fresh ListViewItem replaces the selected one in place and keeps the old
+					// tag, so the bookmark and item ids are unchanged.
+					ke.Items[ke.SelectedIndices[0]]=newItem;
+				}
+				catch
+				{
+					MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					return;
+				}
+			}
+		}
+
+		private void no()
+		{
+			AboutForm f=new AboutForm(lt);
+			f.ShowDialog();
+		}
+
+		private void np()
+		{
+			RegisterForm f=new RegisterForm();
+			if(f.ShowDialog()==DialogResult.OK)
+			{
+				Application.Exit();
+			}
+		}
+
+		private void nq()
+		{
+			// The current editor settings are turned into the string forms SettingForm expects;
+			// IndentType maps None, Block and Smart to "1", "2" and "3".
+			lb=mb.TabSize.ToString();
+			lc=mb.IndentSize.ToString();
+			le=mb.KeepTabs;
+			if(mb.IndentType.ToString()=="None")
+				ld="1";
+			else if(mb.IndentType.ToString()=="Block")
+				ld="2";
+			else if(mb.IndentType.ToString()=="Smart")
+				ld="3";
+
+			SettingForm f=new SettingForm(ka,ju,jw,jx,jv,jy,jz,kv,kw,kx,ky,kz,lh,lg,lb,lc,le,ld,la,lw,lx,mn,mq,mj,mk,ml,mm);
+			if(f.ShowDialog()==DialogResult.OK)
+			{
+				// here is the new settings
+				// tree font
+				Font nFont=f.TreeViewFont;
+				// get new font
+				Font cFont=f.CodeFont;
+				// tree back
+				Color nBack=f.TreeViewBackground;
+				// code panel back
+				Color cBack=f.CodeBackground;
+				// tree fore
+				Color nFore=f.TreeViewForecolor;
+				// code panel fore
+				Color cFore=f.CodeForecolor;
+
+				// username
+				ka=f.UserName;
+
+				// set treeview
+				ko.BackColor=nBack;
+				ko.ForeColor=nFore;
+				ko.Font=nFont;
+
+				// set codepanel
+				mb.BackColor=cBack;
+				mb.ForeColor=cFore;
+				// The code font size is cut to a whole number, so 9.75 becomes 9.
+				string nN=cFont.Size.ToString();
+				int nI=(int)double.Parse(nN);
+				mb.Font=new Font(cFont.FontFamily,nI,cFont.Style);
+
+				// margins
+				mb.IndicatorMarginVisible=f.Indicator;
+				// line margin
+				mb.LineNumberMarginVisible=f.Line;
+				// selection margin
+				mb.SelectionMarginVisible=f.Selection;
+				// statusbar
+				mb.StatusBarVisible=f.Status;
+				// grid lines
+				mb.GridLinesVisible=f.User;
+
+				// syntax coloring
+				la=f.Syntax;
+				if(!la)
+				{
+					mb.SyntaxColoringEnabled=false;
+					jh.Bars["StandardBar"].Items["tbLanguage"].Enabled=false;
+					jh.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled=false;
+					jh.Bars["StatusBar"].Items["sbLanguage"].Text="Syn: Disabled";
+				}
+				else
+				{
+					mb.SyntaxColoringEnabled=true;
+					jh.Bars["StandardBar"].Items["tbLanguage"].Enabled=true;
+					jh.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled=true;
+				}
+
+				// Close Button
+				lw=f.ExitButton;
+				// The flag me is only set to false here; turning the option off does not set it
+				// back.
+				if(lw)
+				{
+					me=false;
+				}
+
+				// Minimize to tray
+				lx=f.MinimizeToTray;
+				// The tray icon is only shown here; turning the option off does not hide it.
+				if(lx)
+				{
+					kf.Visible=true;
+				}
+
+				// TabSize
+				mb.TabSize=int.Parse(f.TabSize);
+				// IndentSize
+				mb.IndentSize=int.Parse(f.IndentSize);
+				// KeepTabs
+				mb.KeepTabs=f.Tabs;
+				// The codes match those in ld above: "1" None, "2" Block, "3" Smart; any other
+				// value leaves the indent type as it was.
+				if(f.Indenting=="1")
+				{
+					mb.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.None;
+				}
+				else if(f.Indenting=="3")
+				{
+					mb.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.Smart;
+				}
+				else if(f.Indenting=="2")
+				{
+					mb.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.Block;
+				}
+
+				mn=f.TreeDragDrop;
+				mq=f.Spelling;
+				mm=f.SpellDict;
+
+				// DotNetBar Style (Office 2K3 etc.)
+				if(f.dnbStyle==30)
+				{
+					lh=30;
+					mt(eDotNetBarStyle.Office2003);
+				}
+				else if(f.dnbStyle==20)
+				{
+					lh=20;
+					mt(eDotNetBarStyle.Office2000);
+				}
+				else if(f.dnbStyle==10)
+				{
+					lh=10;
+					mt(eDotNetBarStyle.OfficeXP);
+				}
+
+				// DotNetBar Theme
+				if(f.dnbTheme==true)
+				{
+					lg=true;
+					ny();
+				}
+				else
+				{
+					lg=false;
+					ny();
+				}
+
+				Refresh();
+				na();
+				
+			}
+		}
+
+		private void nr()
+		{
+			if(ke.SelectedItems.Count==0) return;
+			ListViewItem item=ke.SelectedItems[0];
+			BookmarkItem bItem=(BookmarkItem)item.Tag;
+			DialogResult dResult=MessageBox.Show(this,"Are you sure you want to delete this bookmark?","Delete Category",MessageBoxButtons.OKCancel,MessageBoxIcon.Question);
+			if(dResult==DialogResult.OK)
+			{
+				int id=bItem.BookmarkID;
+				try
+				{
+					string sql="DELETE FROM bookmarks WHERE id=";
+					sql+=id;
+					OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+					int ret=dbCmd.ExecuteNonQuery();
+					if(ret==-1)
+					{
+						MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+						return;
+					}
+					ke.Items.Remove(item);
+				}
+				catch
+				{
+					MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+					return;
+				}
+			}
+		}
+
+		private void ns()
+		{
+			// save in xml format
+			SaveFileDialog saveDlg=new SaveFileDialog();
+			saveDlg.Title="Export Code To XML File";
+			saveDlg.Filter="All Files (*.*)|*.*|XML File|*.xml";
+			saveDlg.CheckPathExists=true;
+			saveDlg.OverwritePrompt=true;
+			saveDlg.DefaultExt="xml";
+			if(saveDlg.ShowDialog()==DialogResult.OK)
+			{
+				string path=saveDlg.FileName;
+				// Assumes a node is selected. The self-join on parentid supplies the category
+				// name, so an item with no parent row returns no rows and nothing is written.
+				TreeNodeItem nItem=(TreeNodeItem)ko.SelectedNode.Tag;
+				string sql="SELECT a.name as name, a.author as author, a.langdb as langdb, b.name as catname FROM codeitems a, codeitems b WHERE a.id=";
+				sql+=nItem.ID;
+				sql+=" and a.parentid=b.id";
+				OleDbDataAdapter adapter=new OleDbDataAdapter(sql,jn);
+				DataSet ds=new DataSet();
+				adapter.Fill(ds,"query");
+				DataTable table=ds.Tables["query"];
+				DataRowCollection rows=table.Rows;
+				if(rows.Count==0)
+				{
+					return;
+				}
+				DataRow row;
+				row=rows[0];
+
+				FileStream fs=new FileStream(path,FileMode.Create,FileAccess.Write);
+				StreamWriter sw=new StreamWriter(fs);
+				XmlTextWriter xWriter=new XmlTextWriter(sw);
+				xWriter.Indentation=2;
+				xWriter.Formatting=Formatting.Indented;
+				xWriter.WriteStartDocument();
+				xWriter.WriteStartElement("codekeeper");
+				// The author and langdb columns are cast to string, so a DBNull value there
+				// throws.
+				xWriter.WriteAttributeString("name",(string)row["name"]);
+				xWriter.WriteAttributeString("category",(string)row["catname"]);
+				xWriter.WriteAttributeString("author",(string)row["author"]);
+				xWriter.WriteAttributeString("langdb",(string)row["langdb"]);
+				xWriter.WriteStartElement("code");
+				// The code and notes come from the editors as they are now, not from the database.
+				xWriter.WriteString(mb.Text);
+				xWriter.WriteEndElement();
+				xWriter.WriteStartElement("notes");
+				xWriter.WriteString(md.Text);
+				xWriter.WriteEndElement();
+				xWriter.WriteEndElement();
+				xWriter.WriteEndDocument();
+				xWriter.Flush();
+				xWriter.Close();
+				sw.Close();
+				fs.Close();
+			}
+		}
+
+		private void nt()
+		{
+			FolderBrowserDialog folderBrowserDialog1 = new FolderBrowserDialog();
+			folderBrowserDialog1.ShowNewFolderButton=true;
+			if(folderBrowserDialog1.ShowDialog()==DialogResult.OK)
+			{
+				mv(folderBrowserDialog1.SelectedPath);
+			}
+		}
+
+		private void nu()
+		{
+			ExportForm f=new ExportForm(ln);
+			if(f.ShowDialog()==DialogResult.OK)
+			{
+				int result=f.ExportTo;
+				// ExportTo 2 means XML; any other value exports to a folder.
+				if(result==2)
+				{
+					ns();
+					return;
+				}
+
+				nt();
+			}
+		}
+
+		private void mt ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
+		{
+			// The moved node is the one named dropped and is placed under dragging; this variant,
+			// like mv, marks it read-only while nb clears the flag.
+			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=true WHERE id=";
+			sql+=dropped.ID;
+			OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+			int ret=dbCmd.ExecuteNonQuery();
+			if(ret==-1)
+			{
+				MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
+			}
+			// The node is removed from the tree only when the two nodes differ; mx then runs and
+			// ua selects the moved id again.
+			if(nDragging!=nDropped)
+			{
+				nDragging.Expand();
+				nDropped.Remove();
+			}
+
+			mx();
+
+			ua(dropped.ID);
+		}
+
+		private void nb ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
+		{
+			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=false WHERE id=";
+			sql+=dropped.ID;
+			OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+			int ret=dbCmd.ExecuteNonQuery();
+			if(ret==-1)
+			{
+				MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
+			}
+			if(nDragging!=nDropped)
+			{
+				nDragging.Expand();
+				nDropped.Remove();
+			}
+
+			mx();
+
+			ua(dropped.ID);
+		}
+
+		private void mv ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
+		{
+			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=true WHERE id=";
+			sql+=dropped.ID;
+			OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+			int ret=dbCmd.ExecuteNonQuery();
+			if(ret==-1)
+			{
+				MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
+			}
+			if(nDragging!=nDropped)
+			{
+				nDragging.Expand();
+				nDropped.Remove();
+			}
+
+			mx();
+
+			ua(dropped.ID);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,854 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.IO;
+using System.Data.OleDb;
+using System.Diagnostics;
+using Elnovik.Crypt;
+using Microsoft.Win32;
+using Elnovik.Windows.Forms;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Controls;
+
+namespace CodeKeeper.NET
+{
+	public partial class MainForm : System.Windows.Forms.Form
+	{
+		/// <summary>
+		/// Sets destNo's row to sit under sourceNo and clears its readonly flag; the names are
+		/// swapped relative to the SQL, so sourceNo is the new parent and destNo is the row being
+		/// moved. Both IDs are concatenated directly into the statement text.
+		/// </summary>
+		private void nk(TreeNodeItem sourceNo, TreeNodeItem destNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
+		{
+			string sql = "UPDATE codeitems SET parentid=";
+			sql += sourceNo.ID+",readonly=false WHERE id=";
+			sql += destNo.ID;
+			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+			int result = command.ExecuteNonQuery();
+			// ExecuteNonQuery returns -1 only for statements that affect no row count; an UPDATE
+			// that matches nothing returns 0, which is treated here as success and still reaches
+			// the tree refresh below.
+			if (result == -1) 
+			{
+				MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			// When source and destination are the same node, nothing is detached, so the node is
+			// not removed from the tree it was just made a child of.
+			if (sourceNode != destNode)
+			{
+				sourceNode.Expand();
+				destNode.Remove();
+			}
+			// The tree is rebuilt before ua is called, so ua always works against the refreshed
+			// nodes for the moved ID.
+			mx();
+			ua(destNo.ID);
+		}
+
+
+		/// <summary>
+		/// Same as nk, except the moved row keeps readonly=true; the two must stay identical apart
+		/// from that flag value.
+		/// </summary>
+		private void nv(TreeNodeItem sourceNo, TreeNodeItem destNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
+		{
+			string sql = "UPDATE codeitems SET parentid=";
+			sql += sourceNo.ID+",readonly=true WHERE id=";
+			sql += destNo.ID;
+			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+			int result = command.ExecuteNonQuery();
+			if (result == -1) 
+			{
+				MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			if (sourceNode != destNode)
+			{
+				sourceNode.Expand();
+				destNode.Remove();
+			}
+			mx();
+			ua(destNo.ID);
+		}
+
+		/// <summary>
+		/// Moves sourceNo's row to the root (parentid 0) and marks it readonly; unlike nk and nv,
+		/// the row updated is sourceNo itself, and ua receives sourceNo.ID.
+		/// </summary>
+		private void mt(TreeNodeItem sourceNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
+		{
+			string sql = "UPDATE codeitems SET parentid=";
+			sql += 0+",readonly=true WHERE id=";
+			sql += sourceNo.ID;
+			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+			int result = command.ExecuteNonQuery();
+			if (result == -1) 
+			{
+				MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			if (sourceNode != destNode)
+			{
+				sourceNode.Expand();
+				destNode.Remove();
+			}
+			mx();
+			ua(sourceNo.ID);
+		}
+
+		/// <summary>
+		/// Single click handler shared by menu, toolbar and context-menu items; it dispatches on
+		/// the item Name, so renaming an item in the designer silently disconnects it. Items with
+		/// an empty name or SystemItem set are ignored, as is any unlisted name.
+		/// </summary>
+		private void nw(object sender, System.EventArgs e)
+		{
+			BaseItem tv = sender as BaseItem;
+			if (tv == null) return;
+			if (tv.Name == "" || tv.SystemItem) return;
+			switch (tv.Name)
+			{
+				default:
+					return;
+				case "iCreateDB":
+					nz();
+					break;
+				case "iSaveAs":
+					og();
+					break;
+				case "iOpenDB":
+					oa();
+					break;
+				case "iCloseDB":
+					ob();
+					break;
+				case "iNewCategory":
+					nc();
+					break;
+				case "iNewItem":
+					of();
+					break;
+				case "iImportFromFile":
+					nf();
+					break;
+				case "iImportFromBatch":
+					mw();
+					break;
+				case "iExportToFile":
+					ns();
+					break;
+				case "iExportToBatch":
+					nt();
+					break;
+				case "iPageSetup":
+					PageSetup ps = new PageSetup();
+					ps.ShowDialog(this.mc);
+					break;
+				case "iPrintPreview":
+					// Tab index 0 is the code view (mb) and 1 the notes view (mc); any other index
+					// does nothing.
+					if (this.kq.SelectedIndex == 0) this.mb.PrintPreview();
+					else if (this.kq.SelectedIndex == 1)
+					{
+						this.mc.PrintPreview("CodeKeeper .NET Document");
+					}
+					break;
+				case "iPrint":
+					if (this.kq.SelectedIndex == 0) this.mb.Print();
+					else if (this.kq.SelectedIndex == 1)
+					{
+						this.mc.Print("CodeKeeper .NET Document");
+					}
+					break;
+				case "iExit":
+					// The flag is set before Close so the closing logic can tell an explicit exit
+					// from other ways the form closes.
+					me = true;
+					this.Close();
+					break;
+				case "iEditCategoryItem":
+					nl();
+					break;
+				case "iDeleteCategoryItem":
+					nm();
+					break;
+				case "iMoveItem":
+					nx();
+					break;
+				case "iNewBookmark":
+					ng();
+					break;
+				case "iEditBookmark":
+					nn();
+					break;
+				case "iDeleteBookmark":
+					nr();
+					break;
+				case "iGoTo":
+					mb.GoTo();
+					break;
+				case "iCode":
+					this.kq.SelectedIndex = 0;
+					break;
+				case "iNotes":
+					this.kq.SelectedIndex = 1;
+					break;
+				case "iSearchResults":
+					// The dock bar is forced out of auto-hide and made visible before the tab is
+					// chosen, otherwise switching tabs would not show the panel. Tab 0 holds
+					// search results, tab 1 bookmarks.
+					if(this.jh.Bars["DockBar"].AutoHide)
+					{
+						this.jh.Bars["DockBar"].AutoHide = false;
+					}
+					if(!this.jh.Bars["DockBar"].Visible)
+					{
+						this.jh.Bars["DockBar"].Visible = true;
+					}
+					this.jh.Bars["DockBar"].SelectedDockTab = 0;
+					break;
+				case "iBookmarks":
+					if(this.jh.Bars["DockBar"].AutoHide)
+					{
+						this.jh.Bars["DockBar"].AutoHide = false;
+					}
+					if(!this.jh.Bars["DockBar"].Visible)
+					{
+						this.jh.Bars["DockBar"].Visible = true;
+					}
+					this.jh.Bars["DockBar"].SelectedDockTab = 1;
+					break;
+				case "iExpandAll":
+				{
+					this.ExpandNodes(ko,true);
+					break;
+				}
+				case "iCollapseAll":
+					this.ExpandNodes(ko,false);
+					break;
+				case "iBack":
+					ni();
+					break;
+				case "iForward":
+					nj();
+					break;
+				case "iSearch":
+					nh();
+					break;
+				case "iRegExChecker":
+					ub(Application.StartupPath+"\\RegexChecker.NET.exe");
+					break;
+				case "iSettings":
+					nq();
+					break;
+				case "iCalculator":
+					ub(System.Environment.SystemDirectory+"\\calc.exe");
+					break;
+				case "iNotepad":
+					ub(System.Environment.SystemDirectory+"\\notepad.exe");
+					break;
+				case "iHelp":
+					ub(Application.StartupPath+"\\Help File.chm");
+					break;
+				case "iRegister":
+					np();
+					break;
+				case "iAbout":
+					no();
+					break;
+				case "iCheckUpate":
+					Elnovik.Update.UpdateForm uf = new Elnovik.Update.UpdateForm();
+					uf.ShowDialog();
+					break;
+				case "iVisitWebsite":
+					ub("http://www.product.example/news.htm");
+					break;
+				case "iSendSupport":
+					// The support mail subject carries the version, with "-RE" appended when lt is
+					// false.
+					string ver = "v"+this.Version.Major+"."+this.Version.Minor+"."+this.Version.Build;
+					if (this.lt) ub("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver);
+					else ub("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver+"-RE");
+					break;
+				case "iPurchase":
+					ub("http://www.vendor.example/purchase.htm");
+					break;
+				case "sbCreateDB":
+					nz();
+					break;
+				case "sbSaveAs":
+					og();
+					break;
+				case "sbOpenDB":
+					oa();
+					break;
+				case "sbCloseDB":
+					ob();
+					break;
+				case "sbNewCategory":
+					nc();
+					break;
+				case "sbNewItem":
+					of();
+					break;
+				case "sbEditCategoryItem":
+					nl();
+					break;
+				case "sbDeleteCategoryItem":
+					nm();
+					break;
+				case "sbImport":
+					ne();
+					break;
+				case "sbExport":
+					nu();
+					break;
+				case "sbBack":
+					ni();
+					break;
+				case "sbForward":
+					nj();
+					break;
+				case "sbExpandAll":
+					this.ExpandNodes(ko,true);
+					break;
+				case "sbCollapseAll":
+					this.ExpandNodes(ko,false);
+					break;
+				case "sbNewBookmark":
+					ng();
+					break;
+				case "sbEditBookmark":
+					nn();
+					break;
+				case "sbDeleteBookmark":
+					nr();
+					break;
+				case "sbCalculator":
+					ub(System.Environment.SystemDirectory+"\\calc.exe");
+					break;
+				case "sbNotepad":
+					ub(System.Environment.SystemDirectory+"\\notepad.exe");
+					break;
+				case "sbSearch":
+					nh();
+					break;
+				case "sbExit":
+					me = true;
+					this.Close();
+					break;
+				case "tbsCSharp":
+					ny("CSharpIni");
+					break;
+				case "tbsVBNET":
+					ny("VBIni");
+					break;
+				case "tbsCPP":
+					ny("CPPIni");
+					break;
+				case "tbsMFC":
+					ny("MFCIni");
+					break;
+				case "tbsSQL":
+					ny("PLSQLIni");
+					break;
+				case "tbsVBScript":
+					ny("VBScriptIni");
+					break;
+				case "tbsJScript":
+					ny("JScriptIni");
+					break;
+				case "tbsPHP":
+					ny("PHPIni");
+					break;
+				case "tbsIDL":
+					ny("IDLIni");
+					break;
+				case "tbsJava":
+					ny("JavaIni");
+					break;
+				case "tbsHTML":
+					ny("HTMLIni");
+					break;
+				case "tbsXML":
+					ny("XMLIni");
+					break;
+				case "cmtNewCategory":
+					nc();
+					break;
+				case "cmtNewItem":
+					of();
+					break;
+				case "cmtEdit":
+					nl();
+					break;
+				case "cmtMove":
+					nx();
+					break;
+				case "cmtDelete":
+					nm();
+					break;
+				case "cmtExpand":
+					this.mt(ko,true);
+					break;
+				case "cmtCollapse":
+					this.mt(ko,false);
+					break;
+				case "cmcCopy":
+					Clipboard.SetDataObject(this.mb.SelectedText, true);
+					break;
+				case "cmcSelectAll":
+					mb.SelectAll();
+					// SelectAll does not raise the selection event that normally enables Copy, so
+					// Copy is enabled by hand here.
+					this.jh.ContextMenus["ContextMenuCode"].SubItems["cmcCopy"].Enabled = true;
+					break;
+				case "cmcGoTo":
+					mb.GoTo();
+					break;
+				case "cmcExportCode":
+					nu();
+					break;
+				case "cmnCopy":
+					if (this.kq.SelectedIndex == 0) this.md.Copy();
+					else if (this.kq.SelectedIndex == 1) this.mc.Copy();
+					break;
+				case "cmnSelectAll":
+					if (this.kq.SelectedIndex == 0) this.md.SelectAll();
+					else if (this.kq.SelectedIndex == 1) this.mc.SelectAll();
+					break;
+				case "cmbEditBookmark":
+					nn();
+					break;
+				case "cmbDeleteBookmark":
+					nr();
+					break;
+				// Each recent-file item carries its full database path as its Text, which is what
+				// ms receives.
+				case "iRf1":
+					ms(this.jh.Bars["MainMenu"].GetItem("iRf1").Text);
+					break;
+				case "iRf2":
+					ms(this.jh.Bars["MainMenu"].GetItem("iRf2").Text);
+					break;
+				case "iRf3":
+					ms(this.jh.Bars["MainMenu"].GetItem("iRf3").Text);
+					break;
+				case "iRf4":
+					ms(this.jh.Bars["MainMenu"].GetItem("iRf4").Text);
+					break;
+				case "iRf5":
+					ms(this.jh.Bars["MainMenu"].GetItem("iRf5").Text);
+					break;
+			}
+		}
+
+		public Version Version {
+			get {
+				FileVersionInfo ver = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
+				return new Version(ver.FileMajorPart, ver.FileMinorPart, ver.FileBuildPart);
+			}
+		}
+
+		/// <summary>
+		/// Moves the selected item to another category or to the root. A ParentID of -1 is left
+		/// alone, and the root-capable dialog is offered only for items already at root level or
+		/// marked readonly.
+		/// </summary>
+		private void nx()
+		{
+			TreeNode theNode = this.ko.SelectedNode;
+			if (theNode==null) return;
+			TreeNodeItem tn = (TreeNodeItem)theNode.Tag;
+			// Nodes whose ParentID is -1 cannot be moved.
+			if (tn.ParentID == -1) return;
+			if (tn.ParentID == 0 || tn.ReadOnly)
+			{       
+				string name = this.ko.SelectedNode.Text;
+				// theNode.Parent is used unchecked, so the selected node is expected to always
+				// have a parent here.
+				MoveItem mit = new MoveItem(this.jp, tn, theNode.Parent.Text, true);
+				if (mit.ShowDialog() == DialogResult.OK)
+				{
+					if (mit.RootOrNot == 1)
+					{
+						// The in-memory ParentID is changed before the database write, so it stays
+						// changed even if the UPDATE fails.
+						tn.ParentID = 0;
+						try
+						{
+							string sql = "UPDATE codeitems SET parentid=";
+							sql += "0,readonly=true WHERE id=";
+							sql += tn.ID;
+							System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+							int result = command.ExecuteNonQuery();
+							if (result == -1) 
+							{
+								MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+							}
+							else
+							{
+								theNode.Parent.Nodes.Remove(theNode);
+								// Only the top-level nodes of jq are scanned for the target ID; a
+								// category nested deeper will not receive the moved node, although
+								// the database row is still updated.
+								for (int i = 0; i < this.jq.Nodes.Count; i++)
+								{
+									TreeNode tnode = this.jq.Nodes[i];
+									TreeNodeItem ni = (TreeNodeItem)tnode.Tag;
+									if (ni.ID == 0)
+									{
+										tnode.Nodes.Add((TreeNode)theNode);
+									}
+								}
+								this.mx();
+								this.ko.Nodes[0].Expand();
+								this.ua(tn.ID);
+							}
+						}
+						catch
+						{
+							MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						}
+					}
+					else
+					{
+						TreeNodeItem cat = mit.Category;
+						// This compares the item's own text with the target category's name, not
+						// the current parent, so it catches moving an item onto a category of the
+						// same name.
+						if (name == cat.Name)
+						{
+							MessageBox.Show("Could not move to the same category", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+							return;
+						}
+						tn.ParentID = cat.ID;
+						try
+						{
+							string sql = "UPDATE codeitems SET parentid=";
+							sql += cat.ID+",readonly=true WHERE id=";
+							sql += tn.ID;
+							System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+							int result = command.ExecuteNonQuery();
+							if (result == -1) 
+							{
+								MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+							}
+							else
+							{
+								theNode.Parent.Nodes.Remove(theNode);
+
+								for (int i = 0; i < this.jq.Nodes.Count; i++)
+								{
+									TreeNode tnode = this.jq.Nodes[i];
+									TreeNodeItem ni = (TreeNodeItem)tnode.Tag;
+									if (ni.ID == cat.ID)
+									{
+										tnode.Nodes.Add((TreeNode)theNode);
+									}
+								}
+								this.mx();
+								this.ko.Nodes[0].Expand();
+								this.ua(tn.ID);
+							}
+						}
+						catch
+						{
+							MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						}
+					}
+				}
+			}
+			else
+			{     
+				MoveItem mit = new MoveItem(this.jp, tn, theNode.Parent.Text, false);
+				if (mit.ShowDialog() == DialogResult.OK)
+				{
+					TreeNodeItem cat = mit.Category;
+					tn.ParentID = cat.ID;
+					try
+					{
+						string sql = "UPDATE codeitems SET parentid=";
+						// Items that are not root-level and not readonly keep their readonly
+						// value; only parentid changes.
+						sql += cat.ID+" WHERE id=";
+						sql += tn.ID;
+						System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+						int result = command.ExecuteNonQuery();
+						if (result == -1) 
+						{
+							MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						}
+						else
+						{
+							theNode.Parent.Nodes.Remove(theNode);
+							for (int i = 0; i < this.jq.Nodes.Count; i++)
+							{
+								TreeNode tnode = this.jq.Nodes[i];
+								TreeNodeItem ni = (TreeNodeItem)tnode.Tag;
+								if (ni.ID == cat.ID)
+								{
+									tnode.Nodes.Add((TreeNode)theNode);
+								}
+							}
+							this.mx();
+							this.ko.Nodes[0].Expand();
+							this.ua(tn.ID);
+						}
+					}
+					catch
+					{
+						MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					}
+				}
+			}
+		}
+
+
+
+		/// <summary>
+		/// Opens a file, program, URL or mailto link with the shell's default handler; any failure
+		/// is reported with the path instead of thrown.
+		/// </summary>
+		private void ub(string path)
+		{
+			try
+			{
+				Process.Start(path);
+			}
+			catch
+			{
+				MessageBox.Show("Could not load:\r\n"+path, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			}
+		}
+
+
+		private void mt(eDotNetBarStyle style)
+		{
+			this.jh.Style = style;
+		}
+		
+		/// <summary>
+		/// DotNetBar theming follows the lg setting only while a system theme is active; otherwise
+		/// every bar is forced to non-themed. Each bar has to recalculate its layout for the change
+		/// to show.
+		/// </summary>
+		private void ny()
+		{
+			if (this.jh.IsThemeActive)
+			{
+				foreach (DevComponents.DotNetBar.Bar tn in this.jh.Bars)
+				{
+					tn.ThemeAware = this.lg;
+					tn.RecalcLayout();
+				}
+				this.Refresh();
+
+			}
+			else
+			{
+				foreach (DevComponents.DotNetBar.Bar tn in this.jh.Bars)
+				{
+					tn.ThemeAware = false;
+					tn.RecalcLayout();
+				}
+				this.Refresh();
+			}
+		}
+
+		/// <summary>
+		/// A new database is a copy of the bundled empty template, so the template must exist
+		/// beside the executable. The current connection is closed before the copy, because the
+		/// chosen file may be the open database and is overwritten.
+		/// </summary>
+		private void nz()
+		{
+			try
+			{
+				if (File.Exists(Application.StartupPath+"\\Resources\\ClearDatabase.mdb"))
+				{
+					SaveFileDialog tn = new System.Windows.Forms.SaveFileDialog();
+					tn.Title = "Create New Database";
+					tn.Filter = "Microsoft Access Database(*.mdb)|*.mdb|All Files (*.*)|*.*";
+					tn.CheckPathExists = true;
+					tn.OverwritePrompt = true;
+					tn.DefaultExt = "mdb";
+					if (tn.ShowDialog() == DialogResult.OK)
+					{
+						this.jn.Close();
+						FileInfo fti = new FileInfo(Application.StartupPath+"\\Resources\\ClearDatabase.mdb");
+						fti.CopyTo(tn.FileName, true);
+						string path = tn.FileName;
+						try
+						{
+							// The path goes straight into the connection string, so a path
+							// containing ';' would split it. Errors after the copy are swallowed,
+							// which leaves jn closed if the open fails.
+							string conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
+							System.Data.OleDb.OleDbConnection t1 = new System.Data.OleDb.OleDbConnection(conn);
+							t1.Open();
+							this.jn = t1;
+							// dbPath remembers the last database so it can be reopened on the next
+							// start.
+							this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+							this.lr.SetValue("dbPath", path);
+							this.lr.Close();
+							this.lj = Path.GetFileName(tn.FileName);
+							this.AddRecentFile(tn.FileName);
+							this.oc();
+							this.mx();
+						}
+						catch {}
+					}
+				}
+				else
+				{
+					MessageBox.Show("Could not find file:"+Application.StartupPath+"\\Resources\\ClearDatabase.mdb", "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				}
+			}
+			catch{}
+		}
+
+		/// <summary>
+		/// On a failed open the old connection stays assigned and the error is swallowed.
+		/// </summary>
+		private void oa()
+		{
+			OpenFileDialog ofd = new System.Windows.Forms.OpenFileDialog();
+			ofd.Title = "Open Database";
+			ofd.CheckPathExists = true;
+			ofd.Filter = "Microsoft Access Database(*.mdb)|*.mdb|All Files (*.*)|*.*";
+			if (ofd.ShowDialog() == DialogResult.OK)
+			{
+				string path = ofd.FileName;
+				try
+				{
+					string conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
+					System.Data.OleDb.OleDbConnection t1 = new System.Data.OleDb.OleDbConnection(conn);
+					t1.Open();
+					this.jn = t1;
+					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.lr.SetValue("dbPath", path);
+					this.lr.Close();
+					this.lj = Path.GetFileName(ofd.FileName);
+					this.AddRecentFile(ofd.FileName);
+					this.oc();
+					this.mx();
+					this.ko.Nodes[0].Expand();
+				}
+				catch{}
+			}
+		}
+
+		/// <summary>
+		/// The user is always sent on to create or open a database; cancelling either dialog leaves
+		/// jn closed and the tree empty.
+		/// </summary>
+		private void ob()
+		{
+			this.jn.Close();
+			this.ko.Nodes.Clear();
+			this.mb.Clear();
+			this.md.Clear();
+			DialogResult dgr = MessageBox.Show("Do you want to create new database?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+			if (dgr == DialogResult.Yes) nz();
+			else oa();
+		}
+
+
+		/// <summary>
+		/// LastDB is a rotating slot pointer 1–5 naming the next dbN value to write. It defaults to
+		/// "1" when the key or value is missing, and any unknown value falls to slot 5. After slot
+		/// 5 it wraps to 1, so the sixth new path overwrites db1. A path already shown in a
+		/// recent-file item is skipped and the pointer does not advance.
+		/// </summary>
+		private void AddRecentFile(string path)
+		{
+			string lRU = "1";
+			try
+			{
+				this.lq = this.lp.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+				lRU = this.lq.GetValue("LastDB").ToString();
+				lq.Close();
+			}
+			catch
+			{
+			}
+			if (lRU == "1")
+			{
+				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				{
+					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.lr.SetValue("db1", path);
+					this.lr.SetValue("LastDB", 2);
+					this.lr.Close();
+				}
+			}
+			else if (lRU == "2")
+			{
+				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				{
+					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.lr.SetValue("db2", path);
+					this.lr.SetValue("LastDB", 3);
+					this.lr.Close();
+				}
+			}
+			else if (lRU == "3")
+			{
+				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				{
+					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.lr.SetValue("db3", path);
+					this.lr.SetValue("LastDB", 4);
+					this.lr.Close();
+				}
+			}
+			else if (lRU == "4")
+			{
+				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				{
+					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.lr.SetValue("db4", path);
+					this.lr.SetValue("LastDB", 5);
+					this.lr.Close();
+				}
+			}
+			else
+			{
+				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				{
+					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.lr.SetValue("db5", path);
+					this.lr.SetValue("LastDB", 1);
+					this.lr.Close();
+				}
+			}
+		}
+
+
+
+	}
+}

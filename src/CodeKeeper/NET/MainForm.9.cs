@@ -1,0 +1,346 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.ComponentModel;
+using System.Windows.Forms;
+using Keyoti.RapidSpell;
+using System.IO.IsolatedStorage;
+using Microsoft.Win32;
+using Elnovik.Lib;
+using Elnovik.Crypt;
+using DevComponents.DotNetBar;
+using DevComponents.Editors;
+using TXTextControl;
+
+namespace CodeKeeper.NET
+{
+	public partial class MainForm : System.Windows.Forms.Form
+	{
+		/// <summary>
+		/// While a drag passes over the tree, this scrolls near the edges and highlights the node
+		/// under the cursor, remembering it in mg so the previous highlight can be undone.
+		/// </summary>
+		private void	tvwCategory_DragOver(object sender, DragEventArgs e)
+		{
+			// Compute drag position
+			Point formP = ko.PointToClient(new Point(e.X,e.Y));
+ 
+			// Get drop node
+			TreeNode	dropNode = this.ko.GetNodeAt(formP);
+			if (dropNode != null)
+			{
+				// Within 23 pixels of the bottom edge the next visible node is brought into view,
+				// so holding the cursor there keeps scrolling down.
+				if (formP.Y >= this.ko.Height - 23) 
+				{        
+					if (dropNode.NextVisibleNode != null)
+						dropNode.NextVisibleNode.EnsureVisible();
+				}
+				else 
+				{
+					// Within 15 pixels of the top edge the previous visible node is brought into
+					// view, scrolling upward.
+					if (formP.Y <= 15)
+					{
+						if (dropNode.PrevVisibleNode != null)
+							dropNode.PrevVisibleNode.EnsureVisible();
+					}
+				}
+				// When the drop is not allowed, the last highlighted node goes back to the tree's
+				// own colours, but mg keeps pointing at it.
+				if (e.Effect == DragDropEffects.None)
+				{
+					if (mg != null)
+					{
+						mg.BackColor = ko.BackColor;
+						mg.ForeColor = ko.ForeColor;
+					}
+				}
+				else
+				{
+					// Colours change only when the cursor reaches a different node, so repeated
+					// DragOver events on one node cost nothing.
+					if (dropNode != mg)
+					{
+						if (mg != null)
+						{
+							mg.BackColor = ko.BackColor;
+							mg.ForeColor = ko.ForeColor;
+						}
+						mg = dropNode;
+						mg.BackColor = Color.Cyan;
+						mg.ForeColor = Color.Black;
+					}
+				}
+			}
+		}
+
+
+		/// <summary>
+		/// Chooses the move from the ReadOnly flags and ParentID values of the dragged and target
+		/// nodes; only the first matching branch runs, so the order of the tests matters. ReadOnly
+		/// true is treated as a category and false as an item.
+		/// </summary>
+		private void	tvwCategory_DragDrop(object sender, DragEventArgs e)
+		{
+			Point formP = ko.PointToClient(new Point(e.X,e.Y));
+			TreeNode dropNode = this.ko.GetNodeAt(formP);
+			// Only a TreeNode payload is handled; drops of any other data are ignored.
+			if(dropNode != null && e.Data.GetDataPresent(typeof(TreeNode)))
+			{
+				TreeNode dragNode = (TreeNode) e.Data.GetData(typeof(TreeNode));
+				TreeNodeItem tni_drag = (TreeNodeItem)dragNode.Tag;
+				TreeNodeItem tni_drop = (TreeNodeItem)dropNode.Tag;
+				// Null when the drop node is at the top level; branches that name tni_dropParent
+				// rely on the drop node having a parent.
+				TreeNodeItem tni_dropParent = dropNode.Parent != null ? (TreeNodeItem)dropNode.Parent.Tag : null;
+				try
+				{
+					// A ParentID of -1 on the drop node marks the root and 0 marks the top level;
+					// the name test stops a category being dropped onto one with the same name.
+					if(tni_drop.ReadOnly == true && tni_drag.ReadOnly == true && tni_drop.ParentID != -1 && tni_drop.Name != tni_drag.Name)
+					{
+						// When mn is set, every move first asks the user to confirm; otherwise it
+						// runs at once.
+						if(mn)
+						{
+							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_drop.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+							if(result == DialogResult.OK)
+								MoveCategory(tni_drop, tni_drag, dropNode, dragNode);
+						}
+						else
+							MoveCategory(tni_drop, tni_drag, dropNode, dragNode);
+					}
+					//Move item to category (unlocked category)
+					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == false && tni_drop.ParentID !=-1 && tni_drop.ParentID != 0 && tni_drag.ParentID != -1)
+					{
+						if(mn)
+						{
+							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_dropParent.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+							if(result == DialogResult.OK)
+								MoveItem(tni_dropParent, tni_drag, dropNode, dragNode);
+						}
+						else
+							MoveItem(tni_dropParent, tni_drag, dropNode, dragNode);
+					}
+					//Move item to root (unlocked item)
+					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == false && tni_drop.ParentID == 0 && tni_drag.ParentID != -1)
+					{
+						if(mn)
+						{
+							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+							if(result == DialogResult.OK)
+								MoveItemToRoot(tni_drop, tni_drag, dropNode, dragNode);
+						}
+						else
+							MoveItemToRoot(tni_drop, tni_drag, dropNode, dragNode);
+										
+					}
+					//Move locked category to another locked category (and its items)
+					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == true && tni_drop.ParentID == 0 && tni_drop.Name != tni_drag.Name)
+					{
+						if(mn)
+						{
+							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_drop.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+							if(result == DialogResult.OK)
+								MoveCategory(tni_drop, tni_drag, dropNode, dragNode);
+						}
+						else
+							MoveCategory(tni_drop, tni_drag, dropNode, dragNode);
+										
+					}
+						//Move locked category into locked one  (and its items)
+					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == true && tni_drop.ParentID != -1)
+					{
+						if(mn)
+						{
+							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_dropParent.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+							if(result == DialogResult.OK)
+								Move(tni_dropParent, tni_drag, dropNode, dragNode);
+						}
+						else
+							Move(tni_dropParent, tni_drag, dropNode, dragNode);
+									
+					}
+					//Move an item (unlocked) to root 
+					else if(tni_drop.ReadOnly == true && tni_drag.ReadOnly == false && tni_drop.ParentID != -1 && tni_drag.ParentID != 0 && tni_drag.ParentID != -1)
+					{
+						if(mn)
+						{
+							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+							if(result == DialogResult.OK)
+								MoveItemToRoot(tni_drop, tni_drag, dropNode, dragNode);
+						}
+						else
+							MoveItemToRoot(tni_drop, tni_drag, dropNode, dragNode);
+					}
+					//Move an item (unlocked) into the category (unlocked)
+					else if(tni_drop.ReadOnly == true && tni_drag.ReadOnly == false && tni_drop.ParentID != -1 &&   tni_drag.ParentID == 0)
+					{
+						if(mn)
+						{
+							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+							if(result == DialogResult.OK)
+								MoveItemFromRootToCategory(tni_drop, tni_drag, dropNode, dragNode);
+						}
+						else
+							MoveItemFromRootToCategory(tni_drop, tni_drag, dropNode, dragNode);
+					}
+					//Move locked category to root
+					else if(tni_drop.ParentID == -1 && tni_drag.ReadOnly == true)
+					{
+						if(mn)
+						{
+							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to root?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+							if(result == DialogResult.OK)
+								MoveCategoryToRoot(tni_drag, dropNode, dragNode);
+						}
+						else
+							MoveCategoryToRoot(tni_drag, dropNode, dragNode);
+					}
+					//Move an item to root
+					else if(tni_drop.ParentID == -1 && tni_drag.ReadOnly == false)
+						MessageBox.Show(this, "You can move only categories to root!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
+				catch
+				{
+					MessageBox.Show(this, "Cannot save to database. Database error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
+			}
+		}
+
+		/// <summary>
+		/// A right click gives focus back to md, so a context menu acts on that control.
+		/// </summary>
+		private void	MaintainFocus(object sender, MouseEventArgs e)
+		{
+			if(e.Button == MouseButtons.Right)
+				md.Focus();
+		}
+
+		private void	MaintainFocusOutput(object sender, MouseEventArgs e)
+		{
+			if(e.Button == MouseButtons.Right)
+				mc.Focus();
+		}
+
+		/// <summary>
+		/// A right click selects the node under the cursor first, so a context menu acts on the
+		/// clicked node instead of the previous selection.
+		/// </summary>
+		private void	MaintainFocusTreeview(object sender, MouseEventArgs e)
+		{
+			if(e.Button == MouseButtons.Right)
+			{
+				//This code select the item that has been right clicked
+
+                TreeNode tn;
+				tn = this.ko.GetNodeAt(e.X, e.Y);
+
+				if (tn != null) 
+				{
+                    this.ko.SelectedNode = tn;
+				}
+
+			}
+		}
+
+		/// <summary>
+		/// One-shot: the timer stops on its first tick, and the body does work only when mh has
+		/// been set.
+		/// </summary>
+		private void ScrollTimer_Tick(object sender, System.EventArgs e)
+		{
+			mi.Stop();
+			if(mh == true)
+			{
+				mh = false;
+				// Toggling twice leaves lz in the same state while forcing it to lay out again.
+				if(lz.IsCollapsed == true)
+				{
+					lz.ToggleState();
+					lz.ToggleState();
+				}
+				if(mr == true)
+				{
+					lz.ToggleState();
+					mr = false;
+				}
+				// mf is loaded as RTF; if that fails it is shown as plain text.
+				try
+				{
+					md.Load(mf, TXTextControl.StringStreamType.RichTextFormat);
+				}
+				catch
+				{
+					md.Text = mf;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Sorts ListView rows by the text in one column, using culture-sensitive string
+		/// comparison.
+		/// </summary>
+		public class ListViewComparer : IComparer
+		{
+			public enum EnumSortOrder:int
+			{
+				Ascending=0,
+				Descending=1
+			}
+
+			public EnumSortOrder SortOrder;
+			public int SortColumn;
+
+			public ListViewComparer(int WhichSortColumn, EnumSortOrder WhichOrder)
+			{
+				SortColumn = WhichSortColumn;
+				SortOrder = WhichOrder;
+			}
+
+			public int Compare(object item1, object item2)
+			{
+				string string1, string2;
+				ListViewItem Listitem1 = (ListViewItem)item1;
+				ListViewItem Listitem2 = (ListViewItem)item2;
+				if (SortColumn == 0)
+				{
+					string1 = Listitem1.Text;
+					string2 = Listitem2.Text;
+				}
+				else
+				{
+					// SortColumn must be below the SubItems count of both items, or the indexer
+					// throws.
+					string1 = Listitem1.SubItems[SortColumn].Text.ToString();
+					string2 = Listitem2.SubItems[SortColumn].Text.ToString();
+				}
+ 
+				// Descending order simply flips the sign of the comparison; equal strings give 0
+				// in either order.
+				if (String.Compare(string1, string2) == 0)
+				{
+					return 0;
+				}
+ 
+				if (String.Compare(string1, string2) > 0)
+				{
+					if (SortOrder == EnumSortOrder.Ascending)
+						return 1;
+					else
+						return -1;
+				}
+ 
+				if (String.Compare(string1, string2) < 0)
+				{
+					if (SortOrder == EnumSortOrder.Descending)
+						return 1;
+					else
+						return -1;
+				}
+				return 0;
+			}
+		}
+	}
+}
