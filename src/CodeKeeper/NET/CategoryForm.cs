@@ -7,7 +7,6 @@ using System.IO;
 using System.Drawing.Printing;
 using TXTextControl;
 using DevComponents.DotNetBar;
-using Elnovik.Spell;
 using Keyoti.RapidSpell;
 
 namespace CodeKeeper.NET

@@ -1,18 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
-using Elnovik.Lib;
 using Elnovik.Update;
-using Keyoti.RapidSpell.TXSupport;
 using System.Drawing;
 using System.ComponentModel;
-using DevComponents.DotNetBar;
-using Elnovik.Edit;
-using Elnovik.Splitter;
-using Elnovik.Key;
-using Elnovik.Crypt;
 using System.Windows.Forms;
-using TXTextControl;
 
 namespace CodeKeeper.NET
 

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using System.Data;
-using DevComponents.DotNetBar;
 using System.Data.OleDb;
 using Environment = System.Environment;
 
@@ -25,7 +24,7 @@ namespace CodeKeeper.NET
 
 				String idQuery = "SELECT id FROM codeitems";
 
-				OleDbDataAdapter idAdapter = new OleDbDataAdapter( idQuery, jn );
+				OleDbDataAdapter idAdapter = new OleDbDataAdapter( idQuery, conn );
 				DataSet idSet = new DataSet();
 				idAdapter.Fill(idSet, "codeitems");
 				DataTable idTable = idSet.Tables["codeitems"];
@@ -39,7 +38,7 @@ namespace CodeKeeper.NET
 
 						// Each database id is looked up under every top-level tree node, and a
 						// file is written for each node where mt finds it.
-						foreach( TreeNode rootNode in ko.Nodes )
+						foreach( TreeNode rootNode in treeViewCode.Nodes )
 						{
 							TreeNode itemNode = mt( rootNode, itemId );
 
@@ -63,13 +62,13 @@ namespace CodeKeeper.NET
 								}
 
 								//Do the stuff!
-								ko.SelectedNode = itemNode;
-								TreeNodeItem item = (TreeNodeItem)ko.SelectedNode.Tag;
+								treeViewCode.SelectedNode = itemNode;
+								TreeNodeItem item = (TreeNodeItem)treeViewCode.SelectedNode.Tag;
 								// The self-join on parentid supplies the category name, so an item
 								// whose parent row is missing returns no rows and is not exported.
 								string detailQuery = "SELECT a.name as name, a.author as author, a.langdb as langdb, b.name as catname FROM codeitems a, codeitems b WHERE a.id=" + item.ID + " and a.parentid=b.id";
 
-								OleDbDataAdapter detailAdapter = new OleDbDataAdapter( detailQuery, jn );
+								OleDbDataAdapter detailAdapter = new OleDbDataAdapter( detailQuery, conn );
 								DataSet detailSet = new DataSet();
 								detailAdapter.Fill(detailSet, "codeitems");
 								DataTable detailTable = detailSet.Tables["codeitems"];
@@ -97,11 +96,11 @@ namespace CodeKeeper.NET
 										xmlWriter.WriteAttributeString("langdb", (string)detailRow["langdb"]);
 
 										xmlWriter.WriteStartElement("code");
-										xmlWriter.WriteString(mb.Text);
+										xmlWriter.WriteString(txtCode.Text);
 										xmlWriter.WriteEndElement();
 									
 										xmlWriter.WriteStartElement("notes");
-										xmlWriter.WriteString(md.Text);
+										xmlWriter.WriteString(txtFloat.Text);
 										xmlWriter.WriteEndElement();
 
 										xmlWriter.WriteEndElement();
@@ -195,11 +194,11 @@ namespace CodeKeeper.NET
 							}
 						}
 
-						TreeNodeItem categoryItem = mt( jp, category );
+						TreeNodeItem categoryItem = FindExistingCategory( m_Languages, category );
  
 						if( categoryItem == null )
 						{
-							categoryItem = nb( category, "" );
+							categoryItem = CreateCategory( category, "" );
 
 							if( categoryItem == null )
 							{
@@ -228,7 +227,7 @@ namespace CodeKeeper.NET
 							insertQuery += newItem.ID + ",?,?,?,";
 							insertQuery += categoryItem.ID + ",?,?)";
 		
-							OleDbCommand insertCommand = new OleDbCommand( insertQuery, jn );
+							OleDbCommand insertCommand = new OleDbCommand( insertQuery, conn );
 							insertCommand.Parameters.AddWithValue( "name", newItem.Name ?? "" );
 							insertCommand.Parameters.AddWithValue( "code", code ?? "" );
 							insertCommand.Parameters.AddWithValue( "notes", notes ?? "" );
@@ -272,11 +271,11 @@ namespace CodeKeeper.NET
 						xmlReader.Close();
 						
 						// The tree is reloaded after every file, whether or not the import
-						// succeeded. This rebuilds jp and jo for the next file's category lookup
+						// succeeded. This rebuilds m_Languages and jo for the next file's category lookup
 						// and id.
 						LoadTree();
 		
-						ko.Nodes[0].Expand();
+						treeViewCode.Nodes[0].Expand();
 					}	
 				}
 			}
@@ -287,21 +286,21 @@ namespace CodeKeeper.NET
 		//Reloads the code tree from the database
 		private void LoadTree()
 		{
-			ko.Nodes.Clear();
-			mb.Clear();
-			md.Clear();
+			treeViewCode.Nodes.Clear();
+			txtCode.Clear();
+			txtFloat.Clear();
 
 			// Sorting by parentid and then id keeps each children list in id order.
 			string treeQuery = "SELECT id,name,parentid,readonly,langdb FROM codeitems ORDER BY parentid,id";
 
 			DataSet itemSet = new DataSet();
-			OleDbDataAdapter itemAdapter = new OleDbDataAdapter( treeQuery, jn );
+			OleDbDataAdapter itemAdapter = new OleDbDataAdapter( treeQuery, conn );
 			itemAdapter.Fill(itemSet, "codeitems");
 			DataTable itemTable = itemSet.Tables["codeitems"];
 			DataRowCollection itemRows = itemTable.Rows;
 
 			Hashtable childrenByParent = new Hashtable();
-			jp = new ArrayList();
+			m_Languages = new ArrayList();
 
 			foreach( DataRow itemRow in itemRows )
 			{
@@ -312,10 +311,10 @@ namespace CodeKeeper.NET
 				if( item.ID > jo )
 					jo = item.ID;
 
-				// jp collects root-level and read-only items; the import searches this list for
+				// m_Languages collects root-level and read-only items; the import searches this list for
 				// categories.
 				if( item.ParentID == 0 || item.ReadOnly )
-					jp.Add( item );
+					m_Languages.Add( item );
 
 				ArrayList children = (ArrayList)childrenByParent[parentId];
 				if( children == null )
@@ -328,18 +327,18 @@ namespace CodeKeeper.NET
 
 			// The synthetic root uses id 0, so every row with parentid 0 hangs under it. Its own
 			// parent is -1.
-			jq = new TreeNode( lj, 0, 0 );
-			jq.NodeFont = new Font( ko.Font, FontStyle.Bold );
-			jq.Tag = new TreeNodeItem( 0, lj, -1 );
-			mo.Text = lj;
-			jh.Bars["StatusBar"].Items["sbFullPath"].Text = "";
-			ko.Nodes.Add( jq );
+			jq = new TreeNode( m_DataBaseFileName, 0, 0 );
+			jq.NodeFont = new Font( treeViewCode.Font, FontStyle.Bold );
+			jq.Tag = new TreeNodeItem( 0, m_DataBaseFileName, -1 );
+			lblTitle.Text = m_DataBaseFileName;
+			dotNetBarManager.Bars["StatusBar"].Items["sbFullPath"].Text = "";
+			treeViewCode.Nodes.Add( jq );
 
 			// An empty table leaves jo at -1, so it is raised to 0 and the first new id is 1.
 			if( jo == -1 )
 				jo = 0;
 
-			mt( childrenByParent, 0, jq );
+			SelectNode( childrenByParent, 0, jq );
 		}
 
 		//Bookmark extraction function
@@ -349,7 +348,7 @@ namespace CodeKeeper.NET
 			string bookmarkQuery = "SELECT name,descr,codeid,id FROM bookmarks ORDER BY id";
 
 			DataSet bookmarkSet = new DataSet();
-			OleDbDataAdapter bookmarkAdapter = new OleDbDataAdapter( bookmarkQuery, jn );
+			OleDbDataAdapter bookmarkAdapter = new OleDbDataAdapter( bookmarkQuery, conn );
 			bookmarkAdapter.Fill(bookmarkSet, "bookmarks");
 			DataTable bookmarkTable = bookmarkSet.Tables["bookmarks"];
 			DataRowCollection bookmarkRows = bookmarkTable.Rows;
@@ -360,8 +359,8 @@ namespace CodeKeeper.NET
 				
 				ListViewItem listItem = new ListViewItem( columns );
 				listItem.Tag = new BookmarkItem( (int)bookmarkRow[2], (int)bookmarkRow[3] );
-				// Rows are appended to ke without clearing it first.
-				ke.Items.Add(listItem);
+				// Rows are appended to listView2 without clearing it first.
+				listView2.Items.Add(listItem);
 			}
 		}
 		//End DB extraction*******************/
@@ -371,12 +370,12 @@ namespace CodeKeeper.NET
 		{
 			// The current look is captured first, so these fields keep valid values if the file is
 			// missing or fails to parse.
-			ju     = ko.Font;
-			jw     = ko.BackColor;
-			jx     = ko.ForeColor;
-			jv     = mb.Font;
-			jy     = mb.BackColor;
-			jz     = mb.ForeColor;
+			ju     = treeViewCode.Font;
+			jw     = treeViewCode.BackColor;
+			jx     = treeViewCode.ForeColor;
+			jv     = txtCode.Font;
+			jy     = txtCode.BackColor;
+			jz     = txtCode.ForeColor;
 
 			System.Xml.XmlTextReader settingsReader = null;
 
@@ -446,7 +445,7 @@ namespace CodeKeeper.NET
 								// language, so "10,5" and "10.5" are read differently depending on
 								// the keyboard layout.
 								System.Drawing.Font treeFont = new Font( fontName, (float)double.Parse( fontSize, System.Windows.Forms.InputLanguage.CurrentInputLanguage.Culture.NumberFormat ), fontStyle );
-								ko.Font = treeFont;
+								treeViewCode.Font = treeFont;
 								ju = treeFont;
 								
 								// After ReadElementString the reader is assumed to sit on the
@@ -460,7 +459,7 @@ namespace CodeKeeper.NET
 								// Each component must be between 0 and 255, or FromArgb throws and
 								// the catch applies the fallback.
 								System.Drawing.Color treeColor = Color.FromArgb( int.Parse(alpha), int.Parse(red), int.Parse(green), int.Parse(blue) );
-								ko.BackColor = treeColor;
+								treeViewCode.BackColor = treeColor;
 								jw     = treeColor;
 								
 								settingsReader.Read();
@@ -471,7 +470,7 @@ namespace CodeKeeper.NET
 								green   = settingsReader.GetAttribute( "g" );
 								blue  = settingsReader.GetAttribute( "b" );
 								treeColor = Color.FromArgb( int.Parse(alpha), int.Parse(red), int.Parse(green), int.Parse(blue) );
-								ko.ForeColor = treeColor;
+								treeViewCode.ForeColor = treeColor;
 								jx     = treeColor;
 							}
 						}
@@ -507,7 +506,7 @@ namespace CodeKeeper.NET
 								// Unlike the tree font, the code font size is truncated to a whole
 								// number, so "12.5" gives 12.
 								System.Drawing.Font codeFont = new Font( fontName, (float)(int)float.Parse( fontSize, System.Windows.Forms.InputLanguage.CurrentInputLanguage.Culture.NumberFormat ), fontStyle );
-								mb.Font = codeFont;
+								txtCode.Font = codeFont;
 								jv = codeFont;
 								
 								settingsReader.Read();
@@ -516,7 +515,7 @@ namespace CodeKeeper.NET
 								green   = settingsReader.GetAttribute( "g" );
 								blue  = settingsReader.GetAttribute( "b" );
 								System.Drawing.Color codeColor = Color.FromArgb( int.Parse(alpha), int.Parse(red), int.Parse(green), int.Parse(blue) );
-								mb.BackColor = codeColor;
+								txtCode.BackColor = codeColor;
 								jy     = codeColor;
 								
 								settingsReader.Read();
@@ -527,60 +526,60 @@ namespace CodeKeeper.NET
 								green   = settingsReader.GetAttribute( "g" );
 								blue  = settingsReader.GetAttribute( "b" );
 								codeColor = Color.FromArgb( int.Parse(alpha), int.Parse(red), int.Parse(green), int.Parse(blue) );
-								mb.ForeColor = codeColor;
+								txtCode.ForeColor = codeColor;
 								jz     = codeColor;
 							}
 						}
 
 						if( settingsReader.Name == "IndicatorMargin" )
 						{
-							mb.IndicatorMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							kv = mb.IndicatorMarginVisible;
+							txtCode.IndicatorMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
+							kv = txtCode.IndicatorMarginVisible;
 						}
 				
 						if( settingsReader.Name == "LineNumber" )
 						{
-							mb.LineNumberMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							kw = mb.LineNumberMarginVisible;
+							txtCode.LineNumberMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
+							kw = txtCode.LineNumberMarginVisible;
 						}
 				
 						if( settingsReader.Name == "SelectionMargin" )
 						{
-							mb.SelectionMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							kx = mb.SelectionMarginVisible;
+							txtCode.SelectionMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
+							kx = txtCode.SelectionMarginVisible;
 						}
 				
 						if( settingsReader.Name == "StatusBar" )
 						{
-							mb.StatusBarVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							ky = mb.StatusBarVisible;
+							txtCode.StatusBarVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
+							ky = txtCode.StatusBarVisible;
 						}
 				
 						if( settingsReader.Name == "UserMargin" )
 						{
-							mb.GridLinesVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							kz = mb.GridLinesVisible;
+							txtCode.GridLinesVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
+							kz = txtCode.GridLinesVisible;
 						}
 				
 						if( settingsReader.Name == "SyntaxColoring" )
 						{
-							mb.SyntaxColoringEnabled = bool.Parse( settingsReader.GetAttribute( "state" ));
-							la = mb.SyntaxColoringEnabled;
+							txtCode.SyntaxColoringEnabled = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_HasLanguages = txtCode.SyntaxColoringEnabled;
 						}
 				
 						//Right click and Minimize Co-relations
 						if( settingsReader.Name == "Minimize" )
 						{
-							lw = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_CloseOnly = bool.Parse( settingsReader.GetAttribute( "state" ));
 
-							// Turning on Minimize forces me to false.
-							if( lw==true )
-								me = false;
+							// Turning on Minimize forces m_CloseForm to false.
+							if( m_CloseOnly==true )
+								m_CloseForm = false;
 						}
 				
 						if( settingsReader.Name == "MinimizeToTray" )
 						{
-							lx = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_WindowState = bool.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "TreeDrag" )
@@ -590,42 +589,42 @@ namespace CodeKeeper.NET
 
 						if( settingsReader.Name == "Spelling" )
 						{
-							mq = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_SpellLanguage = bool.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "SpellDict" )
 						{
-							mm = int.Parse( settingsReader.GetAttribute( "state" ));
+							m_DefaultLanguage = int.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "Skin" )
 						{
-							lh = int.Parse( settingsReader.GetAttribute( "state" ));
+							m_Theme = int.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "ThemeSupport" )
 						{
-							lg = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_AddAsChildren = bool.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "TabSize" )
 						{
-							mb.TabSize = int.Parse( settingsReader.GetAttribute( "value" ));
+							txtCode.TabSize = int.Parse( settingsReader.GetAttribute( "value" ));
 						}
 					
 						if( settingsReader.Name == "IndentSize" )
 						{
-							mb.IndentSize = int.Parse( settingsReader.GetAttribute( "value" ));
+							txtCode.IndentSize = int.Parse( settingsReader.GetAttribute( "value" ));
 						}
 					
 						if( settingsReader.Name == "KeepTabs" )
 						{
-							le = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_EditKeepTabs = bool.Parse( settingsReader.GetAttribute( "state" ));
 						}
 					
 						if( settingsReader.Name == "Indenting" )
 						{
-							lf = int.Parse( settingsReader.GetAttribute( "value" ));
+							m_EditIndentType = int.Parse( settingsReader.GetAttribute( "value" ));
 						}
 					}
 				}
@@ -636,7 +635,7 @@ namespace CodeKeeper.NET
 				if( settingsReader != null )
 					settingsReader.Close();
 
-				na();
+				WriteXmlSettings();
 			}
 
 			finally

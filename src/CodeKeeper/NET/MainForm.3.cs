@@ -9,13 +9,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Data.OleDb;
 using System.Resources;
-using DevComponents.DotNetBar;
-using Elnovik.Windows.Forms;
-using Elnovik.Windows.Forms.Edit;
-using Elnovik.Helper;
-using Elnovik.CryptService;
-using Elnovik.Update;
-using TXTextControl;
 #endregion
 
 namespace CodeKeeper.NET
@@ -31,45 +24,45 @@ namespace CodeKeeper.NET
         private void WriteXmlSettings()
         {
             //font of tree view
-            ju = ko.Font;
+            ju = treeViewCode.Font;
             //background color of tree view
-            jw = ko.BackColor;
+            jw = treeViewCode.BackColor;
             //foreground color of tree view
-            jx = ko.ForeColor;
+            jx = treeViewCode.ForeColor;
             //font of code editor
-            jv = mb.Font;
+            jv = txtCode.Font;
             //background color of code editor
-            jy = mb.BackColor;
+            jy = txtCode.BackColor;
             //foreground color of code editor
-            jz = mb.ForeColor;
+            jz = txtCode.ForeColor;
             //state of indicator margin
-            kv = mb.IndicatorMarginVisible;
+            kv = txtCode.IndicatorMarginVisible;
             //state of line numbers margin
-            kw = mb.LineNumberMarginVisible;
+            kw = txtCode.LineNumberMarginVisible;
             //state of selection margin
-            kx = mb.SelectionMarginVisible;
+            kx = txtCode.SelectionMarginVisible;
             //status of the statusbar in the code editor
-            ky = mb.StatusBarVisible;
+            ky = txtCode.StatusBarVisible;
             //state to display the grid lines
-            kz = mb.GridLinesVisible;
+            kz = txtCode.GridLinesVisible;
             //state of syntaxcoloring
-            la = mb.SyntaxColoringEnabled;
+            m_HasLanguages = txtCode.SyntaxColoringEnabled;
             // Tab and indent values are read here and used only for the Tabs section below.
-            int tabSize = mb.TabSize;
-            int intent = mb.IndentSize;
-            bool keepTabs = mb.KeepTabs;
+            int tabSize = txtCode.TabSize;
+            int intent = txtCode.IndentSize;
+            bool keepTabs = txtCode.KeepTabs;
             // Stores the editor's IndentType as a number: None is 1, Block is 2 and Smart is 3.
             // Any other type keeps the default of 2, the same as Block.
             int intentting = 2;
-            if (mb.IndentType.ToString() == "None")
+            if (txtCode.IndentType.ToString() == "None")
             {
                 intentting = 1;
             }
-            else if (mb.IndentType.ToString() == "Block")
+            else if (txtCode.IndentType.ToString() == "Block")
             {
                 intentting = 2;
             }
-            else if (mb.IndentType.ToString() == "Smart")
+            else if (txtCode.IndentType.ToString() == "Smart")
             {
                 intentting = 3;
             }
@@ -156,31 +149,31 @@ namespace CodeKeeper.NET
             writer1.WriteAttributeString("state", XmlConvert.ToString(kz));
             writer1.WriteEndElement();
             writer1.WriteStartElement("SyntaxColoring");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(la));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_HasLanguages));
             writer1.WriteEndElement();
             writer1.WriteStartElement("Minimize");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(lw));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_CloseOnly));
             writer1.WriteEndElement();
             writer1.WriteStartElement("MinimizeToTray");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(lx));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_WindowState));
             writer1.WriteEndElement();
             writer1.WriteStartElement("TreeDrag");
             writer1.WriteAttributeString("state", XmlConvert.ToString(mn));
             writer1.WriteEndElement();
             writer1.WriteStartElement("Spelling");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(mq));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_SpellLanguage));
             writer1.WriteEndElement();
             writer1.WriteStartElement("SpellDict");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(mm));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_DefaultLanguage));
             writer1.WriteEndElement();
             writer1.WriteEndElement();
             // Write elements for window and controls
             writer1.WriteStartElement("Style");
             writer1.WriteStartElement("Skin");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(lh));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_Theme));
             writer1.WriteEndElement();
             writer1.WriteStartElement("ThemeSupport");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(lg));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_AddAsChildren));
             writer1.WriteEndElement();
             writer1.WriteEndElement();
             // Write elements for tabs
@@ -257,7 +250,7 @@ namespace CodeKeeper.NET
             // get data from database
             try
             {
-                OleDbDataAdapter dataAdapter = new OleDbDataAdapter(queryString, jn);
+                OleDbDataAdapter dataAdapter = new OleDbDataAdapter(queryString, conn);
                 DataSet dataSet = new DataSet();
                 dataAdapter.Fill(dataSet, "codeitems");
                 DataTable dt = dataSet.Tables["codeitems"];
@@ -269,21 +262,21 @@ namespace CodeKeeper.NET
                 }
                 DataRow row = dr[0];
                 codeItem = new CodeItem((string)row[0], (string)row[1], (string)row[2]);
-                // li keeps the item's language, which later inserts and SyntaxType use.
-                li = codeItem.LangDB;
+                // currentLanguage keeps the item's language, which later inserts and SetSyntaxLanguage use.
+                currentLanguage = codeItem.LangDB;
                 // look if syntaxcoloring is enabled
-                if (la)
+                if (m_HasLanguages)
                 {
-                    jh.Bars["StandardBar"].Items["tbLanguage"].Enabled = true;
-                    jh.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = true;
-                    mb.SyntaxColoringEnabled = true;
-                    SyntaxType(li);
+                    dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled = true;
+                    dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = true;
+                    txtCode.SyntaxColoringEnabled = true;
+                    SetSyntaxLanguage(currentLanguage);
                 }
                 else
                 {
-                    jh.Bars["StandardBar"].Items["tbLanguage"].Enabled = false;
-                    jh.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = false;
-                    mb.SyntaxColoringEnabled = false;
+                    dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled = false;
+                    dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = false;
+                    txtCode.SyntaxColoringEnabled = false;
                 }
             }
             catch
@@ -293,7 +286,7 @@ namespace CodeKeeper.NET
                 // unchanged. An error in this retry is not caught here and goes to the caller.
                 string queryString1 = "SELECT code,notes FROM codeitems WHERE id=" + whichId;
                 // get data from database
-                OleDbDataAdapter dataAdapter = new OleDbDataAdapter(queryString1, jn);
+                OleDbDataAdapter dataAdapter = new OleDbDataAdapter(queryString1, conn);
                 DataSet dataSet = new DataSet();
                 dataAdapter.Fill(dataSet, "codeitems");
                 DataTable dt = dataSet.Tables["codeitems"];
@@ -318,14 +311,14 @@ namespace CodeKeeper.NET
         /// </summary>
         private TreeNodeItem InsertDataInSelectedNode(String text, String code)
         {
-            // When lv is false the selection is ignored and the category is always created at the
+            // When m_NodeSelected is false the selection is ignored and the category is always created at the
             // top level.
-            if (lv)
+            if (m_NodeSelected)
             {
                 TreeNode newNode;
                 TreeNodeItem item;
                 // This expects a selected node whose Tag is a TreeNodeItem.
-                TreeNode nd = ko.SelectedNode;
+                TreeNode nd = treeViewCode.SelectedNode;
                 TreeNodeItem currentNodeItem = (TreeNodeItem)nd.Tag;
                 // look if item is on first level or readonly
                 if (currentNodeItem.LanguageState == "none" || currentNodeItem.ReadOnly)
@@ -352,7 +345,7 @@ namespace CodeKeeper.NET
                         sqlInsert = sqlInsert + "'none',";
                         sqlInsert = sqlInsert + currentNodeItem.ID + ")";
 
-                        OleDbCommand dbCommand = new OleDbCommand(sqlInsert, jn);
+                        OleDbCommand dbCommand = new OleDbCommand(sqlInsert, conn);
                         dbCommand.Parameters.AddWithValue("@name", item.Name ?? "");
                         dbCommand.Parameters.AddWithValue("@notes", code ?? "");
                         // execute the insert command
@@ -365,9 +358,9 @@ namespace CodeKeeper.NET
 
                         // The tree is rebuilt before the new ID is selected, so that a node for it
                         // exists.
-                        MakeXmlTree();
+                        LoadTree();
                         // select the inserted record
-                        SelectDBItem(item.ID);
+                        ua(item.ID);
                     }
                     catch
                     {
@@ -400,7 +393,7 @@ namespace CodeKeeper.NET
                         sqlInsert = sqlInsert + "'none',";
                         sqlInsert = sqlInsert + currentParentNodeItem.ID + ")";
 
-                        OleDbCommand dbCommand = new OleDbCommand(sqlInsert, jn);
+                        OleDbCommand dbCommand = new OleDbCommand(sqlInsert, conn);
                         dbCommand.Parameters.AddWithValue("@name", item.Name ?? "");
                         dbCommand.Parameters.AddWithValue("@notes", code ?? "");
                         // execute the insert command
@@ -410,9 +403,9 @@ namespace CodeKeeper.NET
                         {
                             return null;
                         }
-                        MakeXmlTree();
+                        LoadTree();
                         // select the inserted record
-                        SelectDBItem(item.ID);
+                        ua(item.ID);
                     }
                     catch
                     {
@@ -439,7 +432,7 @@ namespace CodeKeeper.NET
                         // Parent 0 stores the category at the top level.
                         sqlInsert = sqlInsert + 0 + ")";
 
-                        OleDbCommand dbCommand = new OleDbCommand(sqlInsert, jn);
+                        OleDbCommand dbCommand = new OleDbCommand(sqlInsert, conn);
                         dbCommand.Parameters.AddWithValue("@name", item.Name ?? "");
                         dbCommand.Parameters.AddWithValue("@notes", code ?? "");
                         // execute the insert command
@@ -449,9 +442,9 @@ namespace CodeKeeper.NET
                         {
                             return null;
                         }
-                        MakeXmlTree();
+                        LoadTree();
                         // select the inserted record
-                        SelectDBItem(item.ID);
+                        ua(item.ID);
                     }
                     catch
                     {
@@ -478,7 +471,7 @@ namespace CodeKeeper.NET
                     sqlInsert = sqlInsert + "'none',";
                     sqlInsert = sqlInsert + 0 + ")";
 
-                    OleDbCommand dbCommand = new OleDbCommand(sqlInsert, jn);
+                    OleDbCommand dbCommand = new OleDbCommand(sqlInsert, conn);
                     dbCommand.Parameters.AddWithValue("@name", item.Name ?? "");
                     dbCommand.Parameters.AddWithValue("@notes", code ?? "");
                     // execute the insert command
@@ -488,9 +481,9 @@ namespace CodeKeeper.NET
                     {
                         return null;
                     }
-                    MakeXmlTree();
+                    LoadTree();
                     // select the inserted record
-                    SelectDBItem(item.ID);
+                    ua(item.ID);
                 }
                 catch
                 {
@@ -523,7 +516,7 @@ namespace CodeKeeper.NET
                 sqlInsert = sqlInsert + "'none',";
                 sqlInsert = sqlInsert + 0 + ")";
 
-                OleDbCommand dbCommand = new OleDbCommand(sqlInsert, jn);
+                OleDbCommand dbCommand = new OleDbCommand(sqlInsert, conn);
                 dbCommand.Parameters.AddWithValue("@name", item.Name ?? "");
                 dbCommand.Parameters.AddWithValue("@notes", notes ?? "");
                 // execute the insert command
@@ -533,9 +526,9 @@ namespace CodeKeeper.NET
                 {
                     return null;
                 }
-                MakeXmlTree();
+                LoadTree();
                 // select the inserted record
-                SelectDBItem(item.ID);
+                ua(item.ID);
             }
     		catch
 			{
@@ -552,9 +545,9 @@ namespace CodeKeeper.NET
         private void NewCategoryPressed()
         {
             string categoryName = "NoneCategory";
-            if (lv)
+            if (m_NodeSelected)
             {
-                TreeNode currentNode = ko.SelectedNode;
+                TreeNode currentNode = treeViewCode.SelectedNode;
                 TreeNodeItem currentNodeItem = (TreeNodeItem)currentNode.Tag;
                 // look if item is on first level or readonly
                 if (currentNodeItem.LanguageState == "none" || currentNodeItem.ReadOnly)
@@ -569,8 +562,8 @@ namespace CodeKeeper.NET
                     categoryName = currentParentNodeItem.Name;
                 }
             }
-            // lh, lg, mq and mm pass the skin, theme and spelling settings through to the dialog.
-            CategoryForm dlg = new CategoryForm(lh, lg, categoryName, mq, mm);
+            // m_Theme, m_AddAsChildren, m_SpellLanguage and m_DefaultLanguage pass the skin, theme and spelling settings through to the dialog.
+            CategoryForm dlg = new CategoryForm(m_Theme, m_AddAsChildren, categoryName, m_SpellLanguage, m_DefaultLanguage);
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 String newCategoryName = dlg.ItemName;
@@ -592,22 +585,22 @@ namespace CodeKeeper.NET
         private void NewItemPressed()
         {
             //get the current setttings
-            bool oldIndicatorMarginValue = mb.IndicatorMarginVisible;
-            bool oldLineNumberMarginValue = mb.LineNumberMarginVisible;
-            bool oldSelectionMarginValue = mb.SelectionMarginVisible;
-            bool oldStatusbarValue = mb.StatusBarVisible;
-            bool oldgridlinesValue = mb.GridLinesVisible;
-            Font oldfont = mb.Font;
+            bool oldIndicatorMarginValue = txtCode.IndicatorMarginVisible;
+            bool oldLineNumberMarginValue = txtCode.LineNumberMarginVisible;
+            bool oldSelectionMarginValue = txtCode.SelectionMarginVisible;
+            bool oldStatusbarValue = txtCode.StatusBarVisible;
+            bool oldgridlinesValue = txtCode.GridLinesVisible;
+            Font oldfont = txtCode.Font;
             string oldCategory = "";
             // If nothing is selected, the lookup throws. The empty catch keeps oldCategory as "".
             try
             {
-                TreeNode currentNode = ko.SelectedNode;
+                TreeNode currentNode = treeViewCode.SelectedNode;
                 TreeNodeItem currentNodeItem = (TreeNodeItem)currentNode.Tag;
                 // look if item is on first level or readonly
                 if (currentNodeItem.ParentID == 0 || currentNodeItem.ReadOnly == true)
                 {
-                    oldCategory = ko.SelectedNode.Text;
+                    oldCategory = treeViewCode.SelectedNode.Text;
                 }
                 else if (currentNodeItem.ParentID == 0 || currentNodeItem.ReadOnly == true || currentNodeItem.ID == 0)
                 {
@@ -615,7 +608,7 @@ namespace CodeKeeper.NET
                 }
                 else
                 {
-                    oldCategory = ko.SelectedNode.Parent.Text;
+                    oldCategory = treeViewCode.SelectedNode.Parent.Text;
                 }
             }
             catch
@@ -623,15 +616,15 @@ namespace CodeKeeper.NET
             }
             // The indent type is passed to the dialog as a name. Any type other than None or Block
             // is passed as "Smart".
-            int oldTabSize = mb.TabSize;
-            int oldIntent = mb.IndentSize;
-            bool oldKeepTabs = mb.KeepTabs;
+            int oldTabSize = txtCode.TabSize;
+            int oldIntent = txtCode.IndentSize;
+            bool oldKeepTabs = txtCode.KeepTabs;
             string oldIntentting;
-            if (mb.IndentType.ToString() == "None")
+            if (txtCode.IndentType.ToString() == "None")
             {
                 oldIntentting = "None";
             }
-            else if (mb.IndentType.ToString() == "Block")
+            else if (txtCode.IndentType.ToString() == "Block")
             {
                 oldIntentting = "Block";
             }
@@ -640,16 +633,16 @@ namespace CodeKeeper.NET
                 oldIntentting = "Smart";
             }
 
-            ItemForm dlg = new ItemForm(jp, oldIndicatorMarginValue,
+            ItemForm dlg = new ItemForm(m_Languages, oldIndicatorMarginValue,
                                         oldLineNumberMarginValue, oldSelectionMarginValue,
-                                        oldStatusbarValue, oldgridlinesValue, oldCategory, lh, lg,
-                                        li, oldfont, oldTabSize, oldIntent,
-                                        oldKeepTabs, oldIntentting, ls, la,
-                                        mq, mm);
+                                        oldStatusbarValue, oldgridlinesValue, oldCategory, m_Theme, m_AddAsChildren,
+                                        currentLanguage, oldfont, oldTabSize, oldIntent,
+                                        oldKeepTabs, oldIntentting, m_NoStore, m_HasLanguages,
+                                        m_SpellLanguage, m_DefaultLanguage);
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-				// ls is cleared once the dialog is confirmed.
-				ls = false;
+				// m_NoStore is cleared once the dialog is confirmed.
+				m_NoStore = false;
                 // take the entered values
                 string itemName = dlg.ItemName;
                 string code = dlg.Code;
@@ -657,11 +650,11 @@ namespace CodeKeeper.NET
                 // A language of "none" is stored as "na".
                 if (dlg.LangFromItemForm == "none")
                 {
-                    li = "na";
+                    currentLanguage = "na";
                 }
                 else
                 {
-                    li = dlg.LangFromItemForm;
+                    currentLanguage = dlg.LangFromItemForm;
                 }
                 TreeNodeItem cat = dlg.Category;
 
@@ -686,11 +679,11 @@ namespace CodeKeeper.NET
                     sqlInsert = sqlInsert + "?,";
                     sqlInsert = sqlInsert + cat.ID + ")";
 
-                    OleDbCommand dbCommand = new OleDbCommand(sqlInsert, jn);
+                    OleDbCommand dbCommand = new OleDbCommand(sqlInsert, conn);
                     dbCommand.Parameters.AddWithValue("@name", item.Name ?? "");
                     dbCommand.Parameters.AddWithValue("@code", code ?? "");
                     dbCommand.Parameters.AddWithValue("@notes", notes ?? "");
-                    dbCommand.Parameters.AddWithValue("@langdb", li ?? "");
+                    dbCommand.Parameters.AddWithValue("@langdb", currentLanguage ?? "");
                     dbCommand.Parameters.AddWithValue("@author", ka ?? "");
                     // execute the insert command
                     int retVal = dbCommand.ExecuteNonQuery();
@@ -703,14 +696,14 @@ namespace CodeKeeper.NET
                     }
 
                     // The tree is rebuilt before selecting the new ID, so the node exists.
-                    MakeXmlTree();
+                    LoadTree();
                     // Syntaxcoloring if enabled
-                    if (la)
+                    if (m_HasLanguages)
                     {
-                        SyntaxType(li);
+                        SetSyntaxLanguage(currentLanguage);
                     }
                     // select the inserted record
-                    SelectDBItem(item.ID);
+                    ua(item.ID);
                 }
                 catch (Exception)
                 {
@@ -751,7 +744,7 @@ namespace CodeKeeper.NET
 				}
 				else
 				{
-					OpenKEYFile();
+					ImportFromFolder();
 				}
 			}
         }
@@ -810,15 +803,15 @@ namespace CodeKeeper.NET
                                 name = textReader.GetAttribute("name");
                                 category = textReader.GetAttribute("category");
                                 author = textReader.GetAttribute("author");
-                                // The language goes into the shared field li, which also changes
+                                // The language goes into the shared field currentLanguage, which also changes
                                 // the language used by later inserts.
-                                li = textReader.GetAttribute("langdb");
+                                currentLanguage = textReader.GetAttribute("langdb");
                             }
                         }
                     }
 
                     // check if category exists
-                    TreeNodeItem categoryItem = FindExistingCategory(jp, category);
+                    TreeNodeItem categoryItem = FindExistingCategory(m_Languages, category);
                     if (categoryItem == null)
                     {
                         // create category and get object
@@ -852,11 +845,11 @@ namespace CodeKeeper.NET
                         sqlInsert = sqlInsert + "?,";
                         sqlInsert = sqlInsert + "?)";
 
-                        OleDbCommand dbCommand = new OleDbCommand(sqlInsert, jn);
+                        OleDbCommand dbCommand = new OleDbCommand(sqlInsert, conn);
                         dbCommand.Parameters.AddWithValue("@name", item.Name ?? "");
                         dbCommand.Parameters.AddWithValue("@code", code ?? "");
                         dbCommand.Parameters.AddWithValue("@notes", notes ?? "");
-                        dbCommand.Parameters.AddWithValue("@langdb", li ?? "");
+                        dbCommand.Parameters.AddWithValue("@langdb", currentLanguage ?? "");
                         dbCommand.Parameters.AddWithValue("@author", author ?? "");
                         // execute the insert command
                         int retVal = dbCommand.ExecuteNonQuery();

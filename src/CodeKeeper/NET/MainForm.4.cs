@@ -11,9 +11,7 @@ using System.Data.OleDb;
 using System.Xml;
 
 using DevComponents.DotNetBar;
-using Elnovik.Resources;
 using TXTextControl;
-using Keyoti.RapidSpell;
 
 namespace CodeKeeper.NET
 {
@@ -23,7 +21,7 @@ namespace CodeKeeper.NET
 
 		private void ng()
 		{
-			TreeNode tnode=ko.SelectedNode;
+			TreeNode tnode=treeViewCode.SelectedNode;
 			if(tnode==null) return;
 
 			BookmarkForm f=new BookmarkForm();
@@ -42,7 +40,7 @@ namespace CodeKeeper.NET
 					// and descr take positional ? parameters, in the order they are added below.
 					sql+= nItem.ID +")";
 
-					OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+					OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 					// OleDb binds ? placeholders by position, not by the names given here, so the
 					// AddWithValue calls must follow the order of the ? marks in the SQL.
 					dbCmd.Parameters.AddWithValue("name",name ?? "");
@@ -66,7 +64,7 @@ namespace CodeKeeper.NET
 					sql="SELECT max(id) FROM bookmarks";
 					DataSet ds=new DataSet();
 					dbCmd.CommandText=sql;
-					OleDbDataAdapter adapter=new OleDbDataAdapter(sql,jn);
+					OleDbDataAdapter adapter=new OleDbDataAdapter(sql,conn);
 					adapter.Fill(ds,"bookmarks");
 					DataTable table=ds.Tables["bookmarks"];
 					DataRowCollection rows=table.Rows;
@@ -77,7 +75,7 @@ namespace CodeKeeper.NET
 					}
 
 					newItem.Tag=new BookmarkItem( nItem.ID, newID );
-					ke.Items.Add(newItem);
+					listView2.Items.Add(newItem);
 				}
 				catch
 				{
@@ -89,7 +87,7 @@ namespace CodeKeeper.NET
 
 		private void nh()
 		{
-			SearchForm f=new SearchForm(jp);
+			SearchForm f=new SearchForm(m_Languages);
 			if(f.ShowDialog()==DialogResult.OK)
 			{
 				string criteria=f.Criteria;
@@ -177,7 +175,7 @@ namespace CodeKeeper.NET
 				// scope is returned.
 				sql+="ORDER BY parentid,id";
 				DataSet ds=new DataSet();
-				OleDbDataAdapter adapter=new OleDbDataAdapter(sql,jn);
+				OleDbDataAdapter adapter=new OleDbDataAdapter(sql,conn);
 				// One LIKE pattern is bound for each ? in the same order as the clauses were
 				// appended; the shared parameter name does not matter for positional binding.
 				foreach(string likeParam in likeParams)
@@ -195,7 +193,7 @@ namespace CodeKeeper.NET
 					return;
 				}
 
-				kd.Items.Clear();
+				listView1.Items.Clear();
 
 				foreach(DataRow row in rows)
 				{
@@ -205,7 +203,7 @@ namespace CodeKeeper.NET
 					arr[0]=name;
 					ListViewItem nItem=new ListViewItem(arr);
 					nItem.Tag=id;
-					kd.Items.Add(nItem);	
+					listView1.Items.Add(nItem);	
 				}
 
 			}
@@ -217,17 +215,17 @@ namespace CodeKeeper.NET
 		}
 
 		/// <summary>
-		/// Steps back in the navigation history. jt is set before changing the selection so the
+		/// Steps back in the navigation history. m_TabKey is set before changing the selection so the
 		/// selection handler can tell that the change came from history.
 		/// </summary>
 		private void ni()
 		{
-			if(js>0)
+			if(m_HistoryCounter>0)
 			{
-				js--;
-				TreeNode tNode=(TreeNode)jr[js];
-				jt=true;
-				ko.SelectedNode=tNode;
+				m_HistoryCounter--;
+				TreeNode tNode=(TreeNode)history[m_HistoryCounter];
+				m_TabKey=true;
+				treeViewCode.SelectedNode=tNode;
 			}
 		}
 
@@ -236,12 +234,12 @@ namespace CodeKeeper.NET
 		/// </summary>
 		private void nj()
 		{
-			if(js<jr.Count-1)
+			if(m_HistoryCounter<history.Count-1)
 			{
-				js++;
-				TreeNode tNode=(TreeNode)jr[js];
-				jt=true;
-				ko.SelectedNode=tNode;
+				m_HistoryCounter++;
+				TreeNode tNode=(TreeNode)history[m_HistoryCounter];
+				m_TabKey=true;
+				treeViewCode.SelectedNode=tNode;
 			}
 		}
 
@@ -263,7 +261,7 @@ namespace CodeKeeper.NET
 
 		private void nl()
 		{
-			TreeNode tnode=ko.SelectedNode;
+			TreeNode tnode=treeViewCode.SelectedNode;
 			if(tnode==null) return;
 			TreeNodeItem nItem=(TreeNodeItem)tnode.Tag;
 			// ParentID -1 marks a node that cannot be edited or deleted here.
@@ -279,9 +277,9 @@ namespace CodeKeeper.NET
 				string sRtf;
 				// The current notes are read back from the editor as RTF so the dialog starts with
 				// the stored formatting.
-				md.Save(out sRtf,StringStreamType.RichTextFormat);
+				txtFloat.Save(out sRtf,StringStreamType.RichTextFormat);
 
-				CategoryForm f=new CategoryForm(tnode.Text,sRtf,lh,lg,mq,mm);
+				CategoryForm f=new CategoryForm(tnode.Text,sRtf,m_Theme,m_AddAsChildren,m_SpellLanguage,m_DefaultLanguage);
 				if(f.ShowDialog()==DialogResult.OK)
 				{
 					string name=f.ItemName;
@@ -293,7 +291,7 @@ namespace CodeKeeper.NET
 						sql+="?,notes=?";
 						sql+=" WHERE id=" + nItem.ID;
 
-						OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+						OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 						dbCmd.Parameters.AddWithValue("name",name ?? "");
 						dbCmd.Parameters.AddWithValue("notes",notes ?? "");
 						int ret=dbCmd.ExecuteNonQuery();
@@ -303,7 +301,7 @@ namespace CodeKeeper.NET
 							return;
 						}
 						tnode.Text=name;
-						md.Load(notes,StringStreamType.RichTextFormat);
+						txtFloat.Load(notes,StringStreamType.RichTextFormat);
 					}
 					catch
 					{
@@ -314,37 +312,37 @@ namespace CodeKeeper.NET
 			}
 			else
 			{
-				bool old_indentor=mb.IndicatorMarginVisible;
-				bool old_line=mb.LineNumberMarginVisible;
-				bool old_select=mb.SelectionMarginVisible;
-				bool old_status=mb.StatusBarVisible;
-				bool old_grid=mb.GridLinesVisible;
-				bool old_syntax=mb.SyntaxColoringEnabled;
-				Font old_font=mb.Font;
-				int old_tabsize=mb.TabSize;
-				int old_indent=mb.IndentSize;
-				bool old_tabs=mb.KeepTabs;
+				bool old_indentor=txtCode.IndicatorMarginVisible;
+				bool old_line=txtCode.LineNumberMarginVisible;
+				bool old_select=txtCode.SelectionMarginVisible;
+				bool old_status=txtCode.StatusBarVisible;
+				bool old_grid=txtCode.GridLinesVisible;
+				bool old_syntax=txtCode.SyntaxColoringEnabled;
+				Font old_font=txtCode.Font;
+				int old_tabsize=txtCode.TabSize;
+				int old_indent=txtCode.IndentSize;
+				bool old_tabs=txtCode.KeepTabs;
 				string old_indentType;
 				// The indent type is passed as a string because ItemForm takes its name, not the
 				// enum.
-				if(mb.IndentType.ToString()=="None")
+				if(txtCode.IndentType.ToString()=="None")
 					old_indentType="None";
-				else if(mb.IndentType.ToString()=="Block")
+				else if(txtCode.IndentType.ToString()=="Block")
 					old_indentType="Block";
 				else
 					old_indentType="Smart";
 
 				// modify code item here
 				string sRtf;
-				md.Save(out sRtf,StringStreamType.RichTextFormat);
+				txtFloat.Save(out sRtf,StringStreamType.RichTextFormat);
 
-				ItemForm f=new ItemForm(jp,nItem,new CodeItem(mb.Text,sRtf),tnode.Parent.Text,old_indentor,old_line,old_select,old_status,old_grid,lh,lg,li,old_font,old_tabsize,old_indent,old_tabs,old_indentType,old_syntax,mq,mm);
+				ItemForm f=new ItemForm(m_Languages,nItem,new CodeItem(txtCode.Text,sRtf),tnode.Parent.Text,old_indentor,old_line,old_select,old_status,old_grid,m_Theme,m_AddAsChildren,currentLanguage,old_font,old_tabsize,old_indent,old_tabs,old_indentType,old_syntax,m_SpellLanguage,m_DefaultLanguage);
 				if(f.ShowDialog()==DialogResult.OK)
 				{
 					string name=f.ItemName;
 					string code=f.Code;
 					string notes=f.Notes;
-					li=f.LangFromItemForm;
+					currentLanguage=f.LangFromItemForm;
 					nItem.Name=name;
 					try
 					{
@@ -357,11 +355,11 @@ namespace CodeKeeper.NET
 						sql+=",langdb=?";
 						sql+=" WHERE id=" + nItem.ID;
 
-						OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+						OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 						dbCmd.Parameters.AddWithValue("name",name ?? "");
 						dbCmd.Parameters.AddWithValue("code",code ?? "");
 						dbCmd.Parameters.AddWithValue("notes",notes ?? "");
-						dbCmd.Parameters.AddWithValue("langdb",li ?? "");
+						dbCmd.Parameters.AddWithValue("langdb",currentLanguage ?? "");
 						int ret=dbCmd.ExecuteNonQuery();
 						if(ret==-1)
 						{
@@ -369,12 +367,12 @@ namespace CodeKeeper.NET
 							return;
 						}
 						tnode.Text=name;
-						mb.Text=code;
-						md.Load(notes,StringStreamType.RichTextFormat);
+						txtCode.Text=code;
+						txtFloat.Load(notes,StringStreamType.RichTextFormat);
 						// The language is applied to the editor only while syntax coloring is on.
-						if(la)
+						if(m_HasLanguages)
 						{
-							ny(li);
+							SetSyntaxLanguage(currentLanguage);
 						}
 					}
 					catch
@@ -414,13 +412,13 @@ namespace CodeKeeper.NET
 		/// </summary>
 		private bool ua(int id)
 		{
-			foreach(TreeNode node in ko.Nodes)
+			foreach(TreeNode node in treeViewCode.Nodes)
 			{
 				TreeNode result=mt(node,id);
 				if(result!=null)
 				{
-					ko.SelectedNode=result;
-					ko.Focus();
+					treeViewCode.SelectedNode=result;
+					treeViewCode.Focus();
 					return true;
 				}
 			}
@@ -429,7 +427,7 @@ namespace CodeKeeper.NET
 
 		private void nm()
 		{
-			TreeNode tnode=ko.SelectedNode;
+			TreeNode tnode=treeViewCode.SelectedNode;
 			if(tnode==null) return;
 			TreeNodeItem nItem=(TreeNodeItem)tnode.Tag;
 			if(nItem.ParentID==-1)
@@ -451,7 +449,7 @@ namespace CodeKeeper.NET
 						sql+=parentID;
 						sql+=" OR id=";
 						sql+=parentID;
-						OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+						OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 						int ret=dbCmd.ExecuteNonQuery();
 						if(ret==-1)
 						{
@@ -459,7 +457,7 @@ namespace CodeKeeper.NET
 							return;
 						}
 						jq.Nodes.Remove(tnode);
-						jp.Remove(nItem);
+						m_Languages.Remove(nItem);
 					}
 					catch
 					{
@@ -478,7 +476,7 @@ namespace CodeKeeper.NET
 					{
 						string sql="DELETE FROM codeitems WHERE id=";
 						sql+=id;
-						OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+						OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 						int ret=dbCmd.ExecuteNonQuery();
 						if(ret==-1)
 						{
@@ -512,19 +510,19 @@ namespace CodeKeeper.NET
 							bFound=false;
 							// Only the first bookmark row for the item is removed from the list,
 							// even though the SQL above deletes all of them.
-							for(int i=0;i<ke.Items.Count && bFound==false;i++)
+							for(int i=0;i<listView2.Items.Count && bFound==false;i++)
 							{
-								ListViewItem item=ke.Items[i];
+								ListViewItem item=listView2.Items[i];
 								BookmarkItem nTag=(BookmarkItem)item.Tag;
 								if(nTag.ItemID==id)
 								{
-									ke.Items.Remove(item);
+									listView2.Items.Remove(item);
 									bFound=true;
 								}
 							}
 						}
-						mx();
-						ko.Nodes[0].Expand();
+						LoadTree();
+						treeViewCode.Nodes[0].Expand();
 					}
 					catch
 					{
@@ -537,8 +535,8 @@ namespace CodeKeeper.NET
 
 		private void nn()
 		{
-			if(ke.SelectedItems.Count==0) return;
-			ListViewItem item=ke.SelectedItems[0];
+			if(listView2.SelectedItems.Count==0) return;
+			ListViewItem item=listView2.SelectedItems[0];
 			string name=item.SubItems[0].Text;
 			string descr=item.SubItems[1].Text;
 			BookmarkForm f=new BookmarkForm(name,descr);
@@ -555,7 +553,7 @@ namespace CodeKeeper.NET
 					sql+="? WHERE id=";
 					sql+=id;
 
-					OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+					OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 					dbCmd.Parameters.AddWithValue("name",name ?? "");
 					dbCmd.Parameters.AddWithValue("descr",descr ?? "");
 					int ret=dbCmd.ExecuteNonQuery();
@@ -571,7 +569,7 @@ namespace CodeKeeper.NET
 					newItem.Tag=item.Tag;
 					// A fresh ListViewItem replaces the selected one in place and keeps the old
 					// tag, so the bookmark and item ids are unchanged.
-					ke.Items[ke.SelectedIndices[0]]=newItem;
+					listView2.Items[listView2.SelectedIndices[0]]=newItem;
 				}
 				catch
 				{
@@ -583,7 +581,7 @@ namespace CodeKeeper.NET
 
 		private void no()
 		{
-			AboutForm f=new AboutForm(lt);
+			AboutForm f=new AboutForm(inRegistration);
 			f.ShowDialog();
 		}
 
@@ -600,17 +598,17 @@ namespace CodeKeeper.NET
 		{
 			// The current editor settings are turned into the string forms SettingForm expects;
 			// IndentType maps None, Block and Smart to "1", "2" and "3".
-			lb=mb.TabSize.ToString();
-			lc=mb.IndentSize.ToString();
-			le=mb.KeepTabs;
-			if(mb.IndentType.ToString()=="None")
+			lb=txtCode.TabSize.ToString();
+			lc=txtCode.IndentSize.ToString();
+			m_EditKeepTabs=txtCode.KeepTabs;
+			if(txtCode.IndentType.ToString()=="None")
 				ld="1";
-			else if(mb.IndentType.ToString()=="Block")
+			else if(txtCode.IndentType.ToString()=="Block")
 				ld="2";
-			else if(mb.IndentType.ToString()=="Smart")
+			else if(txtCode.IndentType.ToString()=="Smart")
 				ld="3";
 
-			SettingForm f=new SettingForm(ka,ju,jw,jx,jv,jy,jz,kv,kw,kx,ky,kz,lh,lg,lb,lc,le,ld,la,lw,lx,mn,mq,mj,mk,ml,mm);
+			SettingForm f=new SettingForm(ka,ju,jw,jx,jv,jy,jz,kv,kw,kx,ky,kz,m_Theme,m_AddAsChildren,lb,lc,m_EditKeepTabs,ld,m_HasLanguages,m_CloseOnly,m_WindowState,mn,m_SpellLanguage,m_GermanDict,m_FrenchDict,m_SpanishDict,m_DefaultLanguage);
 			if(f.ShowDialog()==DialogResult.OK)
 			{
 				// here is the new settings
@@ -631,126 +629,126 @@ namespace CodeKeeper.NET
 				ka=f.UserName;
 
 				// set treeview
-				ko.BackColor=nBack;
-				ko.ForeColor=nFore;
-				ko.Font=nFont;
+				treeViewCode.BackColor=nBack;
+				treeViewCode.ForeColor=nFore;
+				treeViewCode.Font=nFont;
 
 				// set codepanel
-				mb.BackColor=cBack;
-				mb.ForeColor=cFore;
+				txtCode.BackColor=cBack;
+				txtCode.ForeColor=cFore;
 				// The code font size is cut to a whole number, so 9.75 becomes 9.
 				string nN=cFont.Size.ToString();
 				int nI=(int)double.Parse(nN);
-				mb.Font=new Font(cFont.FontFamily,nI,cFont.Style);
+				txtCode.Font=new Font(cFont.FontFamily,nI,cFont.Style);
 
 				// margins
-				mb.IndicatorMarginVisible=f.Indicator;
+				txtCode.IndicatorMarginVisible=f.Indicator;
 				// line margin
-				mb.LineNumberMarginVisible=f.Line;
+				txtCode.LineNumberMarginVisible=f.Line;
 				// selection margin
-				mb.SelectionMarginVisible=f.Selection;
+				txtCode.SelectionMarginVisible=f.Selection;
 				// statusbar
-				mb.StatusBarVisible=f.Status;
+				txtCode.StatusBarVisible=f.Status;
 				// grid lines
-				mb.GridLinesVisible=f.User;
+				txtCode.GridLinesVisible=f.User;
 
 				// syntax coloring
-				la=f.Syntax;
-				if(!la)
+				m_HasLanguages=f.Syntax;
+				if(!m_HasLanguages)
 				{
-					mb.SyntaxColoringEnabled=false;
-					jh.Bars["StandardBar"].Items["tbLanguage"].Enabled=false;
-					jh.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled=false;
-					jh.Bars["StatusBar"].Items["sbLanguage"].Text="Syn: Disabled";
+					txtCode.SyntaxColoringEnabled=false;
+					dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled=false;
+					dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled=false;
+					dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text="Syn: Disabled";
 				}
 				else
 				{
-					mb.SyntaxColoringEnabled=true;
-					jh.Bars["StandardBar"].Items["tbLanguage"].Enabled=true;
-					jh.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled=true;
+					txtCode.SyntaxColoringEnabled=true;
+					dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled=true;
+					dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled=true;
 				}
 
 				// Close Button
-				lw=f.ExitButton;
-				// The flag me is only set to false here; turning the option off does not set it
+				m_CloseOnly=f.ExitButton;
+				// The flag m_CloseForm is only set to false here; turning the option off does not set it
 				// back.
-				if(lw)
+				if(m_CloseOnly)
 				{
-					me=false;
+					m_CloseForm=false;
 				}
 
 				// Minimize to tray
-				lx=f.MinimizeToTray;
+				m_WindowState=f.MinimizeToTray;
 				// The tray icon is only shown here; turning the option off does not hide it.
-				if(lx)
+				if(m_WindowState)
 				{
-					kf.Visible=true;
+					notifyIcon.Visible=true;
 				}
 
 				// TabSize
-				mb.TabSize=int.Parse(f.TabSize);
+				txtCode.TabSize=int.Parse(f.TabSize);
 				// IndentSize
-				mb.IndentSize=int.Parse(f.IndentSize);
+				txtCode.IndentSize=int.Parse(f.IndentSize);
 				// KeepTabs
-				mb.KeepTabs=f.Tabs;
+				txtCode.KeepTabs=f.Tabs;
 				// The codes match those in ld above: "1" None, "2" Block, "3" Smart; any other
 				// value leaves the indent type as it was.
 				if(f.Indenting=="1")
 				{
-					mb.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.None;
+					txtCode.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.None;
 				}
 				else if(f.Indenting=="3")
 				{
-					mb.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.Smart;
+					txtCode.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.Smart;
 				}
 				else if(f.Indenting=="2")
 				{
-					mb.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.Block;
+					txtCode.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.Block;
 				}
 
 				mn=f.TreeDragDrop;
-				mq=f.Spelling;
-				mm=f.SpellDict;
+				m_SpellLanguage=f.Spelling;
+				m_DefaultLanguage=f.SpellDict;
 
 				// DotNetBar Style (Office 2K3 etc.)
 				if(f.dnbStyle==30)
 				{
-					lh=30;
+					m_Theme=30;
 					mt(eDotNetBarStyle.Office2003);
 				}
 				else if(f.dnbStyle==20)
 				{
-					lh=20;
+					m_Theme=20;
 					mt(eDotNetBarStyle.Office2000);
 				}
 				else if(f.dnbStyle==10)
 				{
-					lh=10;
+					m_Theme=10;
 					mt(eDotNetBarStyle.OfficeXP);
 				}
 
 				// DotNetBar Theme
 				if(f.dnbTheme==true)
 				{
-					lg=true;
+					m_AddAsChildren=true;
 					ny();
 				}
 				else
 				{
-					lg=false;
+					m_AddAsChildren=false;
 					ny();
 				}
 
 				Refresh();
-				na();
+				WriteXmlSettings();
 				
 			}
 		}
 
 		private void nr()
 		{
-			if(ke.SelectedItems.Count==0) return;
-			ListViewItem item=ke.SelectedItems[0];
+			if(listView2.SelectedItems.Count==0) return;
+			ListViewItem item=listView2.SelectedItems[0];
 			BookmarkItem bItem=(BookmarkItem)item.Tag;
 			DialogResult dResult=MessageBox.Show(this,"Are you sure you want to delete this bookmark?","Delete Category",MessageBoxButtons.OKCancel,MessageBoxIcon.Question);
 			if(dResult==DialogResult.OK)
@@ -760,14 +758,14 @@ namespace CodeKeeper.NET
 				{
 					string sql="DELETE FROM bookmarks WHERE id=";
 					sql+=id;
-					OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+					OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 					int ret=dbCmd.ExecuteNonQuery();
 					if(ret==-1)
 					{
 						MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 						return;
 					}
-					ke.Items.Remove(item);
+					listView2.Items.Remove(item);
 				}
 				catch
 				{
@@ -791,11 +789,11 @@ namespace CodeKeeper.NET
 				string path=saveDlg.FileName;
 				// Assumes a node is selected. The self-join on parentid supplies the category
 				// name, so an item with no parent row returns no rows and nothing is written.
-				TreeNodeItem nItem=(TreeNodeItem)ko.SelectedNode.Tag;
+				TreeNodeItem nItem=(TreeNodeItem)treeViewCode.SelectedNode.Tag;
 				string sql="SELECT a.name as name, a.author as author, a.langdb as langdb, b.name as catname FROM codeitems a, codeitems b WHERE a.id=";
 				sql+=nItem.ID;
 				sql+=" and a.parentid=b.id";
-				OleDbDataAdapter adapter=new OleDbDataAdapter(sql,jn);
+				OleDbDataAdapter adapter=new OleDbDataAdapter(sql,conn);
 				DataSet ds=new DataSet();
 				adapter.Fill(ds,"query");
 				DataTable table=ds.Tables["query"];
@@ -822,10 +820,10 @@ namespace CodeKeeper.NET
 				xWriter.WriteAttributeString("langdb",(string)row["langdb"]);
 				xWriter.WriteStartElement("code");
 				// The code and notes come from the editors as they are now, not from the database.
-				xWriter.WriteString(mb.Text);
+				xWriter.WriteString(txtCode.Text);
 				xWriter.WriteEndElement();
 				xWriter.WriteStartElement("notes");
-				xWriter.WriteString(md.Text);
+				xWriter.WriteString(txtFloat.Text);
 				xWriter.WriteEndElement();
 				xWriter.WriteEndElement();
 				xWriter.WriteEndDocument();
@@ -842,13 +840,13 @@ namespace CodeKeeper.NET
 			folderBrowserDialog1.ShowNewFolderButton=true;
 			if(folderBrowserDialog1.ShowDialog()==DialogResult.OK)
 			{
-				mv(folderBrowserDialog1.SelectedPath);
+				ExportToFolder(folderBrowserDialog1.SelectedPath);
 			}
 		}
 
 		private void nu()
 		{
-			ExportForm f=new ExportForm(ln);
+			ExportForm f=new ExportForm(m_NewModified);
 			if(f.ShowDialog()==DialogResult.OK)
 			{
 				int result=f.ExportTo;
@@ -869,7 +867,7 @@ namespace CodeKeeper.NET
 			// like mv, marks it read-only while nb clears the flag.
 			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=true WHERE id=";
 			sql+=dropped.ID;
-			OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+			OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 			int ret=dbCmd.ExecuteNonQuery();
 			if(ret==-1)
 			{
@@ -884,7 +882,7 @@ namespace CodeKeeper.NET
 				nDropped.Remove();
 			}
 
-			mx();
+			LoadTree();
 
 			ua(dropped.ID);
 		}
@@ -893,7 +891,7 @@ namespace CodeKeeper.NET
 		{
 			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=false WHERE id=";
 			sql+=dropped.ID;
-			OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+			OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 			int ret=dbCmd.ExecuteNonQuery();
 			if(ret==-1)
 			{
@@ -906,7 +904,7 @@ namespace CodeKeeper.NET
 				nDropped.Remove();
 			}
 
-			mx();
+			LoadTree();
 
 			ua(dropped.ID);
 		}
@@ -915,7 +913,7 @@ namespace CodeKeeper.NET
 		{
 			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=true WHERE id=";
 			sql+=dropped.ID;
-			OleDbCommand dbCmd=new OleDbCommand(sql,jn);
+			OleDbCommand dbCmd=new OleDbCommand(sql,conn);
 			int ret=dbCmd.ExecuteNonQuery();
 			if(ret==-1)
 			{
@@ -928,7 +926,7 @@ namespace CodeKeeper.NET
 				nDropped.Remove();
 			}
 
-			mx();
+			LoadTree();
 
 			ua(dropped.ID);
 		}

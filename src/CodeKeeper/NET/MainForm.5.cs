@@ -2,13 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
-using System.Data.OleDb;
 using System.Diagnostics;
-using Elnovik.Crypt;
 using Microsoft.Win32;
-using Elnovik.Windows.Forms;
 using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.Controls;
 
 namespace CodeKeeper.NET
 {
@@ -24,7 +20,7 @@ namespace CodeKeeper.NET
 			string sql = "UPDATE codeitems SET parentid=";
 			sql += sourceNo.ID+",readonly=false WHERE id=";
 			sql += destNo.ID;
-			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, conn);
 			int result = command.ExecuteNonQuery();
 			// ExecuteNonQuery returns -1 only for statements that affect no row count; an UPDATE
 			// that matches nothing returns 0, which is treated here as success and still reaches
@@ -43,7 +39,7 @@ namespace CodeKeeper.NET
 			}
 			// The tree is rebuilt before ua is called, so ua always works against the refreshed
 			// nodes for the moved ID.
-			mx();
+			LoadTree();
 			ua(destNo.ID);
 		}
 
@@ -57,7 +53,7 @@ namespace CodeKeeper.NET
 			string sql = "UPDATE codeitems SET parentid=";
 			sql += sourceNo.ID+",readonly=true WHERE id=";
 			sql += destNo.ID;
-			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, conn);
 			int result = command.ExecuteNonQuery();
 			if (result == -1) 
 			{
@@ -69,7 +65,7 @@ namespace CodeKeeper.NET
 				sourceNode.Expand();
 				destNode.Remove();
 			}
-			mx();
+			LoadTree();
 			ua(destNo.ID);
 		}
 
@@ -82,7 +78,7 @@ namespace CodeKeeper.NET
 			string sql = "UPDATE codeitems SET parentid=";
 			sql += 0+",readonly=true WHERE id=";
 			sql += sourceNo.ID;
-			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+			System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, conn);
 			int result = command.ExecuteNonQuery();
 			if (result == -1) 
 			{
@@ -94,7 +90,7 @@ namespace CodeKeeper.NET
 				sourceNode.Expand();
 				destNode.Remove();
 			}
-			mx();
+			LoadTree();
 			ua(sourceNo.ID);
 		}
 
@@ -116,7 +112,7 @@ namespace CodeKeeper.NET
 					nz();
 					break;
 				case "iSaveAs":
-					og();
+					ShowSaveAs();
 					break;
 				case "iOpenDB":
 					oa();
@@ -125,16 +121,16 @@ namespace CodeKeeper.NET
 					ob();
 					break;
 				case "iNewCategory":
-					nc();
+					NewCategoryPressed();
 					break;
 				case "iNewItem":
-					of();
+					NewItemPressed();
 					break;
 				case "iImportFromFile":
-					nf();
+					OpenReguralFile();
 					break;
 				case "iImportFromBatch":
-					mw();
+					ImportFromFolder();
 					break;
 				case "iExportToFile":
 					ns();
@@ -144,28 +140,28 @@ namespace CodeKeeper.NET
 					break;
 				case "iPageSetup":
 					PageSetup ps = new PageSetup();
-					ps.ShowDialog(this.mc);
+					ps.ShowDialog(this.txtNotes);
 					break;
 				case "iPrintPreview":
-					// Tab index 0 is the code view (mb) and 1 the notes view (mc); any other index
+					// Tab index 0 is the code view (txtCode) and 1 the notes view (txtNotes); any other index
 					// does nothing.
-					if (this.kq.SelectedIndex == 0) this.mb.PrintPreview();
-					else if (this.kq.SelectedIndex == 1)
+					if (this.tabControl1.SelectedIndex == 0) this.txtCode.PrintPreview();
+					else if (this.tabControl1.SelectedIndex == 1)
 					{
-						this.mc.PrintPreview("CodeKeeper .NET Document");
+						this.txtNotes.PrintPreview("CodeKeeper .NET Document");
 					}
 					break;
 				case "iPrint":
-					if (this.kq.SelectedIndex == 0) this.mb.Print();
-					else if (this.kq.SelectedIndex == 1)
+					if (this.tabControl1.SelectedIndex == 0) this.txtCode.Print();
+					else if (this.tabControl1.SelectedIndex == 1)
 					{
-						this.mc.Print("CodeKeeper .NET Document");
+						this.txtNotes.Print("CodeKeeper .NET Document");
 					}
 					break;
 				case "iExit":
 					// The flag is set before Close so the closing logic can tell an explicit exit
 					// from other ways the form closes.
-					me = true;
+					m_CloseForm = true;
 					this.Close();
 					break;
 				case "iEditCategoryItem":
@@ -187,46 +183,46 @@ namespace CodeKeeper.NET
 					nr();
 					break;
 				case "iGoTo":
-					mb.GoTo();
+					txtCode.GoTo();
 					break;
 				case "iCode":
-					this.kq.SelectedIndex = 0;
+					this.tabControl1.SelectedIndex = 0;
 					break;
 				case "iNotes":
-					this.kq.SelectedIndex = 1;
+					this.tabControl1.SelectedIndex = 1;
 					break;
 				case "iSearchResults":
 					// The dock bar is forced out of auto-hide and made visible before the tab is
 					// chosen, otherwise switching tabs would not show the panel. Tab 0 holds
 					// search results, tab 1 bookmarks.
-					if(this.jh.Bars["DockBar"].AutoHide)
+					if(this.dotNetBarManager.Bars["DockBar"].AutoHide)
 					{
-						this.jh.Bars["DockBar"].AutoHide = false;
+						this.dotNetBarManager.Bars["DockBar"].AutoHide = false;
 					}
-					if(!this.jh.Bars["DockBar"].Visible)
+					if(!this.dotNetBarManager.Bars["DockBar"].Visible)
 					{
-						this.jh.Bars["DockBar"].Visible = true;
+						this.dotNetBarManager.Bars["DockBar"].Visible = true;
 					}
-					this.jh.Bars["DockBar"].SelectedDockTab = 0;
+					this.dotNetBarManager.Bars["DockBar"].SelectedDockTab = 0;
 					break;
 				case "iBookmarks":
-					if(this.jh.Bars["DockBar"].AutoHide)
+					if(this.dotNetBarManager.Bars["DockBar"].AutoHide)
 					{
-						this.jh.Bars["DockBar"].AutoHide = false;
+						this.dotNetBarManager.Bars["DockBar"].AutoHide = false;
 					}
-					if(!this.jh.Bars["DockBar"].Visible)
+					if(!this.dotNetBarManager.Bars["DockBar"].Visible)
 					{
-						this.jh.Bars["DockBar"].Visible = true;
+						this.dotNetBarManager.Bars["DockBar"].Visible = true;
 					}
-					this.jh.Bars["DockBar"].SelectedDockTab = 1;
+					this.dotNetBarManager.Bars["DockBar"].SelectedDockTab = 1;
 					break;
 				case "iExpandAll":
 				{
-					this.ExpandNodes(ko,true);
+					this.ExpandNodes(treeViewCode,true);
 					break;
 				}
 				case "iCollapseAll":
-					this.ExpandNodes(ko,false);
+					this.ExpandNodes(treeViewCode,false);
 					break;
 				case "iBack":
 					ni();
@@ -259,17 +255,17 @@ namespace CodeKeeper.NET
 					no();
 					break;
 				case "iCheckUpate":
-					Elnovik.Update.UpdateForm uf = new Elnovik.Update.UpdateForm();
+					UpdateForm uf = new UpdateForm();
 					uf.ShowDialog();
 					break;
 				case "iVisitWebsite":
 					ub("http://www.product.example/news.htm");
 					break;
 				case "iSendSupport":
-					// The support mail subject carries the version, with "-RE" appended when lt is
+					// The support mail subject carries the version, with "-RE" appended when inRegistration is
 					// false.
 					string ver = "v"+this.Version.Major+"."+this.Version.Minor+"."+this.Version.Build;
-					if (this.lt) ub("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver);
+					if (this.inRegistration) ub("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver);
 					else ub("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver+"-RE");
 					break;
 				case "iPurchase":
@@ -279,7 +275,7 @@ namespace CodeKeeper.NET
 					nz();
 					break;
 				case "sbSaveAs":
-					og();
+					ShowSaveAs();
 					break;
 				case "sbOpenDB":
 					oa();
@@ -288,10 +284,10 @@ namespace CodeKeeper.NET
 					ob();
 					break;
 				case "sbNewCategory":
-					nc();
+					NewCategoryPressed();
 					break;
 				case "sbNewItem":
-					of();
+					NewItemPressed();
 					break;
 				case "sbEditCategoryItem":
 					nl();
@@ -300,7 +296,7 @@ namespace CodeKeeper.NET
 					nm();
 					break;
 				case "sbImport":
-					ne();
+					OpenFilePressed();
 					break;
 				case "sbExport":
 					nu();
@@ -312,10 +308,10 @@ namespace CodeKeeper.NET
 					nj();
 					break;
 				case "sbExpandAll":
-					this.ExpandNodes(ko,true);
+					this.ExpandNodes(treeViewCode,true);
 					break;
 				case "sbCollapseAll":
-					this.ExpandNodes(ko,false);
+					this.ExpandNodes(treeViewCode,false);
 					break;
 				case "sbNewBookmark":
 					ng();
@@ -336,50 +332,50 @@ namespace CodeKeeper.NET
 					nh();
 					break;
 				case "sbExit":
-					me = true;
+					m_CloseForm = true;
 					this.Close();
 					break;
 				case "tbsCSharp":
-					ny("CSharpIni");
+					SetSyntaxLanguage("CSharpIni");
 					break;
 				case "tbsVBNET":
-					ny("VBIni");
+					SetSyntaxLanguage("VBIni");
 					break;
 				case "tbsCPP":
-					ny("CPPIni");
+					SetSyntaxLanguage("CPPIni");
 					break;
 				case "tbsMFC":
-					ny("MFCIni");
+					SetSyntaxLanguage("MFCIni");
 					break;
 				case "tbsSQL":
-					ny("PLSQLIni");
+					SetSyntaxLanguage("PLSQLIni");
 					break;
 				case "tbsVBScript":
-					ny("VBScriptIni");
+					SetSyntaxLanguage("VBScriptIni");
 					break;
 				case "tbsJScript":
-					ny("JScriptIni");
+					SetSyntaxLanguage("JScriptIni");
 					break;
 				case "tbsPHP":
-					ny("PHPIni");
+					SetSyntaxLanguage("PHPIni");
 					break;
 				case "tbsIDL":
-					ny("IDLIni");
+					SetSyntaxLanguage("IDLIni");
 					break;
 				case "tbsJava":
-					ny("JavaIni");
+					SetSyntaxLanguage("JavaIni");
 					break;
 				case "tbsHTML":
-					ny("HTMLIni");
+					SetSyntaxLanguage("HTMLIni");
 					break;
 				case "tbsXML":
-					ny("XMLIni");
+					SetSyntaxLanguage("XMLIni");
 					break;
 				case "cmtNewCategory":
-					nc();
+					NewCategoryPressed();
 					break;
 				case "cmtNewItem":
-					of();
+					NewItemPressed();
 					break;
 				case "cmtEdit":
 					nl();
@@ -391,33 +387,33 @@ namespace CodeKeeper.NET
 					nm();
 					break;
 				case "cmtExpand":
-					this.mt(ko,true);
+					this.ex_SelectedNodes(treeViewCode,true);
 					break;
 				case "cmtCollapse":
-					this.mt(ko,false);
+					this.ex_SelectedNodes(treeViewCode,false);
 					break;
 				case "cmcCopy":
-					Clipboard.SetDataObject(this.mb.SelectedText, true);
+					Clipboard.SetDataObject(this.txtCode.SelectedText, true);
 					break;
 				case "cmcSelectAll":
-					mb.SelectAll();
+					txtCode.SelectAll();
 					// SelectAll does not raise the selection event that normally enables Copy, so
 					// Copy is enabled by hand here.
-					this.jh.ContextMenus["ContextMenuCode"].SubItems["cmcCopy"].Enabled = true;
+					this.dotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcCopy"].Enabled = true;
 					break;
 				case "cmcGoTo":
-					mb.GoTo();
+					txtCode.GoTo();
 					break;
 				case "cmcExportCode":
 					nu();
 					break;
 				case "cmnCopy":
-					if (this.kq.SelectedIndex == 0) this.md.Copy();
-					else if (this.kq.SelectedIndex == 1) this.mc.Copy();
+					if (this.tabControl1.SelectedIndex == 0) this.txtFloat.Copy();
+					else if (this.tabControl1.SelectedIndex == 1) this.txtNotes.Copy();
 					break;
 				case "cmnSelectAll":
-					if (this.kq.SelectedIndex == 0) this.md.SelectAll();
-					else if (this.kq.SelectedIndex == 1) this.mc.SelectAll();
+					if (this.tabControl1.SelectedIndex == 0) this.txtFloat.SelectAll();
+					else if (this.tabControl1.SelectedIndex == 1) this.txtNotes.SelectAll();
 					break;
 				case "cmbEditBookmark":
 					nn();
@@ -428,19 +424,19 @@ namespace CodeKeeper.NET
 				// Each recent-file item carries its full database path as its Text, which is what
 				// ms receives.
 				case "iRf1":
-					ms(this.jh.Bars["MainMenu"].GetItem("iRf1").Text);
+					OpenConnection(this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text);
 					break;
 				case "iRf2":
-					ms(this.jh.Bars["MainMenu"].GetItem("iRf2").Text);
+					OpenConnection(this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text);
 					break;
 				case "iRf3":
-					ms(this.jh.Bars["MainMenu"].GetItem("iRf3").Text);
+					OpenConnection(this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Text);
 					break;
 				case "iRf4":
-					ms(this.jh.Bars["MainMenu"].GetItem("iRf4").Text);
+					OpenConnection(this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Text);
 					break;
 				case "iRf5":
-					ms(this.jh.Bars["MainMenu"].GetItem("iRf5").Text);
+					OpenConnection(this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Text);
 					break;
 			}
 		}
@@ -459,17 +455,17 @@ namespace CodeKeeper.NET
 		/// </summary>
 		private void nx()
 		{
-			TreeNode theNode = this.ko.SelectedNode;
+			TreeNode theNode = this.treeViewCode.SelectedNode;
 			if (theNode==null) return;
 			TreeNodeItem tn = (TreeNodeItem)theNode.Tag;
 			// Nodes whose ParentID is -1 cannot be moved.
 			if (tn.ParentID == -1) return;
 			if (tn.ParentID == 0 || tn.ReadOnly)
 			{       
-				string name = this.ko.SelectedNode.Text;
+				string name = this.treeViewCode.SelectedNode.Text;
 				// theNode.Parent is used unchecked, so the selected node is expected to always
 				// have a parent here.
-				MoveItem mit = new MoveItem(this.jp, tn, theNode.Parent.Text, true);
+				MoveItem mit = new MoveItem(this.m_Languages, tn, theNode.Parent.Text, true);
 				if (mit.ShowDialog() == DialogResult.OK)
 				{
 					if (mit.RootOrNot == 1)
@@ -482,7 +478,7 @@ namespace CodeKeeper.NET
 							string sql = "UPDATE codeitems SET parentid=";
 							sql += "0,readonly=true WHERE id=";
 							sql += tn.ID;
-							System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+							System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, conn);
 							int result = command.ExecuteNonQuery();
 							if (result == -1) 
 							{
@@ -503,8 +499,8 @@ namespace CodeKeeper.NET
 										tnode.Nodes.Add((TreeNode)theNode);
 									}
 								}
-								this.mx();
-								this.ko.Nodes[0].Expand();
+								this.LoadTree();
+								this.treeViewCode.Nodes[0].Expand();
 								this.ua(tn.ID);
 							}
 						}
@@ -530,7 +526,7 @@ namespace CodeKeeper.NET
 							string sql = "UPDATE codeitems SET parentid=";
 							sql += cat.ID+",readonly=true WHERE id=";
 							sql += tn.ID;
-							System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+							System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, conn);
 							int result = command.ExecuteNonQuery();
 							if (result == -1) 
 							{
@@ -549,8 +545,8 @@ namespace CodeKeeper.NET
 										tnode.Nodes.Add((TreeNode)theNode);
 									}
 								}
-								this.mx();
-								this.ko.Nodes[0].Expand();
+								this.LoadTree();
+								this.treeViewCode.Nodes[0].Expand();
 								this.ua(tn.ID);
 							}
 						}
@@ -563,7 +559,7 @@ namespace CodeKeeper.NET
 			}
 			else
 			{     
-				MoveItem mit = new MoveItem(this.jp, tn, theNode.Parent.Text, false);
+				MoveItem mit = new MoveItem(this.m_Languages, tn, theNode.Parent.Text, false);
 				if (mit.ShowDialog() == DialogResult.OK)
 				{
 					TreeNodeItem cat = mit.Category;
@@ -575,7 +571,7 @@ namespace CodeKeeper.NET
 						// value; only parentid changes.
 						sql += cat.ID+" WHERE id=";
 						sql += tn.ID;
-						System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, jn);
+						System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, conn);
 						int result = command.ExecuteNonQuery();
 						if (result == -1) 
 						{
@@ -593,8 +589,8 @@ namespace CodeKeeper.NET
 									tnode.Nodes.Add((TreeNode)theNode);
 								}
 							}
-							this.mx();
-							this.ko.Nodes[0].Expand();
+							this.LoadTree();
+							this.treeViewCode.Nodes[0].Expand();
 							this.ua(tn.ID);
 						}
 					}
@@ -627,21 +623,21 @@ namespace CodeKeeper.NET
 
 		private void mt(eDotNetBarStyle style)
 		{
-			this.jh.Style = style;
+			this.dotNetBarManager.Style = style;
 		}
 		
 		/// <summary>
-		/// DotNetBar theming follows the lg setting only while a system theme is active; otherwise
+		/// DotNetBar theming follows the m_AddAsChildren setting only while a system theme is active; otherwise
 		/// every bar is forced to non-themed. Each bar has to recalculate its layout for the change
 		/// to show.
 		/// </summary>
 		private void ny()
 		{
-			if (this.jh.IsThemeActive)
+			if (this.dotNetBarManager.IsThemeActive)
 			{
-				foreach (DevComponents.DotNetBar.Bar tn in this.jh.Bars)
+				foreach (DevComponents.DotNetBar.Bar tn in this.dotNetBarManager.Bars)
 				{
-					tn.ThemeAware = this.lg;
+					tn.ThemeAware = this.m_AddAsChildren;
 					tn.RecalcLayout();
 				}
 				this.Refresh();
@@ -649,7 +645,7 @@ namespace CodeKeeper.NET
 			}
 			else
 			{
-				foreach (DevComponents.DotNetBar.Bar tn in this.jh.Bars)
+				foreach (DevComponents.DotNetBar.Bar tn in this.dotNetBarManager.Bars)
 				{
 					tn.ThemeAware = false;
 					tn.RecalcLayout();
@@ -677,7 +673,7 @@ namespace CodeKeeper.NET
 					tn.DefaultExt = "mdb";
 					if (tn.ShowDialog() == DialogResult.OK)
 					{
-						this.jn.Close();
+						this.conn.Close();
 						FileInfo fti = new FileInfo(Application.StartupPath+"\\Resources\\ClearDatabase.mdb");
 						fti.CopyTo(tn.FileName, true);
 						string path = tn.FileName;
@@ -685,20 +681,20 @@ namespace CodeKeeper.NET
 						{
 							// The path goes straight into the connection string, so a path
 							// containing ';' would split it. Errors after the copy are swallowed,
-							// which leaves jn closed if the open fails.
+							// which leaves conn closed if the open fails.
 							string conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
 							System.Data.OleDb.OleDbConnection t1 = new System.Data.OleDb.OleDbConnection(conn);
 							t1.Open();
-							this.jn = t1;
+							this.conn = t1;
 							// dbPath remembers the last database so it can be reopened on the next
 							// start.
-							this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-							this.lr.SetValue("dbPath", path);
-							this.lr.Close();
-							this.lj = Path.GetFileName(tn.FileName);
+							this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+							this.rGPD.SetValue("dbPath", path);
+							this.rGPD.Close();
+							this.m_DataBaseFileName = Path.GetFileName(tn.FileName);
 							this.AddRecentFile(tn.FileName);
-							this.oc();
-							this.mx();
+							this.LoadRecentFiles();
+							this.LoadFiles();
 						}
 						catch {}
 					}
@@ -728,15 +724,15 @@ namespace CodeKeeper.NET
 					string conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
 					System.Data.OleDb.OleDbConnection t1 = new System.Data.OleDb.OleDbConnection(conn);
 					t1.Open();
-					this.jn = t1;
-					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					this.lr.SetValue("dbPath", path);
-					this.lr.Close();
-					this.lj = Path.GetFileName(ofd.FileName);
+					this.conn = t1;
+					this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.rGPD.SetValue("dbPath", path);
+					this.rGPD.Close();
+					this.m_DataBaseFileName = Path.GetFileName(ofd.FileName);
 					this.AddRecentFile(ofd.FileName);
-					this.oc();
-					this.mx();
-					this.ko.Nodes[0].Expand();
+					this.LoadRecentFiles();
+					this.LoadFiles();
+					this.treeViewCode.Nodes[0].Expand();
 				}
 				catch{}
 			}
@@ -744,14 +740,14 @@ namespace CodeKeeper.NET
 
 		/// <summary>
 		/// The user is always sent on to create or open a database; cancelling either dialog leaves
-		/// jn closed and the tree empty.
+		/// conn closed and the tree empty.
 		/// </summary>
 		private void ob()
 		{
-			this.jn.Close();
-			this.ko.Nodes.Clear();
-			this.mb.Clear();
-			this.md.Clear();
+			this.conn.Close();
+			this.treeViewCode.Nodes.Clear();
+			this.txtCode.Clear();
+			this.txtFloat.Clear();
 			DialogResult dgr = MessageBox.Show("Do you want to create new database?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 			if (dgr == DialogResult.Yes) nz();
 			else oa();
@@ -769,81 +765,81 @@ namespace CodeKeeper.NET
 			string lRU = "1";
 			try
 			{
-				this.lq = this.lp.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-				lRU = this.lq.GetValue("LastDB").ToString();
-				lq.Close();
+				this.rGPS = this.rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+				lRU = this.rGPS.GetValue("LastDB").ToString();
+				rGPS.Close();
 			}
 			catch
 			{
 			}
 			if (lRU == "1")
 			{
-				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Text)
 				{
-					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					this.lr.SetValue("db1", path);
-					this.lr.SetValue("LastDB", 2);
-					this.lr.Close();
+					this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.rGPD.SetValue("db1", path);
+					this.rGPD.SetValue("LastDB", 2);
+					this.rGPD.Close();
 				}
 			}
 			else if (lRU == "2")
 			{
-				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Text)
 				{
-					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					this.lr.SetValue("db2", path);
-					this.lr.SetValue("LastDB", 3);
-					this.lr.Close();
+					this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.rGPD.SetValue("db2", path);
+					this.rGPD.SetValue("LastDB", 3);
+					this.rGPD.Close();
 				}
 			}
 			else if (lRU == "3")
 			{
-				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Text)
 				{
-					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					this.lr.SetValue("db3", path);
-					this.lr.SetValue("LastDB", 4);
-					this.lr.Close();
+					this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.rGPD.SetValue("db3", path);
+					this.rGPD.SetValue("LastDB", 4);
+					this.rGPD.Close();
 				}
 			}
 			else if (lRU == "4")
 			{
-				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Text)
 				{
-					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					this.lr.SetValue("db4", path);
-					this.lr.SetValue("LastDB", 5);
-					this.lr.Close();
+					this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.rGPD.SetValue("db4", path);
+					this.rGPD.SetValue("LastDB", 5);
+					this.rGPD.Close();
 				}
 			}
 			else
 			{
-				if (path != this.jh.Bars["MainMenu"].GetItem("iRf1").Text 
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf2").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf3").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf4").Text
-					&& path != this.jh.Bars["MainMenu"].GetItem("iRf5").Text)
+				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Text
+					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Text)
 				{
-					this.lr = this.lp.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					this.lr.SetValue("db5", path);
-					this.lr.SetValue("LastDB", 1);
-					this.lr.Close();
+					this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					this.rGPD.SetValue("db5", path);
+					this.rGPD.SetValue("LastDB", 1);
+					this.rGPD.Close();
 				}
 			}
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Data;
-using DevComponents.DotNetBar;
 using System.IO;
 using Microsoft.Win32;
 using System.Data.OleDb;
@@ -26,9 +25,9 @@ namespace CodeKeeper.NET
 				try {
 					// A missing key, a missing value or a failed open throws inside the try, and
 					// the path then stays empty, so that menu item is hidden.
-					RegKeyLoadDB = RegKeyRecent.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath1 = RegKeyLoadDB.GetValue("db1").ToString();
-					RegKeyLoadDB.Close();
+					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					DBPath1 = rGPS.GetValue("db1").ToString();
+					rGPS.Close();
 					// A path whose file no longer exists is treated as empty, so a deleted or
 					// moved database never appears in the menu.
 					if(!File.Exists(DBPath1))
@@ -38,9 +37,9 @@ namespace CodeKeeper.NET
 				} catch {
 				}
 				try {
-					RegKeyLoadDB = RegKeyRecent.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath2 = RegKeyLoadDB.GetValue("db2").ToString();
-					RegKeyLoadDB.Close();
+					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					DBPath2 = rGPS.GetValue("db2").ToString();
+					rGPS.Close();
 					if(!File.Exists(DBPath2))
 					{
 						DBPath2 = "";
@@ -48,9 +47,9 @@ namespace CodeKeeper.NET
 				} catch {
 				}
 				try {
-					RegKeyLoadDB = RegKeyRecent.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath3 = RegKeyLoadDB.GetValue("db3").ToString();
-					RegKeyLoadDB.Close();
+					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					DBPath3 = rGPS.GetValue("db3").ToString();
+					rGPS.Close();
 					if(!File.Exists(DBPath3))
 					{
 						DBPath3 = "";
@@ -58,9 +57,9 @@ namespace CodeKeeper.NET
 				} catch {
 				}
 				try {
-					RegKeyLoadDB = RegKeyRecent.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath4 = RegKeyLoadDB.GetValue("db4").ToString();
-					RegKeyLoadDB.Close();
+					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					DBPath4 = rGPS.GetValue("db4").ToString();
+					rGPS.Close();
 					if(!File.Exists(DBPath4))
 					{
 						DBPath4 = "";
@@ -68,9 +67,9 @@ namespace CodeKeeper.NET
 				} catch {
 				}
 				try {
-					RegKeyLoadDB = RegKeyRecent.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath5 = RegKeyLoadDB.GetValue("db5").ToString();
-					RegKeyLoadDB.Close();
+					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+					DBPath5 = rGPS.GetValue("db5").ToString();
+					rGPS.Close();
 					if(!File.Exists(DBPath5))
 					{
 						DBPath5 = "";
@@ -83,67 +82,67 @@ namespace CodeKeeper.NET
 				// "C:\a.mdb" hides iRf1 and iRf3.
 				if(DBPath1 != "" && DBPath1 != DBPath2 && DBPath1 != DBPath3 && DBPath1 != DBPath4 && DBPath1 != DBPath5)
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf1").Visible = true;
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf1").Text = DBPath1;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Visible = true;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text = DBPath1;
 				}
 				else
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf1").Visible = false;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Visible = false;
 				}
 					
 			
 				if(DBPath2 != "" && DBPath2 != DBPath1 && DBPath2 != DBPath3 && DBPath2 != DBPath4 && DBPath2 != DBPath5)
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf2").Visible = true;
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf2").Text = DBPath2;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Visible = true;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text = DBPath2;
 				}
 				else
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf2").Visible = false;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Visible = false;
 				}
 			
 			
 				if(DBPath3 != "" && DBPath3 != DBPath1 && DBPath3 != DBPath2 && DBPath3 != DBPath4 && DBPath3 != DBPath5)
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf3").Visible = true;
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf3").Text = DBPath3;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Visible = true;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Text = DBPath3;
 				}
 				else
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf3").Visible = false;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Visible = false;
 				}
 			
 			
 				if(DBPath4 != "" && DBPath4 != DBPath1 && DBPath4 != DBPath2 && DBPath4 != DBPath3 && DBPath4 != DBPath5)
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf4").Visible = true;
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf4").Text = DBPath4;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Visible = true;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Text = DBPath4;
 				}
 				else
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf4").Visible = false;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Visible = false;
 				}
 			
 			
 				if(DBPath5 != "" && DBPath5 != DBPath1 && DBPath5 != DBPath2 && DBPath5 != DBPath3 && DBPath5 != DBPath4)
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf5").Visible = true;
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf5").Text = DBPath5;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Visible = true;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Text = DBPath5;
 				}
 				else
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("iRf5").Visible = false;
+					dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Visible = false;
 				}
 				
 				// The submenu is enabled only when at least one item was made visible above, which
 				// is why this check must run after all five.
-				if(!dotNetBarManager1.Bars["MainMenu"].GetItem("iRf1").Visible && !dotNetBarManager1.Bars["MainMenu"].GetItem("iRf2").Visible && !dotNetBarManager1.Bars["MainMenu"].GetItem("iRf3").Visible && !dotNetBarManager1.Bars["MainMenu"].GetItem("iRf4").Visible && !dotNetBarManager1.Bars["MainMenu"].GetItem("iRf5").Visible)
+				if(!dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Visible && !dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Visible && !dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Visible && !dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Visible && !dotNetBarManager.Bars["MainMenu"].GetItem("iRf5").Visible)
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("smRecentFiles").Enabled = false;
+					dotNetBarManager.Bars["MainMenu"].GetItem("smRecentFiles").Enabled = false;
 				}
 				else
 				{
-					dotNetBarManager1.Bars["MainMenu"].GetItem("smRecentFiles").Enabled = true;
+					dotNetBarManager.Bars["MainMenu"].GetItem("smRecentFiles").Enabled = true;
 				}
 			}
 		#endregion
@@ -163,16 +162,16 @@ namespace CodeKeeper.NET
 						OleDbConnection DBConn = new OleDbConnection(strAccessConn);
 						DBConn.Open();
 						// The field is assigned only after Open succeeds, so a failed open leaves
-						// any earlier connection in dbConn.
-						dbConn = DBConn;
+						// any earlier connection in conn.
+						conn = DBConn;
 
 						// The path is stored only after a successful open, so an unreadable file
 						// is never recorded.
-						RegKeyAddDB = RegKeyRecent.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-						RegKeyAddDB.SetValue("dbPath", DBLoc);
-						RegKeyAddDB.Close();
+						rGPD = rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+						rGPD.SetValue("dbPath", DBLoc);
+						rGPD.Close();
 
-						dbFileName = Path.GetFileName(DBLoc);
+						m_DataBaseFileName = Path.GetFileName(DBLoc);
 
 						LoadFiles();
 					}
@@ -186,6 +185,47 @@ namespace CodeKeeper.NET
 				else
 				{
 					MessageBox.Show("Could not find file:\r\n" + DBLoc, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
+			}
+
+			/// <summary>
+			/// Shows the open database: the tree and the bookmark list are filled again.
+			/// </summary>
+			private void LoadFiles()
+			{
+				listView2.Items.Clear();
+				LoadTree();
+				LoadBookmarks();
+			}
+
+			/// <summary>
+			/// Older databases lack the langdb column; their items get "na", no language. Nothing
+			/// happens when the column is there or no database is open.
+			/// </summary>
+			private void AlterTable()
+			{
+				try
+				{
+					OleDbCommand dbCommand = new OleDbCommand("ALTER TABLE codeitems ADD COLUMN langdb TEXT(50) DEFAULT 'na'", conn);
+					dbCommand.ExecuteNonQuery();
+				}
+				catch
+				{
+				}
+			}
+
+			/// <summary>
+			/// Older databases lack the author column; it is added empty, as AlterTable adds langdb.
+			/// </summary>
+			private void AlterTable2()
+			{
+				try
+				{
+					OleDbCommand dbCommand = new OleDbCommand("ALTER TABLE codeitems ADD COLUMN author TEXT(50) DEFAULT ''", conn);
+					dbCommand.ExecuteNonQuery();
+				}
+				catch
+				{
 				}
 			}
 		#endregion

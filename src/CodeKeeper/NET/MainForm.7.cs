@@ -32,263 +32,263 @@ namespace CodeKeeper.NET
                 {
                     // The editor is switched before the status bar and menu. A failure in the UI
                     // lookups below therefore does not undo the new colouring.
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.CSharpIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.CSharpIni;
                     // Each branch sets the matching caption and then rewrites all twelve menu
                     // checks. This keeps exactly one item checked, like a radio group built by
                     // hand. Setting only the chosen item would leave the previous one checked as
                     // well.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: C#";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: C#";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "VBIni")
                 {
                     // The VB setting is keyed "VBIni", but its menu item is "tbsVBNET" and its
                     // caption reads "VB.NET".
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.VBIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.VBIni;
                     // Only "tbsVBNET" is checked in this branch. The remaining eleven language
                     // items are cleared.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: VB.NET";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: VB.NET";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "CPPIni")
                 {
                     // "CPPIni" pairs with the menu key "tbsCPP". The status text shows "C/C++".
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.CPPIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.CPPIni;
                     // In this branch only "tbsCPP" stays checked.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: C/C++";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: C/C++";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "MFCIni")
                 {
                     // "MFCIni" is a setting separate from "CPPIni", with its own menu item
                     // "tbsMFC".
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.MFCIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.MFCIni;
                     // MFC and C/C++ are distinct entries, so checking "tbsMFC" clears "tbsCPP".
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: MFC";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: MFC";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "PLSQLIni")
                 {
                     // The PL/SQL setting pairs with the menu item keyed "tbsSQL", not with a key
                     // that follows the setting name.
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.PLSQLIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.PLSQLIni;
                     // The caption reads "PL/SQL" while the menu key is "tbsSQL". Keep both in step
                     // when renaming either.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: PL/SQL";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: PL/SQL";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "VBScriptIni")
                 {
                     // "VBScriptIni" is a setting distinct from "VBIni". It pairs with the menu key
                     // "tbsVBScript".
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.VBScriptIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.VBScriptIni;
                     // Only "tbsVBScript" ends up checked. "tbsVBNET" is cleared along with the
                     // others.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: VBScript";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: VBScript";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "JScriptIni")
                 {
                     // "JScriptIni" pairs with the menu key "tbsJScript". "JavaIni" below is a
                     // separate setting.
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.JScriptIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.JScriptIni;
                     // Only "tbsJScript" is left checked here.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: JScript";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: JScript";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "PHPIni")
                 {
                     // "PHPIni" pairs with the menu key "tbsPHP".
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.PHPIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.PHPIni;
                     // Only "tbsPHP" is left checked here.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: PHP";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: PHP";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "IDLIni")
                 {
                     // "IDLIni" pairs with the menu key "tbsIDL".
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.IDLIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.IDLIni;
                     // Only "tbsIDL" is left checked here.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: IDL";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: IDL";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "JavaIni")
                 {
                     // "JavaIni" pairs with the menu key "tbsJava". It is unrelated to "JScriptIni"
                     // above.
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.JavaIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.JavaIni;
                     // Only "tbsJava" is left checked here.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: Java";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: Java";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "HTMLIni")
                 {
                     // "HTMLIni" pairs with the menu key "tbsHTML".
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.HTMLIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.HTMLIni;
                     // Only "tbsHTML" is left checked here. "tbsXML" is cleared like the rest.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: HTML";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = true;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: HTML";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = true;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
                 else if (currentLanguage == "XMLIni")
                 {
                     // "XMLIni" is the last known name. Anything after this falls to the branch
                     // that turns colouring off.
-                    codeEditor.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.XMLIni;
+                    txtCode.SettingFile = Elnovik.Windows.Forms.Edit.EditControl.XMLIni;
                     // Only "tbsXML" is left checked here.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: XML";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = true;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: XML";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = true;
                 }
                 else
                 {
                     // An unknown name leaves SettingFile as it was and only turns colouring off.
                     // None of the branches above set SyntaxColoringEnabled.
-                    codeEditor.SyntaxColoringEnabled = false;
+                    txtCode.SyntaxColoringEnabled = false;
                     // All twelve items below are unchecked, so no language entry appears chosen.
-                    barManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: N/A";
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
-                    ((ButtonItem) barManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
+                    dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: N/A";
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCSharp"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBNET"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsCPP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsMFC"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsSQL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsVBScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJScript"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsPHP"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsIDL"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsJava"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsHTML"]).Checked = false;
+                    ((ButtonItem) dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].SubItems["tbsXML"]).Checked = false;
                 }
             }
             catch

@@ -19,9 +19,9 @@ public partial class MainForm : System.Windows.Forms.Form
         else
         {
             // Collapsing also folds the first root, so it is reopened afterwards; this always uses
-            // m_TreeView, not the tree passed in, and a tree with no nodes throws here.
+            // treeViewCode, not the tree passed in, and a tree with no nodes throws here.
             myTreeview.CollapseAll();
-            this.m_TreeView.Nodes[0].Expand();
+            this.treeViewCode.Nodes[0].Expand();
         }
         myTreeview.ResumeLayout();
     }
@@ -58,20 +58,20 @@ public partial class MainForm : System.Windows.Forms.Form
             // A collapsed splitter is stored as 0, and Form1_Load reads 0 as "collapse the
             // splitter" rather than as a width, so a real width of 0 cannot be told apart from
             // collapsed.
-            if ( this.m_MainSplitter.IsCollapsed == true )
+            if ( this.collapsibleSplitterTree.IsCollapsed == true )
             {
-                this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
-                this.m_RegKeyCUSoftware.SetValue( "Splitter", 0 );
-                this.m_RegKeyCUSoftware.Close();
+                this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+                this.rGPS.SetValue( "Splitter", 0 );
+                this.rGPS.Close();
             }
             else
             {
-                this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+                this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
                 // The tree's width is the splitter position; Form1_Load restores it by setting the
                 // tree's Size with this width and a height of 0.
-                int x = this.m_TreeView.Size.Width;
-                this.m_RegKeyCUSoftware.SetValue( "Splitter", x );
-                this.m_RegKeyCUSoftware.Close();
+                int x = this.treeViewCode.Size.Width;
+                this.rGPS.SetValue( "Splitter", x );
+                this.rGPS.Close();
             }
             #endregion
         }
@@ -84,18 +84,18 @@ public partial class MainForm : System.Windows.Forms.Form
         {
             // Same rule as the main splitter: 0 means collapsed, any other value is the float
             // panel's height.
-            if ( this.m_FloatSplitter.IsCollapsed == true )
+            if ( this.txtFloatSplitter.IsCollapsed == true )
             {
-                this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
-                this.m_RegKeyCUSoftware.SetValue( "FloatSplitter", 0 );
-                this.m_RegKeyCUSoftware.Close();
+                this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+                this.rGPS.SetValue( "FloatSplitter", 0 );
+                this.rGPS.Close();
             }
             else
             {
-                this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
-                int x = this.m_FloatPanel.Size.Height;
-                this.m_RegKeyCUSoftware.SetValue( "FloatSplitter", x );
-                this.m_RegKeyCUSoftware.Close();
+                this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+                int x = this.txtFloatPanel.Size.Height;
+                this.rGPS.SetValue( "FloatSplitter", x );
+                this.rGPS.Close();
             }
         }
         catch
@@ -108,7 +108,7 @@ public partial class MainForm : System.Windows.Forms.Form
             // The layout file sits beside the executable, so saving fails when the startup folder
             // is not writable; only this step tells the user about a failure.
             string layoutfile = System.Windows.Forms.Application.StartupPath + "\\MainLayout.xml";
-            m_DotNetBarManager.SaveLayout( layoutfile );
+            dotNetBarManager.SaveLayout( layoutfile );
         }
         catch
         {
@@ -119,12 +119,12 @@ public partial class MainForm : System.Windows.Forms.Form
         {
             // With no selected node, or a node whose Tag is not a TreeNodeItem, this throws and
             // the catch leaves the previous CodeID in the registry.
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
-            System.Windows.Forms.TreeNode oSelectedNode = this.m_TreeView.SelectedNode;
+            this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+            System.Windows.Forms.TreeNode oSelectedNode = this.treeViewCode.SelectedNode;
             TreeNodeItem oTreeNodeItem = (TreeNodeItem)oSelectedNode.Tag;
             int iCodeID = oTreeNodeItem.ID;
-            this.m_RegKeyCUSoftware.SetValue( "CodeID", iCodeID );
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS.SetValue( "CodeID", iCodeID );
+            this.rGPS.Close();
         }
         catch
         {
@@ -133,11 +133,11 @@ public partial class MainForm : System.Windows.Forms.Form
         // CodeSize
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+            this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
             // Each width is saved in its own try block, so one missing list or column does not
             // stop the remaining settings from being written.
-            this.m_RegKeyCUSoftware.SetValue( "CodeSize", this.m_lvCode.Columns[0].Width );
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS.SetValue( "CodeSize", this.listView1.Columns[0].Width );
+            this.rGPS.Close();
         }
         catch
         {
@@ -146,9 +146,9 @@ public partial class MainForm : System.Windows.Forms.Form
         // BookmarkSize
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
-            this.m_RegKeyCUSoftware.SetValue( "BookmarkSize", this.m_lvBookmarks.Columns[0].Width );
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+            this.rGPS.SetValue( "BookmarkSize", this.listView2.Columns[0].Width );
+            this.rGPS.Close();
         }
         catch
         {
@@ -157,11 +157,11 @@ public partial class MainForm : System.Windows.Forms.Form
         // DescriptionSize
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+            this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
             // DescriptionSize is the second column of the bookmark list, not a column of a
             // separate list.
-            this.m_RegKeyCUSoftware.SetValue( "DescriptionSize", this.m_lvBookmarks.Columns[1].Width );
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS.SetValue( "DescriptionSize", this.listView2.Columns[1].Width );
+            this.rGPS.Close();
         }
         catch
         {
@@ -176,55 +176,55 @@ public partial class MainForm : System.Windows.Forms.Form
     {
         // Tab 0 holds the colored code and tab 1 the RTF notes; Save As on tab 0 is only enabled
         // for an editable code node (m_NewModified), while tab 1 can always be saved.
-        if ( this.m_TabControl.SelectedIndex == 0 )
+        if ( this.tabControl1.SelectedIndex == 0 )
         {
             if ( this.m_NewModified == false )
             {
-                this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Enabled = false;
+                this.dotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Enabled = false;
             }
             else
             {
-                this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Enabled = true;
+                this.dotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Enabled = true;
             }
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Text = "Save Colored As...";
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Tooltip = "Save Colored As...";
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Text = "Save Colored As...";
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Tooltip = "Save Colored As...";
         }
-        else if ( this.m_TabControl.SelectedIndex == 1 )
+        else if ( this.tabControl1.SelectedIndex == 1 )
         {
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Enabled = true;
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Text = "Save As...";
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Tooltip = "Save As...";
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Enabled = true;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Text = "Save As...";
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Tooltip = "Save As...";
         }
 
         // A bookmark needs a code item, so it is never enabled on the root node, and elsewhere
         // only for editable code nodes.
         if ( this.m_RootNode == true )
         {
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem( "sbNewBookmark" ).Enabled = false;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem( "sbNewBookmark" ).Enabled = false;
         }
         else
         {
             if ( this.m_NewModified == true )
             {
-                this.m_DotNetBarManager.Bars["StandardBar"].GetItem( "sbNewBookmark" ).Enabled = true;
+                this.dotNetBarManager.Bars["StandardBar"].GetItem( "sbNewBookmark" ).Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.Bars["StandardBar"].GetItem( "sbNewBookmark" ).Enabled = false;
+                this.dotNetBarManager.Bars["StandardBar"].GetItem( "sbNewBookmark" ).Enabled = false;
             }
         }
 
         // Edit and delete act on exactly one bookmark; the list has MultiSelect off, but nothing
         // selected must also disable them.
-        if ( this.m_lvBookmarks.SelectedItems.Count == 1 )
+        if ( this.listView2.SelectedItems.Count == 1 )
         {
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbEditBookmark").Enabled = true;
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbDeleteBookmark").Enabled = true;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbEditBookmark").Enabled = true;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbDeleteBookmark").Enabled = true;
         }
         else
         {
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbEditBookmark").Enabled = false;
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbDeleteBookmark").Enabled = false;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbEditBookmark").Enabled = false;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbDeleteBookmark").Enabled = false;
         }
     }
 
@@ -242,7 +242,7 @@ public partial class MainForm : System.Windows.Forms.Form
             // Check if Parent is None-Category
             if ( this.m_NodeSelected == true )
             {
-                System.Windows.Forms.TreeNode oSelectedNode = this.m_TreeView.SelectedNode;
+                System.Windows.Forms.TreeNode oSelectedNode = this.treeViewCode.SelectedNode;
                 TreeNodeItem oTreeNodeItem = (TreeNodeItem)oSelectedNode.Tag;
                 // If write in root
                 if ( oTreeNodeItem.LanguageState == "none" || oTreeNodeItem.ReadOnly == true )
@@ -266,18 +266,18 @@ public partial class MainForm : System.Windows.Forms.Form
                 string sNotes = oCategoryForm.Notes;
                 // A null result from InsertListItem is treated as a database failure; the
                 // languages are reloaded either way.
-                if ( this.InsertListItem( sItemName, sNotes ) == null )
+                if ( this.InsertDataInSelectedNode( sItemName, sNotes ) == null )
                 {
                     System.Windows.Forms.MessageBox.Show( this, "Cannot save to database. Database error!", "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Stop );
                 }
                 // Refresh choosen Language
-                this.LoadLanguages();
+                this.LoadTree();
             }
         }
         else
         {
             // Refresh choosen Language
-            this.LoadLanguages();
+            this.LoadTree();
         }
     }
 
@@ -287,19 +287,19 @@ public partial class MainForm : System.Windows.Forms.Form
     private void ShowSaveAs()
     {
         //Colored
-        if ( this.m_TabControl.SelectedIndex == 0 )
+        if ( this.tabControl1.SelectedIndex == 0 )
         {
-            this.m_Colored.SaveAs();
+            this.txtCode.SaveAs();
         }
         //RTF
-        else if ( this.m_TabControl.SelectedIndex == 1 )
+        else if ( this.tabControl1.SelectedIndex == 1 )
         {
             // The RTF tab is saved with the control's own margins and page size so the file keeps
             // the on-screen page layout.
             TXTextControl.SaveSettings oSaveSettings = new TXTextControl.SaveSettings();
-            oSaveSettings.PageMargins = this.m_RTF.PageMargins;
-            oSaveSettings.PageSize = this.m_RTF.PageSize;
-            this.m_RTF.Save( TXTextControl.StreamType.All, oSaveSettings);
+            oSaveSettings.PageMargins = this.txtNotes.PageMargins;
+            oSaveSettings.PageSize = this.txtNotes.PageSize;
+            this.txtNotes.Save( TXTextControl.StreamType.All, oSaveSettings);
         }
     }
 
@@ -309,29 +309,29 @@ public partial class MainForm : System.Windows.Forms.Form
     private void tv_DoubleClick( object sender, System.Windows.Forms.TreeViewEventArgs e )
     {
         this.m_NodeSelected = true;
-        System.Windows.Forms.TreeNode oSelectedNode = this.m_TreeView.SelectedNode;
+        System.Windows.Forms.TreeNode oSelectedNode = this.treeViewCode.SelectedNode;
         TreeNodeItem oSelectedTreeNodeItem = (TreeNodeItem)oSelectedNode.Tag;
         // open selectednode data
-        CodeItem oCodeItem = this.SelectListItem( oSelectedTreeNodeItem.ID );
+        CodeItem oCodeItem = this.ReadData( oSelectedTreeNodeItem.ID );
 
         // Create History
         if ( this.m_TabKey == false )
         {
             this.m_HistoryCounter++;
-            this.m_HistoryArray.Add( oSelectedNode );
+            this.history.Add( oSelectedNode );
         }
         this.m_TabKey = false;
         // isRootNode
         if ( oSelectedTreeNodeItem.ParentID == -1 )
         {
             this.m_RootNode = true;
-            this.m_TabControl.SelectedIndex = 0;
+            this.tabControl1.SelectedIndex = 0;
             // Colored Text
-            this.m_Colored.Clear();
+            this.txtCode.Clear();
             // Notes
             if ( this.m_ResetCode == false )
             {
-                this.m_NotesText.Text = "";
+                this.txtFloat.Text = "";
             }
         }
         else
@@ -343,8 +343,8 @@ public partial class MainForm : System.Windows.Forms.Form
         {
             this.m_NewModified = false;
             //ColoredText
-            this.m_TabControl.SelectedIndex = 0;
-            this.m_Colored.Clear();
+            this.tabControl1.SelectedIndex = 0;
+            this.txtCode.Clear();
             if ( oCodeItem != null )
             {
                 // Notes that start with the RTF header are loaded as rich text; if loading throws,
@@ -358,18 +358,18 @@ public partial class MainForm : System.Windows.Forms.Form
                         if ( this.m_ResetCode == false )
                         {
                             // If collapsed, open splitter
-                            if ( this.m_FloatSplitter.IsCollapsed == true ) 
+                            if ( this.txtFloatSplitter.IsCollapsed == true ) 
                             {
-                                this.m_FloatSplitter.ToggleState();
+                                this.txtFloatSplitter.ToggleState();
                                 this.m_SplitterOpen = true;
                             }
-                            this.m_NotesText.Load( oCodeItem.Notes, TXTextControl.StringStreamType.RichTextFormat );
+                            this.txtFloat.Load( oCodeItem.Notes, TXTextControl.StringStreamType.RichTextFormat );
                         }
                         else
                         {
-                            // While m_ResetCode is set, loading is handed to m_Timer instead of
+                            // While m_ResetCode is set, loading is handed to timer instead of
                             // being done here.
-                            this.m_Timer.Start();
+                            this.timer.Start();
                         }
                         // m_RTFText is kept on every path because tc_SelectedIndexChanged fills
                         // the RTF tab from it later.
@@ -380,16 +380,16 @@ public partial class MainForm : System.Windows.Forms.Form
                         if ( this.m_ResetCode == false )
                         {
                             // If collapsed, open splitter
-                            if ( this.m_FloatSplitter.IsCollapsed == true ) 
+                            if ( this.txtFloatSplitter.IsCollapsed == true ) 
                             {
-                                this.m_FloatSplitter.ToggleState();
+                                this.txtFloatSplitter.ToggleState();
                                 this.m_SplitterOpen = true;
                             }
-                            this.m_NotesText.Text = oCodeItem.Notes;
+                            this.txtFloat.Text = oCodeItem.Notes;
                         }
                         else
                         {
-                            this.m_Timer.Start();
+                            this.timer.Start();
                         }
                         this.m_RTFText = oCodeItem.Notes;
                     }
@@ -399,37 +399,36 @@ public partial class MainForm : System.Windows.Forms.Form
                     // If collapsed, open splitter
                     if ( this.m_ResetCode == false )
                     {
-                        if ( this.m_FloatSplitter.IsCollapsed == true ) 
+                        if ( this.txtFloatSplitter.IsCollapsed == true ) 
                         {
-                            this.m_FloatSplitter.ToggleState();
+                            this.txtFloatSplitter.ToggleState();
                             this.m_SplitterOpen = true;
                         }
-                        this.m_NotesText.Text = oCodeItem.Notes;
+                        this.txtFloat.Text = oCodeItem.Notes;
                     }
                     else
                     {
-                        this.m_Timer.Start();
+                        this.timer.Start();
                     }
                     this.m_RTFText = oCodeItem.Notes;
                 }
-                this.m_DotNetBarManager.Bars["StatusBar"].Items["sbFullPath"].Text = oSelectedNode.FullPath;
-                this.m_TitlePanel.Text = oSelectedTreeNodeItem.Name;
+                this.dotNetBarManager.Bars["StatusBar"].Items["sbFullPath"].Text = oSelectedNode.FullPath;
+                this.lblTitle.Text = oSelectedTreeNodeItem.Name;
             }
             else
             {               
                 // Without a stored item, the title shows the database file name instead of the
                 // node's name.
-                this.m_TitlePanel.Text = this.m_DataBaseFileName;
+                this.lblTitle.Text = this.m_DataBaseFileName;
             }
         }
         else
         {
             this.m_NewModified = true;
-            this.m_TabControl.SelectedIndex = 0;
+            this.tabControl1.SelectedIndex = 0;
             if ( oCodeItem != null )
             {
-                // Code is stored in encrypted form and decrypted only for display.
-                this.m_Colored.Text = this.DecryptString( oCodeItem.Code );
+                this.txtCode.Text = oCodeItem.Code;
                 if ( oCodeItem.Notes.StartsWith( @"{\rtf" ) == true )
                 {
                     try
@@ -437,16 +436,16 @@ public partial class MainForm : System.Windows.Forms.Form
                         if ( this.m_ResetCode == false )
                         {
                             // If collapsed, open splitter
-                            if ( this.m_FloatSplitter.IsCollapsed == true ) 
+                            if ( this.txtFloatSplitter.IsCollapsed == true ) 
                             {
-                                this.m_FloatSplitter.ToggleState();
+                                this.txtFloatSplitter.ToggleState();
                                 this.m_SplitterOpen = true;
                             }
-                            this.m_NotesText.Load( oCodeItem.Notes, TXTextControl.StringStreamType.RichTextFormat );
+                            this.txtFloat.Load( oCodeItem.Notes, TXTextControl.StringStreamType.RichTextFormat );
                         }
                         else
                         {
-                            this.m_Timer.Start();
+                            this.timer.Start();
                         }
                         this.m_RTFText = oCodeItem.Notes;
                     }
@@ -455,16 +454,16 @@ public partial class MainForm : System.Windows.Forms.Form
                         if ( this.m_ResetCode == false )
                         {
                             // If collapsed, open splitter
-                            if ( this.m_FloatSplitter.IsCollapsed == true ) 
+                            if ( this.txtFloatSplitter.IsCollapsed == true ) 
                             {
-                                this.m_FloatSplitter.ToggleState();
+                                this.txtFloatSplitter.ToggleState();
                                 this.m_SplitterOpen = true;
                             }
-                            this.m_NotesText.Text = oCodeItem.Notes;
+                            this.txtFloat.Text = oCodeItem.Notes;
                         }
                         else
                         {
-                            this.m_Timer.Start();
+                            this.timer.Start();
                         }
                         this.m_RTFText = oCodeItem.Notes;
                     }
@@ -474,28 +473,28 @@ public partial class MainForm : System.Windows.Forms.Form
                     // If collapsed, open splitter
                     if ( this.m_ResetCode == false )
                     {
-                        if ( this.m_FloatSplitter.IsCollapsed == true ) 
+                        if ( this.txtFloatSplitter.IsCollapsed == true ) 
                         {
-                            this.m_FloatSplitter.ToggleState();
+                            this.txtFloatSplitter.ToggleState();
                             this.m_SplitterOpen = true;
                         }
-                        this.m_NotesText.Text = oCodeItem.Notes;
+                        this.txtFloat.Text = oCodeItem.Notes;
                     }
                     else
                     {
-                        this.m_Timer.Start();
+                        this.timer.Start();
                     }
                     this.m_RTFText = oCodeItem.Notes;
                 }
                 // The editor is scrolled to the first line so a newly opened snippet starts at the
                 // top.
-                this.m_Colored.GoToLine( 1 );
-                this.m_DotNetBarManager.Bars["StatusBar"].Items["sbFullPath"].Text = oSelectedNode.FullPath;
-                this.m_TitlePanel.Text = oSelectedTreeNodeItem.Name;
+                this.txtCode.GoToLine( 1 );
+                this.dotNetBarManager.Bars["StatusBar"].Items["sbFullPath"].Text = oSelectedNode.FullPath;
+                this.lblTitle.Text = oSelectedTreeNodeItem.Name;
             }
             else
             {
-                this.m_TitlePanel.Text = this.m_DataBaseFileName;
+                this.lblTitle.Text = this.m_DataBaseFileName;
             }
         }
         // Menu state depends on m_RootNode and m_NewModified, which were both set above, so it is
@@ -518,34 +517,34 @@ public partial class MainForm : System.Windows.Forms.Form
             // Each time the container is shown, a new bookmark list replaces the old one, so the
             // event handlers attached in Form1_Load are not on the new list and any items it held
             // are gone.
-            this.m_lvBookmarks = new System.Windows.Forms.ListView();
+            this.listView2 = new System.Windows.Forms.ListView();
             // Column widths come from the sizes loaded from the registry.
-            this.m_lvBookmarks.Columns.Add( "Bookmark", this.m_BookmarkSize, System.Windows.Forms.HorizontalAlignment.Left );
-            this.m_lvBookmarks.Columns.Add( "Description", this.m_BookmarkSize1, System.Windows.Forms.HorizontalAlignment.Left );
-            this.m_lvBookmarks.GridLines = true;
-            this.m_lvBookmarks.FullRowSelect = true;
-            this.m_lvBookmarks.View = System.Windows.Forms.View.Details;
-            this.m_lvBookmarks.MultiSelect = false;
-            this.m_DotNetBarManager.SetContextMenuEx( this.m_lvBookmarks, "ContextMenuBookmarks" );
-            oDockContainerItemBookmarks.Control = this.m_lvBookmarks;
+            this.listView2.Columns.Add( "Bookmark", this.m_BookmarkSize, System.Windows.Forms.HorizontalAlignment.Left );
+            this.listView2.Columns.Add( "Description", this.m_BookmarkSize1, System.Windows.Forms.HorizontalAlignment.Left );
+            this.listView2.GridLines = true;
+            this.listView2.FullRowSelect = true;
+            this.listView2.View = System.Windows.Forms.View.Details;
+            this.listView2.MultiSelect = false;
+            this.dotNetBarManager.SetContextMenuEx( this.listView2, "ContextMenuBookmarks" );
+            oDockContainerItemBookmarks.Control = this.listView2;
             return;
         }
         if ( baseItem.Name == "dbSearch" )
         {
             DevComponents.DotNetBar.DockContainerItem oDockContainerItemSearch = baseItem as DevComponents.DotNetBar.DockContainerItem;
-            this.m_lvCode = new System.Windows.Forms.ListView();
-            this.m_lvCode.Columns.Add( "Code", this.m_CodeSize, System.Windows.Forms.HorizontalAlignment.Left );
-            this.m_lvCode.TabIndex = 0;
-            this.m_lvCode.FullRowSelect = true;
-            this.m_lvCode.View = System.Windows.Forms.View.Details;
-            oDockContainerItemSearch.Control = this.m_lvCode;
+            this.listView1 = new System.Windows.Forms.ListView();
+            this.listView1.Columns.Add( "Code", this.m_CodeSize, System.Windows.Forms.HorizontalAlignment.Left );
+            this.listView1.TabIndex = 0;
+            this.listView1.FullRowSelect = true;
+            this.listView1.View = System.Windows.Forms.View.Details;
+            oDockContainerItemSearch.Control = this.listView1;
             return;
         }
         if ( baseItem.Name == "dbTreeView" )
         {
             DevComponents.DotNetBar.DockContainerItem oDockContainerItemTreeView = baseItem as DevComponents.DotNetBar.DockContainerItem;
             // The tree is kept as a single instance and only re-parented into the container.
-            oDockContainerItemTreeView.Control = this.m_TreeView;
+            oDockContainerItemTreeView.Control = this.treeViewCode;
             return;
         }
     }
@@ -556,16 +555,16 @@ public partial class MainForm : System.Windows.Forms.Form
     private void tvlv_OpenBookmark( object sender, System.EventArgs e )
     {
         // Check if items selected
-        if ( this.m_lvBookmarks.SelectedItems.Count == 0 )
+        if ( this.listView2.SelectedItems.Count == 0 )
             return;
 
-        System.Windows.Forms.ListViewItem oListViewItem = this.m_lvBookmarks.SelectedItems[0];
-        // The bookmark's ItemID is the tree item it points to; TreeSelect returns false when that
+        System.Windows.Forms.ListViewItem oListViewItem = this.listView2.SelectedItems[0];
+        // The bookmark's ItemID is the tree item it points to; ua returns false when that
         // item no longer exists.
         BookmarkItem oBookmarkItem = (BookmarkItem)oListViewItem.Tag;
         int iParentID = oBookmarkItem.ItemID;
 
-        if ( TreeSelect( iParentID ) == false )
+        if ( ua( iParentID ) == false )
         {
              System.Windows.Forms.MessageBox.Show( this, "Bookmark is not exists.");
         }
@@ -576,15 +575,15 @@ public partial class MainForm : System.Windows.Forms.Form
     /// </summary>
     private void tvlv_SelectedIndexChanged( object sender, System.EventArgs e )
     {
-        if ( this.m_lvBookmarks.SelectedItems.Count == 1 )
+        if ( this.listView2.SelectedItems.Count == 1 )
         {
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbEditBookmark").Enabled = true;
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbDeleteBookmark").Enabled = true;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbEditBookmark").Enabled = true;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbDeleteBookmark").Enabled = true;
         }
         else
         {
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbEditBookmark").Enabled = false;
-            this.m_DotNetBarManager.Bars["StandardBar"].GetItem("sbDeleteBookmark").Enabled = false;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbEditBookmark").Enabled = false;
+            this.dotNetBarManager.Bars["StandardBar"].GetItem("sbDeleteBookmark").Enabled = false;
         }
     }
 
@@ -594,15 +593,15 @@ public partial class MainForm : System.Windows.Forms.Form
     private void lvCode_OpenCode( object sender, System.EventArgs e )
     {
         // Check if items selected
-        if ( this.m_lvCode.SelectedItems.Count == 0 )
+        if ( this.listView1.SelectedItems.Count == 0 )
             return;
 
-        System.Windows.Forms.ListViewItem oListViewItem = this.m_lvCode.SelectedItems[0];
+        System.Windows.Forms.ListViewItem oListViewItem = this.listView1.SelectedItems[0];
         // Search result Tags hold the item ID as a boxed int; any other Tag type throws on this
         // cast.
         int iItemID = (int)oListViewItem.Tag;
 
-        if ( TreeSelect( iItemID ) == false )
+        if ( ua( iItemID ) == false )
         {
             System.Windows.Forms.MessageBox.Show( this, "Found code is not exists.");
         }
@@ -616,7 +615,7 @@ public partial class MainForm : System.Windows.Forms.Form
         // A new comparer is assigned on every click and always sorts ascending, so clicking the
         // same column again does not reverse the order.
         ListViewComparer oListViewComparer = new ListViewComparer( e.Column, ListViewComparer.EnumSortOrder.Ascending );
-        this.m_lvCode.ListViewItemSorter = oListViewComparer;
+        this.listView1.ListViewItemSorter = oListViewComparer;
     }
 
     /// <summary>
@@ -625,7 +624,7 @@ public partial class MainForm : System.Windows.Forms.Form
     private void lvBookmarks_ColumnClick( object sender, System.Windows.Forms.ColumnClickEventArgs e )
     {
         ListViewComparer oListViewComparer = new ListViewComparer(e.Column, ListViewComparer.EnumSortOrder.Ascending);
-        this.m_lvBookmarks.ListViewItemSorter = oListViewComparer;
+        this.listView2.ListViewItemSorter = oListViewComparer;
     }
     
     /// <summary>
@@ -633,23 +632,22 @@ public partial class MainForm : System.Windows.Forms.Form
     /// </summary>
     private void Form1_Load( object sender, System.EventArgs e )
     {
-        // Welcome
-        this.PlayWAV();
+        this.isEvaluationVersion();
         // load events
-        this.m_lvBookmarks.DoubleClick += new System.EventHandler(this.tvlv_OpenBookmark);
-        this.m_lvCode.DoubleClick += new System.EventHandler(this.lvCode_OpenCode);
-        this.m_lvCode.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.lvCode_ColumnClick);
-        this.m_lvBookmarks.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.lvBookmarks_ColumnClick);
-        this.m_lvBookmarks.SelectedIndexChanged += new System.EventHandler(this.tvlv_SelectedIndexChanged);
+        this.listView2.DoubleClick += new System.EventHandler(this.tvlv_OpenBookmark);
+        this.listView1.DoubleClick += new System.EventHandler(this.lvCode_OpenCode);
+        this.listView1.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.lvCode_ColumnClick);
+        this.listView2.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.lvBookmarks_ColumnClick);
+        this.listView2.SelectedIndexChanged += new System.EventHandler(this.tvlv_SelectedIndexChanged);
 
         // The default database beside the executable is used when the registry has no dbPath.
         string sConnectionString = System.Windows.Forms.Application.StartupPath + @"\Database.mdb";
         string connString;
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.OpenSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
-            sConnectionString = this.m_RegKeyCUSoftware.GetValue( "dbPath" ).ToString();
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS = this.rk.OpenSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
+            sConnectionString = this.rGPS.GetValue( "dbPath" ).ToString();
+            this.rGPS.Close();
             this.m_DataBaseFileName = System.IO.Path.GetFileName( sConnectionString );
 
         }
@@ -663,16 +661,16 @@ public partial class MainForm : System.Windows.Forms.Form
         if ( System.IO.File.Exists( sConnectionString ) == false )
         {
             sConnectionString = System.Windows.Forms.Application.StartupPath + @"\Database.mdb";
-            this.m_DataBaseFileName = System.IO.Path.GetFileName( sConnectionString );            
         }
+        this.m_DataBaseFileName = System.IO.Path.GetFileName( sConnectionString );
         try
         {
-            // The Jet 4.0 provider only runs in a 32-bit process; if opening fails, m_Connection
+            // The Jet 4.0 provider only runs in a 32-bit process; if opening fails, conn
             // is left unset and the error is not shown.
             connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + sConnectionString + ";Persist Security Info=False;";
             System.Data.OleDb.OleDbConnection oDbConnectionObj = new System.Data.OleDb.OleDbConnection(connString);
             oDbConnectionObj.Open();
-            this.m_Connection = oDbConnectionObj;
+            this.conn = oDbConnectionObj;
         }
         catch 
         {
@@ -682,23 +680,32 @@ public partial class MainForm : System.Windows.Forms.Form
         // Check database ...
         this.AlterTable();
         this.AlterTable2();
+        try
+        {
+            this.LoadFiles();
+        }
+        catch
+        {
+            System.Windows.Forms.MessageBox.Show( "Could not open connection for:\r\n" + sConnectionString, "Database Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error );
+        }
+        this.LoadRecentFiles();
 
         // get splitter sizes
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
+            this.rGPS = this.rk.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
             // The value is cast to int, so a registry value stored as a string throws and the
             // saved layout is skipped.
-            int iSplitter = (int)this.m_RegKeyCUSoftware.GetValue("Splitter");
-            this.m_RegKeyCUSoftware.Close();
+            int iSplitter = (int)this.rGPS.GetValue("Splitter");
+            this.rGPS.Close();
             if ( iSplitter != 0 ) 
             {
                 // Only the width is used; the height of 0 is ignored by the docked tree.
-                this.m_TreeView.Size = new System.Drawing.Size( iSplitter, 0 );
+                this.treeViewCode.Size = new System.Drawing.Size( iSplitter, 0 );
             }
             else
             {
-                this.m_MainSplitter.ToggleState();
+                this.collapsibleSplitterTree.ToggleState();
             }
         }
         catch 
@@ -707,16 +714,16 @@ public partial class MainForm : System.Windows.Forms.Form
         }
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
-            int iFloatSplitter = (int)this.m_RegKeyCUSoftware.GetValue("FloatSplitter");
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS = this.rk.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
+            int iFloatSplitter = (int)this.rGPS.GetValue("FloatSplitter");
+            this.rGPS.Close();
             if ( iFloatSplitter != 0 ) 
             {
-                this.m_FloatPanel.Size = new System.Drawing.Size( 0, iFloatSplitter );
+                this.txtFloatPanel.Size = new System.Drawing.Size( 0, iFloatSplitter );
             }
             else
             {
-                this.m_FloatSplitter.ToggleState();
+                this.txtFloatSplitter.ToggleState();
             }
         }
         catch 
@@ -727,9 +734,9 @@ public partial class MainForm : System.Windows.Forms.Form
         // get list and column sizes
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
-            this.m_lvCode.Columns[0].Width = (int)this.m_RegKeyCUSoftware.GetValue("CodeSize");
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS = this.rk.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
+            this.listView1.Columns[0].Width = (int)this.rGPS.GetValue("CodeSize");
+            this.rGPS.Close();
         }
         catch 
         {
@@ -737,9 +744,9 @@ public partial class MainForm : System.Windows.Forms.Form
         }
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
-            this.m_lvBookmarks.Columns[0].Width = (int)this.m_RegKeyCUSoftware.GetValue("BookmarkSize");
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS = this.rk.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
+            this.listView2.Columns[0].Width = (int)this.rGPS.GetValue("BookmarkSize");
+            this.rGPS.Close();
         }
         catch 
         {
@@ -747,9 +754,9 @@ public partial class MainForm : System.Windows.Forms.Form
         }
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
-            this.m_lvBookmarks.Columns[1].Width = (int)this.m_RegKeyCUSoftware.GetValue("DescriptionSize");
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS = this.rk.OpenSubKey(@"Software\Elnovik.com\CodeKeeper.NET");
+            this.listView2.Columns[1].Width = (int)this.rGPS.GetValue("DescriptionSize");
+            this.rGPS.Close();
         }
         catch 
         {
@@ -759,10 +766,10 @@ public partial class MainForm : System.Windows.Forms.Form
         try
         {
             // InstallDir is written on every start, so it follows the executable if it is moved.
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET");
+            this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET");
             string sDir = System.Windows.Forms.Application.StartupPath;
-            this.m_RegKeyCUSoftware.SetValue("InstallDir", sDir );
-            this.m_RegKeyCUSoftware.Close();
+            this.rGPS.SetValue("InstallDir", sDir );
+            this.rGPS.Close();
         }
         catch
         {
@@ -774,7 +781,7 @@ public partial class MainForm : System.Windows.Forms.Form
         // m_WindowState set means the app lives in the tray, so the icon is shown from the start.
         if (this.m_WindowState == true)
         {
-            this.m_NotifyIcon1.Visible = true;
+            this.notifyIcon.Visible = true;
         }
 
         // Check Dictionaries:
@@ -815,35 +822,35 @@ public partial class MainForm : System.Windows.Forms.Form
         // Check Tools
         if ( System.IO.File.Exists( System.Windows.Forms.Application.StartupPath + @"\RegexChecker.NET.exe" ) == false )
         {
-            this.m_DotNetBarManager.GetItem("iRegExChecker").Enabled = false;
+            this.dotNetBarManager.GetItem("iRegExChecker").Enabled = false;
         }
         else
         {
-            this.m_DotNetBarManager.GetItem("iRegExChecker").Enabled = true;
+            this.dotNetBarManager.GetItem("iRegExChecker").Enabled = true;
         }
         if ( System.IO.File.Exists( System.Environment.SystemDirectory + @"\calc.exe" ) == false )
         {
-            this.m_DotNetBarManager.GetItem("iCalculator").Enabled = false;
+            this.dotNetBarManager.GetItem("iCalculator").Enabled = false;
         }
         else
         {
-            this.m_DotNetBarManager.GetItem("iCalculator").Enabled = true;
+            this.dotNetBarManager.GetItem("iCalculator").Enabled = true;
         }
         if ( System.IO.File.Exists( System.Environment.SystemDirectory + @"\notepad.exe" ) == false )
         {
-            this.m_DotNetBarManager.GetItem("iNotepad").Enabled = false;
+            this.dotNetBarManager.GetItem("iNotepad").Enabled = false;
         }
         else
         {
-            this.m_DotNetBarManager.GetItem("iNotepad").Enabled = true;
+            this.dotNetBarManager.GetItem("iNotepad").Enabled = true;
         }
         if ( System.IO.File.Exists( System.Windows.Forms.Application.StartupPath + @"\Help File.chm" ) == false )
         {
-            this.m_DotNetBarManager.GetItem("iHelp").Enabled = false;
+            this.dotNetBarManager.GetItem("iHelp").Enabled = false;
         }
         else
         {
-            this.m_DotNetBarManager.GetItem("iHelp").Enabled = true;
+            this.dotNetBarManager.GetItem("iHelp").Enabled = true;
         }
 
         // Load theme
@@ -855,35 +862,34 @@ public partial class MainForm : System.Windows.Forms.Form
             if ( this.m_Theme == 30 )
             {
                 this.m_Theme = 30;
-                this.ChangeTheme( DevComponents.DotNetBar.eDotNetBarStyle.Office2003 );
+                this.mt( DevComponents.DotNetBar.eDotNetBarStyle.Office2003 );
             }
             else if ( this.m_Theme == 20 )
             {
                 this.m_Theme = 20;
-                this.ChangeTheme( DevComponents.DotNetBar.eDotNetBarStyle.Office2000 );
+                this.mt( DevComponents.DotNetBar.eDotNetBarStyle.Office2000 );
             }
             else if (this.m_Theme == 10)
             {
                 this.m_Theme = 10;
-                this.ChangeTheme( DevComponents.DotNetBar.eDotNetBarStyle.OfficeXP );
+                this.mt( DevComponents.DotNetBar.eDotNetBarStyle.OfficeXP );
             }
 
-            SpellChecking();
-            this.m_Colored.KeepTabs = this.m_EditKeepTabs;
+            this.txtCode.KeepTabs = this.m_EditKeepTabs;
 
-            // m_EditIndentType 1, 2 and 3 map to Space, Tab and SpaceTab; any other value leaves
-            // the editor's setting unchanged.
+            // m_EditIndentType 1, 2 and 3 map to None, Block and Smart, the codes WriteXmlSettings
+            // writes; any other value leaves the editor's setting unchanged.
             if ( this.m_EditIndentType == 1 )
             {
-                this.m_Colored.IndentType = Elnovik.Windows.Forms.Edit.EditIndentType.Space;
+                this.txtCode.IndentType = Elnovik.Windows.Forms.Edit.EditIndentType.None;
             }
             else if ( this.m_EditIndentType == 2 )
             {
-                this.m_Colored.IndentType = Elnovik.Windows.Forms.Edit.EditIndentType.Tab;
+                this.txtCode.IndentType = Elnovik.Windows.Forms.Edit.EditIndentType.Block;
             }
             else if (this.m_EditIndentType == 3)
             {
-                this.m_Colored.IndentType = Elnovik.Windows.Forms.Edit.EditIndentType.SpaceTab;
+                this.txtCode.IndentType = Elnovik.Windows.Forms.Edit.EditIndentType.Smart;
             }
             #endregion
         }
@@ -898,65 +904,67 @@ public partial class MainForm : System.Windows.Forms.Form
         {
             // The saved layout is applied after the theme, so stored bar positions and visibility
             // override the defaults.
-            this.m_DotNetBarManager.LoadLayout(layoutfile);
+            this.dotNetBarManager.LoadLayout(layoutfile);
         }
         catch
         {
             // Nothing
         }
 
-        this.OCToolbars();
         // When a layout hides both the menu and the toolbar there would be no way back to them, so
         // all three bars are shown again.
-        if ( this.m_DotNetBarManager.Bars["MainMenu"].Visible == false && this.m_DotNetBarManager.Bars["StandardBar"].Visible == false )
+        if ( this.dotNetBarManager.Bars["MainMenu"].Visible == false && this.dotNetBarManager.Bars["StandardBar"].Visible == false )
         {
-            this.m_DotNetBarManager.Bars["MainMenu"].Visible = true;
-            this.m_DotNetBarManager.Bars["StandardBar"].Visible = true;
-            this.m_DotNetBarManager.Bars["StatusBar"].Visible = true;
+            this.dotNetBarManager.Bars["MainMenu"].Visible = true;
+            this.dotNetBarManager.Bars["StandardBar"].Visible = true;
+            this.dotNetBarManager.Bars["StatusBar"].Visible = true;
         }
 
         if ( this.m_HasLanguages == false )
         {
-            this.m_DotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled = false;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = false;
+            this.dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled = false;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = false;
         }
         else
         {
-            this.m_DotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled = true;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = true;
+            this.dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled = true;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = true;
         }
 
         // check Mainform was last selected
         try
         {
-            this.m_RegKeyCUSoftware = this.m_RegKeyCU.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-            int iCodeID = (int)this.m_RegKeyCUSoftware.GetValue("CodeID");
+            this.rGPS = this.rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
+            int iCodeID = (int)this.rGPS.GetValue("CodeID");
             // Reopening the last item runs after the layout is restored; if no CodeID is stored,
             // the root is expanded and selected instead.
-            this.TreeSelect( iCodeID );
-            this.m_RegKeyCUSoftware.Close();
+            this.ua( iCodeID );
+            this.rGPS.Close();
         }
         catch
         {
-            this.m_TreeView.Nodes[0].Expand();
-            this.m_TreeView.SelectedNode = this.m_TreeView.Nodes[0];
+            if ( this.treeViewCode.Nodes.Count > 0 )
+            {
+                this.treeViewCode.Nodes[0].Expand();
+                this.treeViewCode.SelectedNode = this.treeViewCode.Nodes[0];
+            }
         }
 
         // Check if No store is on
         if ( System.Array.IndexOf<string>( System.Environment.GetCommandLineArgs(), "/nitem" ) > -1 )
         {
             this.m_NoStore = true;
-            this.LoadLanguages();
+            this.LoadTree();
         }
 
         // refresh saveas
         this.RefreshSaveAsMenu();
 
         // Show purchase page unless licensed
-        if ( this.m_IsLicensed == false && this.m_SkipNagScreen == false )
+        if ( this.inRegistration == false && this.isFlagTrue == false )
         {
             // The purchase page is shown last, after the form is fully set up.
-            this.Purchase("http://www.vendor.example/purchase.htm");
+            this.ub("http://www.vendor.example/purchase.htm");
         }
     }
 
@@ -974,14 +982,14 @@ public partial class MainForm : System.Windows.Forms.Form
                 this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
                 this.ShowInTaskbar = false;
                 this.Hide();
-                this.m_NotifyIcon1.Visible = true;
-                this.m_NotifyIconMenu.Enabled = true;
+                this.notifyIcon.Visible = true;
+                this.menuItem1.Enabled = true;
             }
             else
             {
                 this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
                 this.ShowInTaskbar = true;
-                this.m_NotifyIcon1.Visible = false;
+                this.notifyIcon.Visible = false;
             }
         }
 
@@ -993,125 +1001,125 @@ public partial class MainForm : System.Windows.Forms.Form
     private void Status_Update( object sender, System.EventArgs e )
     {
         // if contextmenu then set state
-        if (this.m_TabControl.SelectedIndex == 0)
+        if (this.tabControl1.SelectedIndex == 0)
         {
             // if text available
-            if (this.m_Colored.Text != "" || this.m_Colored.HasContent == false)
+            if (this.txtCode.Text != "" || this.txtCode.HasContent == false)
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcSelectAll"].Enabled = true;
+                this.dotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcSelectAll"].Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcSelectAll"].Enabled = false;
+                this.dotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcSelectAll"].Enabled = false;
             }
             //Colored
-            if (this.m_Colored.SelectedText != "" )
+            if (this.txtCode.SelectedText != "" )
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcCopy"].Enabled = true;
+                this.dotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcCopy"].Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcCopy"].Enabled = false;
+                this.dotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcCopy"].Enabled = false;
             }
             //Notes
-            if (this.m_NotesText.Text != "" && this.m_NotesText.Focused == true)
+            if (this.txtFloat.Text != "" && this.txtFloat.Focused == true)
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnSelectAll"].Enabled = true;
+                this.dotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnSelectAll"].Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnSelectAll"].Enabled = false;
+                this.dotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnSelectAll"].Enabled = false;
             }
             //Notes
-            if (this.m_NotesText.Selection.Length != 0 && this.m_NotesText.CanCopy == true)
+            if (this.txtFloat.Selection.Length != 0 && this.txtFloat.CanCopy == true)
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnCopy"].Enabled = true;
+                this.dotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnCopy"].Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnCopy"].Enabled = false;
+                this.dotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnCopy"].Enabled = false;
             }
 
             // file
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmFile"].SubItems["iPageSetup"].Enabled = false;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmFile"].SubItems["iPageSetup"].Enabled = false;
             // edit
             if (this.m_NewModified == true )
             {
-                this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iGoTo"].Enabled = true;
-                this.m_DotNetBarManager.ContextMenus["ContextMenuCode"].Enabled = true;
+                this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iGoTo"].Enabled = true;
+                this.dotNetBarManager.ContextMenus["ContextMenuCode"].Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iGoTo"].Enabled = false;
-                this.m_DotNetBarManager.ContextMenus["ContextMenuCode"].Enabled = false;
+                this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iGoTo"].Enabled = false;
+                this.dotNetBarManager.ContextMenus["ContextMenuCode"].Enabled = false;
             }
             // savecolored
-            this.m_DotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Text = "Save Colored As...";
-            this.m_DotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Tooltip = "Save Colored As...";
+            this.dotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Text = "Save Colored As...";
+            this.dotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Tooltip = "Save Colored As...";
         }
-        else if (this.m_TabControl.SelectedIndex == 1)
+        else if (this.tabControl1.SelectedIndex == 1)
         {
             // if text available
-            if (this.m_RTF.Text != "" && this.m_RTF.Focused == true)
+            if (this.txtNotes.Text != "" && this.txtNotes.Focused == true)
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnSelectAll"].Enabled = true;
+                this.dotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnSelectAll"].Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnSelectAll"].Enabled = false;
+                this.dotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnSelectAll"].Enabled = false;
             }
             //Notes
-            if (this.m_RTF.Selection.Length != 0 && this.m_RTF.CanCopy == true)
+            if (this.txtNotes.Selection.Length != 0 && this.txtNotes.CanCopy == true)
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnCopy"].Enabled = true;
+                this.dotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnCopy"].Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnCopy"].Enabled = false;
+                this.dotNetBarManager.ContextMenus["ContextMenuNotes"].SubItems["cmnCopy"].Enabled = false;
             }
             // file
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmFile"].SubItems["iPageSetup"].Enabled = true;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmFile"].SubItems["iPageSetup"].Enabled = true;
             // edit
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iGoTo"].Enabled = false;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iGoTo"].Enabled = false;
             // savecolored
-            this.m_DotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Text = "Save As...";
-            this.m_DotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Tooltip = "Save As...";
+            this.dotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Text = "Save As...";
+            this.dotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Tooltip = "Save As...";
         }
         // if root node (has no parent) then no move
         if (this.m_RootNode == true)
         {
-            this.m_DotNetBarManager.ContextMenus["ContextMenuTree"].SubItems["cmtMove"].Enabled = false;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iMoveItem"].Enabled = false;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iNewBookmark"].Enabled = false;
+            this.dotNetBarManager.ContextMenus["ContextMenuTree"].SubItems["cmtMove"].Enabled = false;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iMoveItem"].Enabled = false;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iNewBookmark"].Enabled = false;
         }
         else
         {
-            this.m_DotNetBarManager.ContextMenus["ContextMenuTree"].SubItems["cmtMove"].Enabled = true;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iMoveItem"].Enabled = true;
+            this.dotNetBarManager.ContextMenus["ContextMenuTree"].SubItems["cmtMove"].Enabled = true;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iMoveItem"].Enabled = true;
             if (this.m_NewModified == true)
             {
-                this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iNewBookmark"].Enabled = true;
+                this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iNewBookmark"].Enabled = true;
             }
             else
             {
-                this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iNewBookmark"].Enabled = false;
+                this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iNewBookmark"].Enabled = false;
             }
         }
 
         // bookmark contextmenu or menu
-        if (this.m_lvBookmarks.SelectedItems.Count == 1)
+        if (this.listView2.SelectedItems.Count == 1)
         {
-            this.m_DotNetBarManager.ContextMenus["ContextMenuBookmarks"].SubItems["cmbEditBookmark"].Enabled = true;
-            this.m_DotNetBarManager.ContextMenus["ContextMenuBookmarks"].SubItems["cmbDeleteBookmark"].Enabled = true;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iEditBookmark"].Enabled = true;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iDeleteBookmark"].Enabled = true;
+            this.dotNetBarManager.ContextMenus["ContextMenuBookmarks"].SubItems["cmbEditBookmark"].Enabled = true;
+            this.dotNetBarManager.ContextMenus["ContextMenuBookmarks"].SubItems["cmbDeleteBookmark"].Enabled = true;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iEditBookmark"].Enabled = true;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iDeleteBookmark"].Enabled = true;
         }
         else
         {
-            this.m_DotNetBarManager.ContextMenus["ContextMenuBookmarks"].SubItems["cmbEditBookmark"].Enabled = false;
-            this.m_DotNetBarManager.ContextMenus["ContextMenuBookmarks"].SubItems["cmbDeleteBookmark"].Enabled = false;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iEditBookmark"].Enabled = false;
-            this.m_DotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iDeleteBookmark"].Enabled = false;
+            this.dotNetBarManager.ContextMenus["ContextMenuBookmarks"].SubItems["cmbEditBookmark"].Enabled = false;
+            this.dotNetBarManager.ContextMenus["ContextMenuBookmarks"].SubItems["cmbDeleteBookmark"].Enabled = false;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iEditBookmark"].Enabled = false;
+            this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iDeleteBookmark"].Enabled = false;
         }
     }
 
@@ -1137,14 +1145,14 @@ public partial class MainForm : System.Windows.Forms.Form
                     this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
                     this.ShowInTaskbar = false;
                     this.Hide();
-                    this.m_NotifyIcon1.Visible = true;
-                    this.m_NotifyIconMenu.Enabled = true;
+                    this.notifyIcon.Visible = true;
+                    this.menuItem1.Enabled = true;
                 }
                 else
                 {
                     this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
                     this.ShowInTaskbar = true;
-                    this.m_NotifyIcon1.Visible = false;
+                    this.notifyIcon.Visible = false;
                 }
             }
         }
@@ -1163,22 +1171,22 @@ public partial class MainForm : System.Windows.Forms.Form
         this.RefreshSaveAsMenu();
         // The RTF tab is filled from m_RTFText when it is shown, not when a node is opened; text
         // that is not valid RTF falls back to plain text.
-        if ( this.m_TabControl.SelectedIndex == 1 )
+        if ( this.tabControl1.SelectedIndex == 1 )
         {
             if ( this.m_RTFText.StartsWith( @"{\rtf" ) == true )
             {
                 try
                 {
-                    this.m_RTF.Load( this.m_RTFText, TXTextControl.StringStreamType.RichTextFormat );
+                    this.txtNotes.Load( this.m_RTFText, TXTextControl.StringStreamType.RichTextFormat );
                 }
                 catch
                 {
-                    this.m_RTF.Text = this.m_RTFText;              
+                    this.txtNotes.Text = this.m_RTFText;              
                 }
             }
             else
             {
-                this.m_RTF.Text = this.m_RTFText;        
+                this.txtNotes.Text = this.m_RTFText;        
             }
         }
     }
@@ -1190,14 +1198,14 @@ public partial class MainForm : System.Windows.Forms.Form
     {
         if ( this.Visible == false )
         {
-            // m_ResetCode set on restore makes the next node open go through m_Timer instead of
+            // m_ResetCode set on restore makes the next node open go through timer instead of
             // loading the notes directly.
             this.m_ResetCode = true;
             this.ShowInTaskbar = true;
             this.WindowState = System.Windows.Forms.FormWindowState.Normal;
             this.Show();
             this.TopMost = false;
-            this.m_NotifyIconMenu.Enabled = false;
+            this.menuItem1.Enabled = false;
         }
         else
         {
@@ -1235,7 +1243,7 @@ public partial class MainForm : System.Windows.Forms.Form
             this.WindowState = System.Windows.Forms.FormWindowState.Normal;
             this.Show();
             this.TopMost = false;
-            this.m_NotifyIconMenu.Enabled = false;
+            this.menuItem1.Enabled = false;
         }
         else
         {
@@ -1253,8 +1261,8 @@ public partial class MainForm : System.Windows.Forms.Form
         this.DoDragDrop(e.Item, System.Windows.Forms.DragDropEffects.Move);
         if ( this.m_TmpNode != null )
         {
-            this.m_TmpNode.BackColor = this.m_TreeView.BackColor;
-            this.m_TmpNode.ForeColor = this.m_TreeView.ForeColor;
+            this.m_TmpNode.BackColor = this.treeViewCode.BackColor;
+            this.m_TmpNode.ForeColor = this.treeViewCode.ForeColor;
             this.m_TmpNode = null;
         }
     }

@@ -3,14 +3,8 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Keyoti.RapidSpell;
 using System.IO.IsolatedStorage;
 using Microsoft.Win32;
-using Elnovik.Lib;
-using Elnovik.Crypt;
-using DevComponents.DotNetBar;
-using DevComponents.Editors;
-using TXTextControl;
 
 namespace CodeKeeper.NET
 {
@@ -18,20 +12,20 @@ namespace CodeKeeper.NET
 	{
 		/// <summary>
 		/// While a drag passes over the tree, this scrolls near the edges and highlights the node
-		/// under the cursor, remembering it in mg so the previous highlight can be undone.
+		/// under the cursor, remembering it in m_TmpNode so the previous highlight can be undone.
 		/// </summary>
 		private void	tvwCategory_DragOver(object sender, DragEventArgs e)
 		{
 			// Compute drag position
-			Point formP = ko.PointToClient(new Point(e.X,e.Y));
+			Point formP = treeViewCode.PointToClient(new Point(e.X,e.Y));
  
 			// Get drop node
-			TreeNode	dropNode = this.ko.GetNodeAt(formP);
+			TreeNode	dropNode = this.treeViewCode.GetNodeAt(formP);
 			if (dropNode != null)
 			{
 				// Within 23 pixels of the bottom edge the next visible node is brought into view,
 				// so holding the cursor there keeps scrolling down.
-				if (formP.Y >= this.ko.Height - 23) 
+				if (formP.Y >= this.treeViewCode.Height - 23) 
 				{        
 					if (dropNode.NextVisibleNode != null)
 						dropNode.NextVisibleNode.EnsureVisible();
@@ -47,29 +41,29 @@ namespace CodeKeeper.NET
 					}
 				}
 				// When the drop is not allowed, the last highlighted node goes back to the tree's
-				// own colours, but mg keeps pointing at it.
+				// own colours, but m_TmpNode keeps pointing at it.
 				if (e.Effect == DragDropEffects.None)
 				{
-					if (mg != null)
+					if (m_TmpNode != null)
 					{
-						mg.BackColor = ko.BackColor;
-						mg.ForeColor = ko.ForeColor;
+						m_TmpNode.BackColor = treeViewCode.BackColor;
+						m_TmpNode.ForeColor = treeViewCode.ForeColor;
 					}
 				}
 				else
 				{
 					// Colours change only when the cursor reaches a different node, so repeated
 					// DragOver events on one node cost nothing.
-					if (dropNode != mg)
+					if (dropNode != m_TmpNode)
 					{
-						if (mg != null)
+						if (m_TmpNode != null)
 						{
-							mg.BackColor = ko.BackColor;
-							mg.ForeColor = ko.ForeColor;
+							m_TmpNode.BackColor = treeViewCode.BackColor;
+							m_TmpNode.ForeColor = treeViewCode.ForeColor;
 						}
-						mg = dropNode;
-						mg.BackColor = Color.Cyan;
-						mg.ForeColor = Color.Black;
+						m_TmpNode = dropNode;
+						m_TmpNode.BackColor = Color.Cyan;
+						m_TmpNode.ForeColor = Color.Black;
 					}
 				}
 			}
@@ -83,8 +77,8 @@ namespace CodeKeeper.NET
 		/// </summary>
 		private void	tvwCategory_DragDrop(object sender, DragEventArgs e)
 		{
-			Point formP = ko.PointToClient(new Point(e.X,e.Y));
-			TreeNode dropNode = this.ko.GetNodeAt(formP);
+			Point formP = treeViewCode.PointToClient(new Point(e.X,e.Y));
+			TreeNode dropNode = this.treeViewCode.GetNodeAt(formP);
 			// Only a TreeNode payload is handled; drops of any other data are ignored.
 			if(dropNode != null && e.Data.GetDataPresent(typeof(TreeNode)))
 			{
@@ -106,10 +100,10 @@ namespace CodeKeeper.NET
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_drop.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								MoveCategory(tni_drop, tni_drag, dropNode, dragNode);
+								nv(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							MoveCategory(tni_drop, tni_drag, dropNode, dragNode);
+							nv(tni_drop, tni_drag, dropNode, dragNode);
 					}
 					//Move item to category (unlocked category)
 					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == false && tni_drop.ParentID !=-1 && tni_drop.ParentID != 0 && tni_drag.ParentID != -1)
@@ -118,10 +112,10 @@ namespace CodeKeeper.NET
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_dropParent.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								MoveItem(tni_dropParent, tni_drag, dropNode, dragNode);
+								nk(tni_dropParent, tni_drag, dropNode, dragNode);
 						}
 						else
-							MoveItem(tni_dropParent, tni_drag, dropNode, dragNode);
+							nk(tni_dropParent, tni_drag, dropNode, dragNode);
 					}
 					//Move item to root (unlocked item)
 					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == false && tni_drop.ParentID == 0 && tni_drag.ParentID != -1)
@@ -130,10 +124,10 @@ namespace CodeKeeper.NET
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								MoveItemToRoot(tni_drop, tni_drag, dropNode, dragNode);
+								nk(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							MoveItemToRoot(tni_drop, tni_drag, dropNode, dragNode);
+							nk(tni_drop, tni_drag, dropNode, dragNode);
 										
 					}
 					//Move locked category to another locked category (and its items)
@@ -143,10 +137,10 @@ namespace CodeKeeper.NET
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_drop.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								MoveCategory(tni_drop, tni_drag, dropNode, dragNode);
+								nv(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							MoveCategory(tni_drop, tni_drag, dropNode, dragNode);
+							nv(tni_drop, tni_drag, dropNode, dragNode);
 										
 					}
 						//Move locked category into locked one  (and its items)
@@ -156,10 +150,10 @@ namespace CodeKeeper.NET
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_dropParent.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								Move(tni_dropParent, tni_drag, dropNode, dragNode);
+								nv(tni_dropParent, tni_drag, dropNode, dragNode);
 						}
 						else
-							Move(tni_dropParent, tni_drag, dropNode, dragNode);
+							nv(tni_dropParent, tni_drag, dropNode, dragNode);
 									
 					}
 					//Move an item (unlocked) to root 
@@ -169,10 +163,10 @@ namespace CodeKeeper.NET
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								MoveItemToRoot(tni_drop, tni_drag, dropNode, dragNode);
+								nk(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							MoveItemToRoot(tni_drop, tni_drag, dropNode, dragNode);
+							nk(tni_drop, tni_drag, dropNode, dragNode);
 					}
 					//Move an item (unlocked) into the category (unlocked)
 					else if(tni_drop.ReadOnly == true && tni_drag.ReadOnly == false && tni_drop.ParentID != -1 &&   tni_drag.ParentID == 0)
@@ -181,10 +175,10 @@ namespace CodeKeeper.NET
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								MoveItemFromRootToCategory(tni_drop, tni_drag, dropNode, dragNode);
+								nk(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							MoveItemFromRootToCategory(tni_drop, tni_drag, dropNode, dragNode);
+							nk(tni_drop, tni_drag, dropNode, dragNode);
 					}
 					//Move locked category to root
 					else if(tni_drop.ParentID == -1 && tni_drag.ReadOnly == true)
@@ -193,10 +187,10 @@ namespace CodeKeeper.NET
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to root?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								MoveCategoryToRoot(tni_drag, dropNode, dragNode);
+								mt(tni_drag, dropNode, dragNode);
 						}
 						else
-							MoveCategoryToRoot(tni_drag, dropNode, dragNode);
+							mt(tni_drag, dropNode, dragNode);
 					}
 					//Move an item to root
 					else if(tni_drop.ParentID == -1 && tni_drag.ReadOnly == false)
@@ -210,18 +204,18 @@ namespace CodeKeeper.NET
 		}
 
 		/// <summary>
-		/// A right click gives focus back to md, so a context menu acts on that control.
+		/// A right click gives focus back to txtFloat, so a context menu acts on that control.
 		/// </summary>
 		private void	MaintainFocus(object sender, MouseEventArgs e)
 		{
 			if(e.Button == MouseButtons.Right)
-				md.Focus();
+				txtFloat.Focus();
 		}
 
 		private void	MaintainFocusOutput(object sender, MouseEventArgs e)
 		{
 			if(e.Button == MouseButtons.Right)
-				mc.Focus();
+				txtNotes.Focus();
 		}
 
 		/// <summary>
@@ -235,45 +229,45 @@ namespace CodeKeeper.NET
 				//This code select the item that has been right clicked
 
                 TreeNode tn;
-				tn = this.ko.GetNodeAt(e.X, e.Y);
+				tn = this.treeViewCode.GetNodeAt(e.X, e.Y);
 
 				if (tn != null) 
 				{
-                    this.ko.SelectedNode = tn;
+                    this.treeViewCode.SelectedNode = tn;
 				}
 
 			}
 		}
 
 		/// <summary>
-		/// One-shot: the timer stops on its first tick, and the body does work only when mh has
+		/// One-shot: the timer stops on its first tick, and the body does work only when m_ResetCode has
 		/// been set.
 		/// </summary>
 		private void ScrollTimer_Tick(object sender, System.EventArgs e)
 		{
-			mi.Stop();
-			if(mh == true)
+			timer.Stop();
+			if(m_ResetCode == true)
 			{
-				mh = false;
-				// Toggling twice leaves lz in the same state while forcing it to lay out again.
-				if(lz.IsCollapsed == true)
+				m_ResetCode = false;
+				// Toggling twice leaves txtFloatSplitter in the same state while forcing it to lay out again.
+				if(txtFloatSplitter.IsCollapsed == true)
 				{
-					lz.ToggleState();
-					lz.ToggleState();
+					txtFloatSplitter.ToggleState();
+					txtFloatSplitter.ToggleState();
 				}
-				if(mr == true)
+				if(m_SplitterOpen == true)
 				{
-					lz.ToggleState();
-					mr = false;
+					txtFloatSplitter.ToggleState();
+					m_SplitterOpen = false;
 				}
-				// mf is loaded as RTF; if that fails it is shown as plain text.
+				// m_RTFText is loaded as RTF; if that fails it is shown as plain text.
 				try
 				{
-					md.Load(mf, TXTextControl.StringStreamType.RichTextFormat);
+					txtFloat.Load(m_RTFText, TXTextControl.StringStreamType.RichTextFormat);
 				}
 				catch
 				{
-					md.Text = mf;
+					txtFloat.Text = m_RTFText;
 				}
 			}
 		}

@@ -7,14 +7,10 @@ using System.Data.OleDb;
 using System.Text;
 using Microsoft.Win32;
 using System.Security.Cryptography;
-using Elnovik.FormState;
 using Elnovik.Evaluation;
 using Elnovik.Crypt;
 using Elnovik.Key;
-using Elnovik.Update;
-using Elnovik.Edit;
 using Elnovik.Splitter;
-using Keyoti.RapidSpell;
 using DevComponents.DotNetBar;
 
 namespace CodeKeeper.NET
@@ -29,7 +25,7 @@ namespace CodeKeeper.NET
 		private System.ComponentModel.IContainer components;
 
 		private OleDbConnection conn;
-		private ArrayList history;
+		private ArrayList history = new ArrayList();
 		private ArrayList favorites = new ArrayList();
 		private TreeNode currentNode;
 		private System.Drawing.Font fontNormal;
@@ -117,6 +113,60 @@ namespace CodeKeeper.NET
 		private PanelEx lblTitle;
 		private PanelEx panelEx2;
 
+		// Categories: the rows with parentid 0 or readonly, filled by LoadTree.
+		private ArrayList m_Languages;
+		// The root node, named after the database file.
+		private TreeNode jq;
+		// The highest id in codeitems; new rows take the next one.
+		private int jo = -1;
+		private int m_HistoryCounter = -1;
+		private bool m_TabKey;
+		private string m_DataBaseFileName;
+		private string currentLanguage;
+		// Settings.xml: user name, tree and code fonts and colours, the editor's margin flags.
+		private string ka;
+		private Font ju;
+		private Font jv;
+		private Color jw;
+		private Color jx;
+		private Color jy;
+		private Color jz;
+		private bool kv;
+		private bool kw;
+		private bool kx;
+		private bool ky;
+		private bool kz;
+		private bool m_HasLanguages;
+		// Tab size, indent size and indent code ("1" None, "2" Block, "3" Smart) for SettingForm.
+		private string lb;
+		private string lc;
+		private string ld;
+		private bool m_EditKeepTabs;
+		private int m_EditIndentType;
+		private bool m_AddAsChildren;
+		private int m_Theme = 30;
+		private bool m_SpellLanguage;
+		private int m_DefaultLanguage = 1;
+		private bool m_GermanDict;
+		private bool m_FrenchDict;
+		private bool m_SpanishDict;
+		// Ask before a drag and drop move in the tree.
+		private bool mn;
+		private bool m_CloseOnly;
+		private bool m_WindowState;
+		private bool m_CloseForm;
+		private bool m_NodeSelected;
+		private bool m_NoStore;
+		private bool m_NewModified;
+		private bool m_RootNode;
+		private bool m_ResetCode;
+		private bool m_SplitterOpen;
+		private string m_RTFText = "";
+		private TreeNode m_TmpNode;
+		private int m_CodeSize = 300;
+		private int m_BookmarkSize = 150;
+		private int m_BookmarkSize1 = 300;
+
 		[STAThread]
 		private static void Main() 
 		{
@@ -140,7 +190,8 @@ namespace CodeKeeper.NET
 				{
 					components.Dispose();
 				}
-				conn.Close();
+				if (conn != null)
+					conn.Close();
 			}
 			base.Dispose(disposing);
 		}
@@ -201,9 +252,9 @@ namespace CodeKeeper.NET
 			this.dotNetBarManager.RightDockSite = this.barRightDockSite;
 			this.dotNetBarManager.Style = DevComponents.DotNetBar.eDotNetBarStyle.Office2003;
 			this.dotNetBarManager.TopDockSite = this.barTopDockSite;
-			this.dotNetBarManager.ContainerLoadControl += new System.EventHandler(this.dotNetBarManager_ContainerLoadControl);
-			this.dotNetBarManager.ItemClick += new System.EventHandler(this.dotNetBarManager_ItemClick);
-			this.dotNetBarManager.PopupShowing += new System.EventHandler(this.dotNetBarManager_PopupShowing);
+			this.dotNetBarManager.ContainerLoadControl += new System.EventHandler(this.dnb_ContextMenuChecking);
+			this.dotNetBarManager.ItemClick += new System.EventHandler(this.nw);
+			this.dotNetBarManager.PopupShowing += new System.EventHandler(this.Status_Update);
 			// 
 			// barBottomDockSite
 			// 
@@ -268,12 +319,12 @@ namespace CodeKeeper.NET
 			this.treeViewCode.SelectedImageIndex = 1;
 			this.treeViewCode.Size = new System.Drawing.Size(184, 533);
 			this.treeViewCode.TabIndex = 11;
-			this.treeViewCode.MouseDown += new System.Windows.Forms.MouseEventHandler(this.treeViewCode_MouseDown);
-			this.treeViewCode.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeViewCode_AfterSelect);
-			this.treeViewCode.DragEnter += new System.Windows.Forms.DragEventHandler(this.treeViewCode_DragEnter);
-			this.treeViewCode.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.treeViewCode_ItemDrag);
-			this.treeViewCode.DragOver += new System.Windows.Forms.DragEventHandler(this.treeViewCode_DragOver);
-			this.treeViewCode.DragDrop += new System.Windows.Forms.DragEventHandler(this.treeViewCode_DragDrop);
+			this.treeViewCode.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MaintainFocusTreeview);
+			this.treeViewCode.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tv_DoubleClick);
+			this.treeViewCode.DragEnter += new System.Windows.Forms.DragEventHandler(this.tv_DragOver);
+			this.treeViewCode.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.tv_ItemDrag);
+			this.treeViewCode.DragOver += new System.Windows.Forms.DragEventHandler(this.tvwCategory_DragOver);
+			this.treeViewCode.DragDrop += new System.Windows.Forms.DragEventHandler(this.tvwCategory_DragDrop);
 			// 
 			// imageListTreeView
 			// 
@@ -313,7 +364,7 @@ namespace CodeKeeper.NET
 			this.txtNotes.Name = "txtNotes";
 			this.txtNotes.Size = new System.Drawing.Size(589, 603);
 			this.txtNotes.TabIndex = 0;
-			this.txtNotes.MouseDown += new System.Windows.Forms.MouseEventHandler(this.txtNotes_MouseDown);
+			this.txtNotes.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MaintainFocusOutput);
 			// 
 			// txtFloat
 			// 
@@ -325,14 +376,14 @@ namespace CodeKeeper.NET
 			this.txtFloat.Name = "txtFloat";
 			this.txtFloat.Size = new System.Drawing.Size(584, 136);
 			this.txtFloat.TabIndex = 0;
-			this.txtFloat.MouseDown += new System.Windows.Forms.MouseEventHandler(this.txtFloat_MouseDown);
+			this.txtFloat.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MaintainFocus);
 			// 
 			// notifyIcon
 			// 
 			this.notifyIcon.ContextMenu = this.contextMenu1;
 			this.notifyIcon.Icon = ((System.Drawing.Icon)(resources.GetObject("notifyIcon.Icon")));
 			this.notifyIcon.Text = "CodeKeeper .NET";
-			this.notifyIcon.DoubleClick += new System.EventHandler(this.notifyIcon_DoubleClick);
+			this.notifyIcon.DoubleClick += new System.EventHandler(this.ni_Open);
 			// 
 			// contextMenu1
 			// 
@@ -347,13 +398,13 @@ namespace CodeKeeper.NET
 			this.menuItem1.Enabled = false;
 			this.menuItem1.Index = 0;
 			this.menuItem1.Text = "Open CodeKeeper .NET";
-			this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
+			this.menuItem1.Click += new System.EventHandler(this.ni_Click);
 			// 
 			// menuItem2
 			// 
 			this.menuItem2.Index = 1;
 			this.menuItem2.Text = "Visit CodeKeeper .NET Website";
-			this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+			this.menuItem2.Click += new System.EventHandler(this.ni_Visit);
 			// 
 			// menuItem3
 			// 
@@ -364,7 +415,7 @@ namespace CodeKeeper.NET
 			// 
 			this.menuItem4.Index = 3;
 			this.menuItem4.Text = "Exit";
-			this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
+			this.menuItem4.Click += new System.EventHandler(this.ni_Exit);
 			// 
 			// panelCN
 			// 
@@ -387,7 +438,7 @@ namespace CodeKeeper.NET
 			this.tabControl1.SelectedIndex = 0;
 			this.tabControl1.Size = new System.Drawing.Size(592, 501);
 			this.tabControl1.TabIndex = 14;
-			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tabControl1_SelectedIndexChanged);
+			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tc_SelectedIndexChanged);
 			// 
 			// tabPageCode
 			// 
@@ -497,7 +548,7 @@ namespace CodeKeeper.NET
 			// 
 			// timer
 			// 
-			this.timer.Tick += new System.EventHandler(this.timer_Tick);
+			this.timer.Tick += new System.EventHandler(this.ScrollTimer_Tick);
 			// 
 			// MainForm
 			// 
@@ -514,9 +565,9 @@ namespace CodeKeeper.NET
 			this.MinimumSize = new System.Drawing.Size(700, 600);
 			this.Name = "MainForm";
 			this.Text = "CodeKeeper .NET";
-			this.Resize += new System.EventHandler(this.MainForm_Resize);
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.MainForm_Closing);
-			this.Load += new System.EventHandler(this.MainForm_Load);
+			this.Resize += new System.EventHandler(this.Form1_Resize);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.Form1_Closing);
+			this.Load += new System.EventHandler(this.Form1_Load);
 			this.panelCN.ResumeLayout(false);
 			this.tabControl1.ResumeLayout(false);
 			this.tabPageCode.ResumeLayout(false);

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
-using DevComponents.Editors;
 
 namespace CodeKeeper.NET
 {

@@ -1,0 +1,54 @@
+using System;
+using System.Globalization;
+
+namespace Elnovik.Evaluation
+{
+	/// <summary>
+	/// A trial period of daysSelect days counted from dateInstall.
+	/// </summary>
+	public class Evaluation
+	{
+		/// <summary>
+		/// The length of the trial in days.
+		/// </summary>
+		public int daysSelect;
+
+		/// <summary>
+		/// The install date as DateTime.ToShortDateString() wrote it (current culture; the
+		/// invariant culture is tried too).
+		/// </summary>
+		public string dateInstall;
+
+		/// <summary>
+		/// "ON" while the program runs as a trial, "OFF" once it is registered.
+		/// </summary>
+		public string evaluationVersion;
+
+		/// <summary>
+		/// True while fewer than daysSelect days have passed since dateInstall. A date that cannot
+		/// be read counts as expired.
+		/// </summary>
+		public bool expireStatus
+		{
+			get { return this.daysRemaining > 0; }
+		}
+
+		/// <summary>
+		/// The days left of the trial, 0 when it is over, never more than daysSelect.
+		/// </summary>
+		public int daysRemaining
+		{
+			get
+			{
+				DateTime installed;
+				if (!DateTime.TryParse(this.dateInstall, CultureInfo.CurrentCulture, DateTimeStyles.None, out installed)
+					&& !DateTime.TryParse(this.dateInstall, CultureInfo.InvariantCulture, DateTimeStyles.None, out installed))
+				{
+					return 0;
+				}
+				int passed = Math.Max(0, (DateTime.Today - installed.Date).Days);
+				return Math.Max(0, this.daysSelect - passed);
+			}
+		}
+	}
+}

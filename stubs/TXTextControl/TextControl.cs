@@ -1,0 +1,959 @@
+// Stand-in for the TX Text Control library (TXTextControl): the word processor control, a
+// container holding a RichTextBox. Text, selection, RTF save/load, clipboard, undo/redo, character
+// formatting, alignment, lists, find/replace and printing work on the inner box. Tables, images,
+// headers/footers, PDF export and view modes are not rebuilt (see Document.cs).
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+
+namespace TXTextControl
+{
+	public class TextControl : Control
+	{
+		internal static readonly string[] StyleNames = { "Normal", "Heading 1", "Heading 2", "Heading 3" };
+		private RichTextBox box;
+		private Selection selection;
+		private TableCollection tables;
+		private TxImageCollection images = new TxImageCollection();
+		private HeaderFooterCollection headersAndFooters = new HeaderFooterCollection();
+		private Size pageSize = new Size(850, 1100);
+		private PageMargins pageMargins = new PageMargins(100, 100, 100, 100);
+		private ButtonBar buttonBar;
+		private RulerBar rulerBar;
+		private StatusBar statusBar;
+		private ViewMode viewMode = ViewMode.Normal;
+		private FindDialog findDialog;
+		private int updating;
+		private List<Snapshot> undoSteps = new List<Snapshot>();
+		private List<Snapshot> redoSteps = new List<Snapshot>();
+		private Snapshot current;
+		private bool typing;
+		private DateTime lastTyping;
+		internal NumberFormat ListNumberFormat = NumberFormat.Number;
+		internal int ListLeftIndent;
+		internal int ListHangingIndent = 360;
+
+		public TextControl()
+		{
+			this.box = new InnerBox(this);
+			this.box.Dock = DockStyle.Fill;
+			this.box.HideSelection = false;
+			this.box.SelectionChanged += delegate { this.OnInputPositionChanged(); };
+			this.box.TextChanged += delegate
+			{
+				if (this.updating == 0)
+					this.Record(true);
+			};
+			this.box.GotFocus += delegate(object sender, EventArgs e) { base.OnGotFocus(e); };
+			this.box.LostFocus += delegate(object sender, EventArgs e) { base.OnLostFocus(e); };
+			this.box.MouseDown += delegate(object sender, MouseEventArgs e) { this.OnMouseDown(this.Translate(e)); };
+			this.box.MouseUp += delegate(object sender, MouseEventArgs e) { this.OnMouseUp(this.Translate(e)); };
+			this.selection = new Selection(this);
+			this.tables = new TableCollection(this);
+			this.Controls.Add(this.box);
+			this.BackColor = SystemColors.Window;
+			this.current = this.TakeSnapshot();
+		}
+
+		/// <summary>The inner box; the undo and clipboard keys go to the control's own methods.</summary>
+		private class InnerBox : RichTextBox
+		{
+			private TextControl owner;
+
+			public InnerBox(TextControl owner)
+			{
+				this.owner = owner;
+			}
+
+			protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+			{
+				if (keyData == (Keys.Control | Keys.Z))
+					this.owner.Undo();
+				else if (keyData == (Keys.Control | Keys.Y))
+					this.owner.Redo();
+				else if (keyData == (Keys.Control | Keys.C))
+					this.owner.Copy();
+				else if (keyData == (Keys.Control | Keys.X))
+					this.owner.Cut();
+				else if (keyData == (Keys.Control | Keys.V))
+					this.owner.Paste();
+				else
+					return base.ProcessCmdKey(ref msg, keyData);
+				return true;
+			}
+		}
+
+		internal RichTextBox Box
+		{
+			get { return this.box; }
+		}
+
+		#region Events
+#pragma warning disable 67
+		/// <summary>Raised when a header or footer is activated; the stand-in has none.</summary>
+		public event HeaderFooterEventHandler HeaderFooterActivated;
+		public event HeaderFooterEventHandler HeaderFooterDeactivated;
+#pragma warning restore 67
+		/// <summary>Raised when the input position or selection changes.</summary>
+		public event EventHandler InputPositionChanged;
+
+		private void OnInputPositionChanged()
+		{
+			if (this.updating > 0)
+				return;
+			if (this.statusBar != null)
+				this.statusBar.Invalidate();
+			if (this.buttonBar != null)
+				this.buttonBar.UpdateState();
+			if (this.InputPositionChanged != null)
+				this.InputPositionChanged(this, EventArgs.Empty);
+		}
+
+		private MouseEventArgs Translate(MouseEventArgs e)
+		{
+			return new MouseEventArgs(e.Button, e.Clicks, e.X + this.box.Left, e.Y + this.box.Top, e.Delta);
+		}
+
+		/// <summary>Focus always goes on to the inner box, which raises this control's GotFocus.</summary>
+		protected override void OnGotFocus(EventArgs e)
+		{
+			this.box.Focus();
+		}
+
+		protected override void OnLostFocus(EventArgs e)
+		{
+		}
+
+		protected override void OnFontChanged(EventArgs e)
+		{
+			base.OnFontChanged(e);
+			this.box.Font = this.Font;
+		}
+
+		protected override void OnBackColorChanged(EventArgs e)
+		{
+			base.OnBackColorChanged(e);
+			this.box.BackColor = this.BackColor;
+		}
+
+		protected override void OnContextMenuStripChanged(EventArgs e)
+		{
+			base.OnContextMenuStripChanged(e);
+			this.box.ContextMenuStrip = this.ContextMenuStrip;
+		}
+
+		protected override void OnContextMenuChanged(EventArgs e)
+		{
+			base.OnContextMenuChanged(e);
+			this.box.ContextMenu = this.ContextMenu;
+		}
+		#endregion
+
+		#region Focus, text and state
+		public new bool Focus()
+		{
+			return this.box.Focus();
+		}
+
+		public override bool Focused
+		{
+			get { return this.box.Focused || base.Focused; }
+		}
+
+		/// <summary>The text with CR LF line ends.</summary>
+		public override string Text
+		{
+			get { return this.box == null ? base.Text : ToCrLf(this.box.Text); }
+			set
+			{
+				if (this.box == null)
+					base.Text = value;
+				else
+				{
+					this.updating++;
+					this.box.Text = FromCrLf(value);
+					this.updating--;
+					this.ResetUndo();
+				}
+			}
+		}
+
+		public Selection Selection
+		{
+			get { return this.selection; }
+		}
+
+		public bool HideSelection
+		{
+			get { return this.box.HideSelection; }
+			set { this.box.HideSelection = value; }
+		}
+
+		public EditMode EditMode
+		{
+			get { return this.box.ReadOnly ? EditMode.ReadOnly : EditMode.Edit; }
+			set
+			{
+				this.box.ReadOnly = value == EditMode.ReadOnly;
+				this.box.BackColor = this.BackColor;
+			}
+		}
+
+		/// <summary>Kept as state: the stand-in always shows the text as a continuous page.</summary>
+		public ViewMode ViewMode
+		{
+			get { return this.viewMode; }
+			set { this.viewMode = value; }
+		}
+
+		/// <summary>Zoom in percent.</summary>
+		public int ZoomFactor
+		{
+			get { return (int)Math.Round(this.box.ZoomFactor * 100); }
+			set { this.box.ZoomFactor = value / 100f; }
+		}
+
+		/// <summary>Page size in hundredths of an inch (US Letter by default).</summary>
+		public Size PageSize
+		{
+			get { return this.pageSize; }
+			set { this.pageSize = value; }
+		}
+
+		/// <summary>Page margins in hundredths of an inch.</summary>
+		public PageMargins PageMargins
+		{
+			get { return this.pageMargins; }
+			set { this.pageMargins = value; }
+		}
+
+		public RulerBar RulerBar
+		{
+			get { return this.rulerBar; }
+			set { this.rulerBar = value; }
+		}
+
+		public ButtonBar ButtonBar
+		{
+			get { return this.buttonBar; }
+			set
+			{
+				this.buttonBar = value;
+				if (value != null)
+					value.Bind(this);
+			}
+		}
+
+		public StatusBar StatusBar
+		{
+			get { return this.statusBar; }
+			set
+			{
+				this.statusBar = value;
+				if (value != null)
+					value.Bind(this);
+			}
+		}
+
+		public TableCollection Tables { get { return this.tables; } }
+		public TxImageCollection Images { get { return this.images; } }
+		public HeaderFooterCollection HeadersAndFooters { get { return this.headersAndFooters; } }
+
+		public bool CanCopy { get { return this.box.SelectionLength > 0; } }
+		public bool CanUndo { get { return this.undoSteps.Count > 0; } }
+		public bool CanRedo { get { return this.redoSteps.Count > 0; } }
+
+		public bool CanPaste
+		{
+			get
+			{
+				if (this.box.ReadOnly)
+					return false;
+				try
+				{
+					return Clipboard.ContainsText() || Clipboard.ContainsData(DataFormats.Rtf);
+				}
+				catch (Exception)
+				{
+					return false;
+				}
+			}
+		}
+		#endregion
+
+		#region Undo
+		/// <summary>The content (as RTF) and selection at one step of the undo history.</summary>
+		private class Snapshot
+		{
+			public string Rtf;
+			public int Start, Length;
+		}
+
+		private Snapshot TakeSnapshot()
+		{
+			Snapshot snapshot = new Snapshot();
+			snapshot.Rtf = this.GetRtf();
+			snapshot.Start = this.box.SelectionStart;
+			snapshot.Length = this.box.SelectionLength;
+			return snapshot;
+		}
+
+		/// <summary>
+		/// Runs a change of the text or its formatting as one undo step. Mono's own undo of
+		/// programmatic changes damages the text, so the control keeps its own history.
+		/// </summary>
+		internal void Change(Action action)
+		{
+			this.updating++;
+			try
+			{
+				action();
+			}
+			finally
+			{
+				this.updating--;
+				if (this.updating == 0)
+				{
+					this.Record(false);
+					this.OnInputPositionChanged();
+				}
+			}
+		}
+
+		/// <summary>Adds the state before a change to the history; typing within two seconds of the
+		/// last typed change joins that step.</summary>
+		private void Record(bool typed)
+		{
+			Snapshot now = this.TakeSnapshot();
+			if (now.Rtf == this.current.Rtf)
+				return;
+			if (!typed || !this.typing || DateTime.Now - this.lastTyping > TimeSpan.FromSeconds(2))
+			{
+				this.undoSteps.Add(this.current);
+				if (this.undoSteps.Count > 100)
+					this.undoSteps.RemoveAt(0);
+			}
+			this.redoSteps.Clear();
+			this.typing = typed;
+			this.lastTyping = DateTime.Now;
+			this.current = now;
+		}
+
+		private void ResetUndo()
+		{
+			this.undoSteps.Clear();
+			this.redoSteps.Clear();
+			this.typing = false;
+			this.current = this.TakeSnapshot();
+		}
+
+		private void Restore(List<Snapshot> from, List<Snapshot> to)
+		{
+			if (from.Count == 0)
+				return;
+			Snapshot step = from[from.Count - 1];
+			from.RemoveAt(from.Count - 1);
+			to.Add(this.current);
+			this.updating++;
+			this.box.Rtf = step.Rtf;
+			this.box.Select(step.Start, step.Length);
+			this.updating--;
+			this.current = step;
+			this.typing = false;
+			this.OnInputPositionChanged();
+		}
+
+		public void Undo()
+		{
+			this.Restore(this.undoSteps, this.redoSteps);
+		}
+
+		public void Redo()
+		{
+			this.Restore(this.redoSteps, this.undoSteps);
+		}
+		#endregion
+
+		#region Editing
+		/// <summary>Puts the selection on the clipboard as RTF (written here, see GetRtf) and text.</summary>
+		public void Copy()
+		{
+			if (this.box.SelectionLength == 0)
+				return;
+			DataObject data = new DataObject();
+			try
+			{
+				data.SetData(DataFormats.Rtf, this.WriteRtf(this.box.SelectionStart, this.box.SelectionStart + this.box.SelectionLength));
+			}
+			catch (Exception)
+			{
+			}
+			data.SetData(DataFormats.UnicodeText, ToCrLf(this.box.SelectedText));
+			Clipboard.SetDataObject(data, true);
+		}
+
+		public void Cut()
+		{
+			if (this.box.ReadOnly || this.box.SelectionLength == 0)
+				return;
+			this.Copy();
+			this.Change(delegate { this.box.SelectedText = ""; });
+		}
+
+		public void Paste()
+		{
+			if (this.box.ReadOnly)
+				return;
+			IDataObject data = Clipboard.GetDataObject();
+			if (data == null)
+				return;
+			this.Change(delegate
+			{
+				if (data.GetDataPresent(DataFormats.Rtf))
+					this.box.SelectedRtf = (string)data.GetData(DataFormats.Rtf);
+				else if (data.GetDataPresent(DataFormats.UnicodeText))
+					this.box.SelectedText = FromCrLf((string)data.GetData(DataFormats.UnicodeText));
+				else if (data.GetDataPresent(DataFormats.Text))
+					this.box.SelectedText = FromCrLf((string)data.GetData(DataFormats.Text));
+			});
+		}
+		public void SelectAll() { this.box.SelectAll(); }
+
+		/// <summary>
+		/// Deletes the selection. A read-only control (a viewer, which cannot be edited) is
+		/// emptied instead, as the program's viewers expect.
+		/// </summary>
+		public void Clear()
+		{
+			if (this.box.ReadOnly)
+				this.Text = "";
+			else if (this.box.SelectionLength > 0)
+				this.Change(delegate { this.box.SelectedText = ""; });
+		}
+
+		public void Find()
+		{
+			this.ShowFindDialog(false);
+		}
+
+		public void Replace()
+		{
+			this.ShowFindDialog(true);
+		}
+
+		private void ShowFindDialog(bool replace)
+		{
+			if (this.findDialog == null || this.findDialog.IsDisposed)
+				this.findDialog = new FindDialog(this);
+			this.findDialog.ReplaceMode = replace && !this.box.ReadOnly;
+			if (!this.findDialog.Visible)
+				this.findDialog.Show(this.FindForm());
+			this.findDialog.Activate();
+		}
+
+		/// <summary>Selects the next match after the selection, wrapping at the end.</summary>
+		internal bool FindNext(string what, bool matchCase)
+		{
+			if (string.IsNullOrEmpty(what))
+				return false;
+			string text = this.box.Text;
+			what = FromCrLf(what);
+			StringComparison cmp = matchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			int from = Math.Min(text.Length, this.box.SelectionStart + this.box.SelectionLength);
+			int at = text.IndexOf(what, from, cmp);
+			if (at < 0)
+				at = text.IndexOf(what, 0, cmp);
+			if (at < 0)
+				return false;
+			this.box.Select(at, what.Length);
+			this.box.ScrollToCaret();
+			return true;
+		}
+
+		/// <summary>Replaces the selection if it is a match, then finds the next match.</summary>
+		internal bool ReplaceNext(string what, string with, bool matchCase)
+		{
+			StringComparison cmp = matchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			if (!string.IsNullOrEmpty(what) && string.Equals(this.box.SelectedText, FromCrLf(what), cmp))
+				this.Change(delegate { this.box.SelectedText = FromCrLf(with); });
+			return this.FindNext(what, matchCase);
+		}
+
+		internal int ReplaceAll(string what, string with, bool matchCase)
+		{
+			if (string.IsNullOrEmpty(what))
+				return 0;
+			what = FromCrLf(what);
+			with = FromCrLf(with);
+			StringComparison cmp = matchCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			int count = 0;
+			this.Change(delegate
+			{
+				for (int at = this.box.Text.IndexOf(what, 0, cmp); at >= 0; count++)
+				{
+					this.box.Select(at, what.Length);
+					this.box.SelectedText = with;
+					at = this.box.Text.IndexOf(what, at + with.Length, cmp);
+				}
+			});
+			return count;
+		}
+		#endregion
+
+		#region Formatting
+		/// <summary>
+		/// Changes the font of the selection. A selection of mixed fonts is changed run by run so
+		/// that each keeps what the change leaves alone.
+		/// </summary>
+		internal void ChangeFont(Converter<Font, Font> change)
+		{
+			this.Change(delegate { this.ChangeRuns(change); });
+		}
+
+		private void ChangeRuns(Converter<Font, Font> change)
+		{
+			Font font = this.box.SelectionFont;
+			if (font != null || this.box.SelectionLength == 0)
+			{
+				this.box.SelectionFont = change(font ?? this.Font);
+				return;
+			}
+			int start = this.box.SelectionStart, end = start + this.box.SelectionLength;
+			List<KeyValuePair<int, Font>> runs = new List<KeyValuePair<int, Font>>();
+			for (int i = start; i < end; i++)
+			{
+				this.box.Select(i, 1);
+				Font f = this.box.SelectionFont ?? this.Font;
+				if (runs.Count == 0 || !runs[runs.Count - 1].Value.Equals(f))
+					runs.Add(new KeyValuePair<int, Font>(i, f));
+			}
+			for (int r = 0; r < runs.Count; r++)
+			{
+				int runEnd = r + 1 < runs.Count ? runs[r + 1].Key : end;
+				this.box.Select(runs[r].Key, runEnd - runs[r].Key);
+				this.box.SelectionFont = change(runs[r].Value);
+			}
+			this.box.Select(start, end - start);
+		}
+
+		/// <summary>Switches a style (bold, italic, ...) on, or off when the selection starts with it.</summary>
+		internal void ToggleStyle(FontStyle style)
+		{
+			Font first = this.box.SelectionFont;
+			if (first == null)
+			{
+				int start = this.box.SelectionStart, length = this.box.SelectionLength;
+				this.updating++;
+				this.box.Select(start, 1);
+				first = this.box.SelectionFont ?? this.Font;
+				this.box.Select(start, length);
+				this.updating--;
+			}
+			bool on = (first.Style & style) == 0;
+			this.ChangeFont(delegate(Font f) { return new Font(f, on ? f.Style | style : f.Style & ~style); });
+		}
+
+		internal void ApplyStyle(int index)
+		{
+			if (index <= 0)
+				this.ChangeFont(delegate(Font f) { return this.Font; });
+			else
+				this.ChangeFont(delegate(Font f) { return new Font(this.Font.FontFamily, 18 - 2 * index, FontStyle.Bold); });
+		}
+
+		internal HorizontalAlignment Alignment
+		{
+			get { return this.box.SelectionAlignment; }
+			set { this.Change(delegate { this.box.SelectionAlignment = value; }); }
+		}
+
+		public void FontDialog()
+		{
+			using (FontDialog dlg = new FontDialog())
+			{
+				dlg.Font = this.box.SelectionFont ?? this.Font;
+				dlg.ShowColor = true;
+				dlg.Color = this.box.SelectionColor;
+				if (dlg.ShowDialog(this.FindForm()) == DialogResult.OK)
+				{
+					this.Change(delegate
+					{
+						this.box.SelectionFont = dlg.Font;
+						this.box.SelectionColor = dlg.Color;
+					});
+				}
+			}
+		}
+
+		public void ParagraphFormatDialog()
+		{
+			string[] names = { "Left", "Center", "Right" };
+			HorizontalAlignment[] values = { HorizontalAlignment.Left, HorizontalAlignment.Center, HorizontalAlignment.Right };
+			int chosen = ChoiceDialog.Choose(this, "Paragraph alignment", names, Array.IndexOf(values, this.Alignment));
+			if (chosen >= 0)
+				this.Alignment = values[chosen];
+		}
+
+		/// <summary>Tab stops are fixed in the stand-in.</summary>
+		public void TabDialog()
+		{
+			MessageBox.Show("Tab positions cannot be changed in this editor.", "Tabs",
+				MessageBoxButtons.OK, MessageBoxIcon.Information);
+		}
+
+		public void ListFormatDialog()
+		{
+			string[] names = { "No list", "Bullets", "1. 2. 3.", "A. B. C.", "a. b. c.", "I. II. III.", "i. ii. iii." };
+			ListFormat list = this.Selection.ListFormat;
+			int current = list.Type == ListType.None ? 0 : list.Type == ListType.Bullet ? 1 : 2 + (int)list.NumberFormat;
+			int chosen = ChoiceDialog.Choose(this, "Bullets and numbering", names, current);
+			if (chosen < 0)
+				return;
+			if (chosen >= 2)
+				this.ListNumberFormat = (NumberFormat)(chosen - 2);
+			list.Type = chosen == 0 ? ListType.None : chosen == 1 ? ListType.Bullet : ListType.Decimal;
+		}
+
+		public void FormattingStylesDialog()
+		{
+			int chosen = ChoiceDialog.Choose(this, "Formatting styles", StyleNames, 0);
+			if (chosen >= 0)
+				this.ApplyStyle(chosen);
+		}
+
+		/// <summary>Only acts inside a table, and the stand-in keeps no tables.</summary>
+		public void TableFormatDialog()
+		{
+		}
+
+		/// <summary>The text of the paragraph at the start of the selection.</summary>
+		internal string CurrentParagraph()
+		{
+			string text = this.box.Text;
+			int start = ParagraphStart(text, this.box.SelectionStart);
+			int end = text.IndexOf('\n', start);
+			return end < 0 ? text.Substring(start) : text.Substring(start, end - start);
+		}
+
+		private static int ParagraphStart(string text, int position)
+		{
+			position = Math.Min(position, text.Length);
+			return position == 0 ? 0 : text.LastIndexOf('\n', position - 1) + 1;
+		}
+
+		/// <summary>
+		/// Replaces the leading tabs and list marker (ListFormat.Prefix) of each paragraph the
+		/// selection touches with what newPrefix returns for (index in the selection, old prefix).
+		/// </summary>
+		internal void EditParagraphs(Func<int, Match, string> newPrefix)
+		{
+			string text = this.box.Text;
+			int start = this.box.SelectionStart, end = start + this.box.SelectionLength;
+			List<int> starts = new List<int>();
+			starts.Add(ParagraphStart(text, start));
+			for (int nl = text.IndexOf('\n', starts[0]); nl >= 0 && nl + 1 < end; nl = text.IndexOf('\n', nl + 1))
+				starts.Add(nl + 1);
+			string[] prefixes = new string[starts.Count];
+			int[] oldLengths = new int[starts.Count];
+			for (int k = 0; k < starts.Count; k++)
+			{
+				int e = text.IndexOf('\n', starts[k]);
+				Match m = ListFormat.Prefix.Match(e < 0 ? text.Substring(starts[k]) : text.Substring(starts[k], e - starts[k]));
+				prefixes[k] = newPrefix(k, m);
+				oldLengths[k] = m.Length;
+			}
+			this.Change(delegate
+			{
+				int delta = 0;
+				for (int k = starts.Count - 1; k >= 0; k--)
+				{
+					this.box.Select(starts[k], oldLengths[k]);
+					this.box.SelectedText = prefixes[k];
+					delta += prefixes[k].Length - oldLengths[k];
+				}
+				int newStart = Math.Max(starts[0], start + prefixes[0].Length - oldLengths[0]);
+				this.box.Select(newStart, Math.Max(0, end + delta - newStart));
+			});
+		}
+
+		/// <summary>Indents (delta 1) or outdents (delta -1) the selected paragraphs by a tab.</summary>
+		internal void ShiftParagraphs(int delta)
+		{
+			this.EditParagraphs(delegate(int index, Match m)
+			{
+				int tabs = Math.Max(0, m.Groups[1].Length + delta);
+				return new string('\t', tabs) + m.Groups[2].Value;
+			});
+		}
+		#endregion
+
+		#region Load and save
+		/// <summary>Loads RTF (both stream types are RTF here); text that is not RTF throws.</summary>
+		public void Load(string text, StringStreamType stringStreamType)
+		{
+			if (text == null || !text.TrimStart().StartsWith("{\\rtf"))
+				throw new ArgumentException("The text is not in Rich Text Format.");
+			this.updating++;
+			this.box.Rtf = text;
+			this.updating--;
+			this.ResetUndo();
+			this.OnInputPositionChanged();
+		}
+
+		public void Save(out string text, StringStreamType stringStreamType)
+		{
+			text = this.GetRtf();
+		}
+
+		public void Save(StreamType streamType)
+		{
+			this.Save(streamType, new SaveSettings());
+		}
+
+		/// <summary>Asks for a file name and saves the text as RTF.</summary>
+		public void Save(StreamType streamType, SaveSettings settings)
+		{
+			if (streamType == StreamType.AdobePDF)
+			{
+				MessageBox.Show("Export to PDF is not available in this editor.", "Export",
+					MessageBoxButtons.OK, MessageBoxIcon.Information);
+				return;
+			}
+			using (SaveFileDialog dlg = new SaveFileDialog())
+			{
+				dlg.Filter = "Rich Text Format (*.rtf)|*.rtf|All files (*.*)|*.*";
+				dlg.DefaultExt = "rtf";
+				if (dlg.ShowDialog(this.FindForm()) == DialogResult.OK)
+					File.WriteAllText(dlg.FileName, this.GetRtf(), Encoding.ASCII);
+			}
+		}
+
+		/// <summary>Asks for an RTF or text file and inserts it at the input position or, with
+		/// replace, in place of the whole text.</summary>
+		internal void LoadFile(bool replace)
+		{
+			using (OpenFileDialog dlg = new OpenFileDialog())
+			{
+				dlg.Filter = "Rich Text Format (*.rtf)|*.rtf|Text files (*.txt)|*.txt|All files (*.*)|*.*";
+				if (dlg.ShowDialog(this.FindForm()) != DialogResult.OK)
+					return;
+				string content = File.ReadAllText(dlg.FileName, Encoding.Default);
+				this.Change(delegate
+				{
+					if (replace)
+						this.box.Clear();
+					if (content.TrimStart().StartsWith("{\\rtf"))
+						this.box.SelectedRtf = content;
+					else
+						this.box.SelectedText = FromCrLf(content);
+				});
+			}
+		}
+
+		internal void NewDocument()
+		{
+			this.Change(this.box.Clear);
+		}
+
+		/// <summary>
+		/// The text as RTF. Mono's own RTF writer loses paragraph alignment, writes characters
+		/// above 255 as a broken \' escape and misses escapes of '{', '}' and '\' in runs that need
+		/// more than one, so the RTF is written here from the runs of Mono's text document (read
+		/// through reflection); box.Rtf is the fallback where that document is not found.
+		/// </summary>
+		private string GetRtf()
+		{
+			try
+			{
+				return this.WriteRtf(0, int.MaxValue);
+			}
+			catch (Exception)
+			{
+				return this.box.Rtf;
+			}
+		}
+
+		/// <summary>RTF of the characters from index from up to (not including) index to.</summary>
+		private string WriteRtf(int from, int to)
+		{
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			object document = typeof(TextBoxBase).GetField("document", all).GetValue(this.box);
+			Type documentType = document.GetType();
+			int lineCount = (int)documentType.GetProperty("Lines", all).GetValue(document, null);
+			MethodInfo getLine = documentType.GetMethod("GetLine", all, null, new Type[] { typeof(int) }, null);
+			List<string> fonts = new List<string>();
+			fonts.Add(this.box.Font.Name);
+			List<Color> colors = new List<Color>();
+			StringBuilder body = new StringBuilder();
+			string state = null, paragraph = null;
+			int offset = 0;
+			for (int n = 1; n <= lineCount; n++)
+			{
+				object line = getLine.Invoke(document, new object[] { n });
+				Type lineType = line.GetType();
+				string text = lineType.GetField("text", all).GetValue(line).ToString();
+				if (n == 1 || paragraph == null)
+				{
+					HorizontalAlignment a = (HorizontalAlignment)lineType.GetField("alignment", all).GetValue(line);
+					paragraph = a == HorizontalAlignment.Center ? "\\pard\\qc " : a == HorizontalAlignment.Right ? "\\pard\\qr " : "\\pard\\ql ";
+				}
+				for (object tag = lineType.GetField("tags", all).GetValue(line); tag != null; )
+				{
+					Type tagType = tag.GetType();
+					int start = (int)tagType.GetProperty("Start", all).GetValue(tag, null) - 1;
+					int end = Math.Min(start + (int)tagType.GetProperty("Length", all).GetValue(tag, null), text.Length);
+					Font font = (Font)tagType.GetProperty("Font", all).GetValue(tag, null);
+					Color color = (Color)tagType.GetProperty("Color", all).GetValue(tag, null);
+					string format = null;
+					for (int k = Math.Max(start, from - offset); k < end && offset + k < to; k++)
+					{
+						char c = text[k];
+						if (c == '\r' || c == '\n')
+							continue;
+						if (format == null)
+						{
+							if (!fonts.Contains(font.Name))
+								fonts.Add(font.Name);
+							Color rgb = Color.FromArgb(color.R, color.G, color.B);
+							if (!colors.Contains(rgb))
+								colors.Add(rgb);
+							format = "\\f" + fonts.IndexOf(font.Name) + "\\fs" + (int)Math.Round(font.SizeInPoints * 2)
+								+ (font.Bold ? "\\b" : "\\b0") + (font.Italic ? "\\i" : "\\i0")
+								+ (font.Underline ? "\\ul" : "\\ul0") + (font.Strikeout ? "\\strike" : "\\strike0")
+								+ "\\cf" + (colors.IndexOf(rgb) + 1) + " ";
+						}
+						if (paragraph.Length > 0)
+							body.Append(paragraph);
+						paragraph = "";
+						if (format != state)
+							body.Append(format);
+						state = format;
+						if (c == '\\' || c == '{' || c == '}')
+							body.Append('\\').Append(c);
+						else if (c == '\t')
+							body.Append("\\tab ");
+						else if (c > 255)
+							body.Append("\\u").Append((short)c).Append('?');
+						else if (c > 127)
+							body.Append("\\'").Append(((int)c).ToString("x2"));
+						else
+							body.Append(c);
+					}
+					tag = tagType.GetProperty("Next", all).GetValue(tag, null);
+				}
+				string ending = lineType.GetField("ending", all).GetValue(line).ToString();
+				int endAt = offset + text.TrimEnd('\r', '\n').Length;
+				if (ending != "Wrap" && ending != "None" && endAt >= from && endAt < to)
+					body.Append(paragraph).Append("\\par\r\n");
+				if (ending != "Wrap")
+					paragraph = null;
+				offset += text.Length;
+			}
+			StringBuilder rtf = new StringBuilder("{\\rtf1\\ansi\\ansicpg1252\\deff0\\uc1\r\n{\\fonttbl");
+			for (int i = 0; i < fonts.Count; i++)
+				rtf.Append("{\\f").Append(i).Append("\\fnil ").Append(fonts[i]).Append(";}");
+			rtf.Append("}\r\n{\\colortbl ;");
+			foreach (Color c in colors)
+				rtf.Append("\\red").Append(c.R).Append("\\green").Append(c.G).Append("\\blue").Append(c.B).Append(';');
+			return rtf.Append("}\r\n").Append(body).Append("}\r\n").ToString();
+		}
+
+		internal static string ToCrLf(string s)
+		{
+			return s == null ? "" : FromCrLf(s).Replace("\n", "\r\n");
+		}
+
+		internal static string FromCrLf(string s)
+		{
+			return s == null ? "" : s.Replace("\r\n", "\n").Replace('\r', '\n');
+		}
+		#endregion
+
+		#region Printing
+		/// <summary>Shows the print dialog and prints the text.</summary>
+		public void Print(string docName)
+		{
+			if (!new PrinterSettings().IsValid)
+			{
+				MessageBox.Show("No printer is installed.", docName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+				return;
+			}
+			using (PrintDocument doc = new PrintDocument())
+			using (PrintDialog dlg = new PrintDialog())
+			{
+				doc.DocumentName = docName;
+				doc.DefaultPageSettings.PaperSize = new PaperSize("Custom", this.pageSize.Width, this.pageSize.Height);
+				doc.DefaultPageSettings.Margins = new Margins(this.pageMargins.Left, this.pageMargins.Right,
+					this.pageMargins.Top, this.pageMargins.Bottom);
+				string text = this.box.Text;
+				int printed = 0;
+				doc.BeginPrint += delegate { printed = 0; };
+				doc.PrintPage += delegate(object sender, PrintPageEventArgs e)
+				{
+					e.HasMorePages = this.PrintPage(e.Graphics, e.MarginBounds, text, ref printed);
+				};
+				dlg.Document = doc;
+				try
+				{
+					if (dlg.ShowDialog(this.FindForm()) == DialogResult.OK)
+						doc.Print();
+				}
+				catch (Exception ex)
+				{
+					MessageBox.Show("The document could not be printed.\r\n\r\n" + ex.Message, docName);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Shows the pages in a preview window. The pages are drawn into bitmaps here, since Mono's
+		/// print preview refuses to work without an installed printer.
+		/// </summary>
+		public void PrintPreview(string docName)
+		{
+			List<Image> pages = new List<Image>();
+			Rectangle bounds = new Rectangle(this.pageMargins.Left, this.pageMargins.Top,
+				this.pageSize.Width - this.pageMargins.Left - this.pageMargins.Right,
+				this.pageSize.Height - this.pageMargins.Top - this.pageMargins.Bottom);
+			string text = this.box.Text;
+			int printed = 0;
+			bool more = true;
+			while (more)
+			{
+				Bitmap page = new Bitmap(this.pageSize.Width, this.pageSize.Height);
+				page.SetResolution(100, 100);
+				using (Graphics g = Graphics.FromImage(page))
+				{
+					g.Clear(Color.White);
+					more = this.PrintPage(g, bounds, text, ref printed);
+				}
+				pages.Add(page);
+			}
+			using (PreviewForm form = new PreviewForm(docName, pages))
+				form.ShowDialog(this.FindForm());
+		}
+
+		/// <summary>Prints the text from position printed on, in the control's font, breaking lines
+		/// to the bounds; returns whether text is left for another page.</summary>
+		private bool PrintPage(Graphics g, Rectangle bounds, string text, ref int printed)
+		{
+			int chars, lines;
+			using (StringFormat format = new StringFormat(StringFormat.GenericTypographic))
+			{
+				format.SetTabStops(0, new float[] { 50 });
+				string rest = text.Substring(printed);
+				g.MeasureString(rest, this.Font, bounds.Size, format, out chars, out lines);
+				g.DrawString(rest.Substring(0, chars), this.Font, Brushes.Black, bounds, format);
+			}
+			printed += chars;
+			return chars > 0 && printed < text.Length;
+		}
+		#endregion
+	}
+}
