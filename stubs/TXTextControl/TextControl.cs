@@ -71,6 +71,17 @@ namespace TXTextControl
 				this.owner = owner;
 			}
 
+			/// <summary>After each paint (WM_PAINT) the spell checker's marks are drawn over the text.</summary>
+			protected override void WndProc(ref Message m)
+			{
+				base.WndProc(ref m);
+				if (m.Msg == 0x000F && this.owner.PaintOver != null)
+				{
+					using (Graphics g = this.CreateGraphics())
+						this.owner.PaintOver(this, new PaintEventArgs(g, this.ClientRectangle));
+				}
+			}
+
 			protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 			{
 				if (keyData == (Keys.Control | Keys.Z))
@@ -93,6 +104,9 @@ namespace TXTextControl
 		{
 			get { return this.box; }
 		}
+
+		/// <summary>Draws over the inner box after it has painted itself (RapidSpell's as-you-type marks).</summary>
+		internal PaintEventHandler PaintOver;
 
 		#region Events
 #pragma warning disable 67

@@ -22,6 +22,10 @@ namespace CodeKeeper.NET.Tests
 		public static readonly string Folder = Path.Combine(Path.GetTempPath(), "codekeeper-tests-" + Guid.NewGuid().ToString("N"));
 		private static readonly Queue<Func<Form, bool>> answers = new Queue<Func<Form, bool>>();
 		private static Timer timer;
+		// A dialog no answer was queued for is closed after about ten seconds, so the test fails
+		// instead of waiting for ever.
+		private static int idleTicks;
+		private static string unexpected;
 
 		/// <summary>
 		/// Copies the empty database template the build makes to a new file.
@@ -53,6 +57,7 @@ namespace CodeKeeper.NET.Tests
 			{
 				key.SetValue("dbPath", database);
 			}
+			StartTimer();
 			MainForm form = new MainForm();
 			form.Show();
 			Application.DoEvents();
@@ -171,6 +176,23 @@ namespace CodeKeeper.NET.Tests
 		}
 
 		/// <summary>
+		/// Queues an answer for the next dialog with that Name, for dialogs whose type is not
+		/// public.
+		/// </summary>
+		public static void Answer(string name, Action<Form> act)
+		{
+			Enqueue(delegate(Form form)
+			{
+				if (form.Name != name)
+				{
+					return false;
+				}
+				act(form);
+				return true;
+			});
+		}
+
+		/// <summary>
 		/// Answers the next message box with the button of that result and hands its text on.
 		/// </summary>
 		public static void AnswerMessage(DialogResult result, List<string> texts = null)
@@ -223,6 +245,11 @@ namespace CodeKeeper.NET.Tests
 		private static void Enqueue(Func<Form, bool> answer)
 		{
 			answers.Enqueue(answer);
+			StartTimer();
+		}
+
+		private static void StartTimer()
+		{
 			if (timer == null)
 			{
 				timer = new Timer();
@@ -234,18 +261,31 @@ namespace CodeKeeper.NET.Tests
 
 		private static void Tick(object sender, EventArgs e)
 		{
-			if (answers.Count == 0)
-			{
-				timer.Stop();
-				return;
-			}
+			Form open = null;
 			foreach (Form form in new List<Form>(EnumerateForms()))
 			{
-				if (form.Visible && !(form is MainForm) && answers.Peek()(form))
+				if (!form.Visible || form is MainForm)
+				{
+					continue;
+				}
+				if (answers.Count > 0 && answers.Peek()(form))
 				{
 					answers.Dequeue();
+					idleTicks = 0;
 					return;
 				}
+				open = form;
+			}
+			if (open == null)
+			{
+				idleTicks = 0;
+			}
+			else if (++idleTicks > 200)
+			{
+				unexpected = open.Text;
+				idleTicks = 0;
+				open.DialogResult = DialogResult.Cancel;
+				open.Close();
 			}
 		}
 
@@ -263,8 +303,11 @@ namespace CodeKeeper.NET.Tests
 		public static void AssertAnswered()
 		{
 			int left = answers.Count;
+			string shown = unexpected;
 			answers.Clear();
+			unexpected = null;
 			Assert.True(left == 0, left + " dialog(s) did not open");
+			Assert.True(shown == null, "unexpected dialog: " + shown);
 		}
 	}
 }
