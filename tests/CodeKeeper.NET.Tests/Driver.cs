@@ -227,7 +227,10 @@ namespace CodeKeeper.NET.Tests
 				object dialog = owner.GetValue(form);
 				if (dialog is FileDialog)
 				{
-					((FileDialog)dialog).FileName = path;
+					// Mono's file dialog gives Cancel when closed from outside: type the name and press its Open/Save button.
+					((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).Text = path;
+					((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).PerformClick();
+					return true;
 				}
 				else if (dialog is FolderBrowserDialog)
 				{
