@@ -20,6 +20,8 @@ namespace CodeKeeper.NET
 			// already written stay in the folder.
 			try
 			{
+				// Each selection below must fill the editors at once, not through the timer.
+				m_ResetCode = false;
 				int itemId;
 
 				String idQuery = "SELECT id FROM codeitems";
@@ -50,15 +52,10 @@ namespace CodeKeeper.NET
 								int fileIndex = 0;
 				
 								//File name contrl
-								if( File.Exists( fileName ) )
+								while( File.Exists( fileName ) )
 								{
 									fileIndex++;
 									fileName = folder + "\\" + nk( itemNode.Text ) + "(" + fileIndex + ").xml";
-									if( File.Exists( fileName ) )
-									{
-										fileIndex++;
-										fileName = folder + "\\" + nk( itemNode.Text ) + "(" + fileIndex + ").xml";
-									}
 								}
 
 								//Do the stuff!
