@@ -735,8 +735,8 @@ namespace CodeKeeper.NET
             ImportForm importDlg = new ImportForm();
 			if (importDlg.ShowDialog() == DialogResult.OK)
 			{
-				// ImportFrom 1 imports from a plain XML file. Every other value goes to the KEY
-				// import.
+				// ImportFrom 1 imports from a plain XML file. Every other value imports every file
+				// in a folder.
 				int importFrom = importDlg.ImportFrom;
 				if (importFrom == 1)
 				{
@@ -778,6 +778,7 @@ namespace CodeKeeper.NET
                     string name = "";
                     string code = "";
                     string notes = "";
+                    string langDb = "";
 
                     //read xml file
                     while (textReader.Read())
@@ -803,9 +804,7 @@ namespace CodeKeeper.NET
                                 name = textReader.GetAttribute("name");
                                 category = textReader.GetAttribute("category");
                                 author = textReader.GetAttribute("author");
-                                // The language goes into the shared field currentLanguage, which also changes
-                                // the language used by later inserts.
-                                currentLanguage = textReader.GetAttribute("langdb");
+                                langDb = textReader.GetAttribute("langdb");
                             }
                         }
                     }
@@ -849,7 +848,7 @@ namespace CodeKeeper.NET
                         dbCommand.Parameters.AddWithValue("@name", item.Name ?? "");
                         dbCommand.Parameters.AddWithValue("@code", code ?? "");
                         dbCommand.Parameters.AddWithValue("@notes", notes ?? "");
-                        dbCommand.Parameters.AddWithValue("@langdb", currentLanguage ?? "");
+                        dbCommand.Parameters.AddWithValue("@langdb", langDb ?? "");
                         dbCommand.Parameters.AddWithValue("@author", author ?? "");
                         // execute the insert command
                         int retVal = dbCommand.ExecuteNonQuery();
@@ -861,15 +860,11 @@ namespace CodeKeeper.NET
                         }
                         else
                         {
-                            // add to tree
-                            for (int i = 0; i < jq.Nodes.Count; i++)
+                            // add to tree, also under a category inside another one
+                            TreeNode nodeX = mt(jq, categoryItem.ID);
+                            if (nodeX != null)
                             {
-                                TreeNode nodeX = jq.Nodes[i];
-                                TreeNodeItem nodeItem = (TreeNodeItem)nodeX.Tag;
-                                if (nodeItem.ID == categoryItem.ID)
-                                {
-                                    nodeX.Nodes.Add(newNode);
-                                }
+                                nodeX.Nodes.Add(newNode);
                             }
                         }
                     }
@@ -883,6 +878,7 @@ namespace CodeKeeper.NET
                 {
                     MessageBox.Show("Could not import data from " + dlg.FileName, "Error",
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
                 }
                 finally
                 {
