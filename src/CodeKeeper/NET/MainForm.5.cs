@@ -673,7 +673,8 @@ namespace CodeKeeper.NET
 					tn.DefaultExt = "mdb";
 					if (tn.ShowDialog() == DialogResult.OK)
 					{
-						this.conn.Close();
+						if (this.conn != null)
+							this.conn.Close();
 						FileInfo fti = new FileInfo(Application.StartupPath+"\\Resources\\ClearDatabase.mdb");
 						fti.CopyTo(tn.FileName, true);
 						string path = tn.FileName;
@@ -744,7 +745,8 @@ namespace CodeKeeper.NET
 		/// </summary>
 		private void ob()
 		{
-			this.conn.Close();
+			if (this.conn != null)
+				this.conn.Close();
 			this.treeViewCode.Nodes.Clear();
 			this.txtCode.Clear();
 			this.txtFloat.Clear();

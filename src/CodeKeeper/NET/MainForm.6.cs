@@ -189,10 +189,13 @@ namespace CodeKeeper.NET
 			}
 
 			/// <summary>
-			/// Shows the open database: the tree and the bookmark list are filled again.
+			/// Shows the open database: the tree and the bookmark list are filled again. An older
+			/// database opened later gets its missing columns here, as at start.
 			/// </summary>
 			private void LoadFiles()
 			{
+				AlterTable();
+				AlterTable2();
 				listView2.Items.Clear();
 				LoadTree();
 				LoadBookmarks();
