@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using System.Globalization;
 
 namespace CodeKeeper.NET
 {
@@ -26,22 +25,10 @@ namespace CodeKeeper.NET
 				dlg.PageSettings = new PageSettings();
 			
 				dlg.PageSettings.PaperSize = GetCorrectedPaperSize(tx.PageSize, isLandscapeOrientation);
-				// In metric regions the dialog shows margins in millimetres, so values are
-				// multiplied by 2.54; for example, 100 becomes 254.
-				if(RegionInfo.CurrentRegion.IsMetric == true)
-				{
-					dlg.PageSettings.Margins = new Margins( ( int ) 
-						( tx.PageMargins.Left * 2.54 ), ( int ) 
-						( tx.PageMargins.Right * 2.54 ), ( int ) 
-						( tx.PageMargins.Top * 2.54 ), ( int ) 
-						( tx.PageMargins.Bottom * 2.54 ) );
-				}
-				else
-				{
-					dlg.PageSettings.Margins = new Margins( 
-						tx.PageMargins.Left, tx.PageMargins.Right, 
-						tx.PageMargins.Top, tx.PageMargins.Bottom );
-				}
+				// The dialog converts the hundredths of an inch to millimetres itself in metric regions.
+				dlg.PageSettings.Margins = new Margins( 
+					tx.PageMargins.Left, tx.PageMargins.Right, 
+					tx.PageMargins.Top, tx.PageMargins.Bottom );
 				dlg.PageSettings.Landscape = isLandscapeOrientation; 
 			
 				if(dlg.ShowDialog() == DialogResult.OK)
