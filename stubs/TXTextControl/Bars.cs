@@ -231,7 +231,16 @@ namespace TXTextControl
 			TextControl tx = this.textControl;
 			if (tx == null)
 				return;
-			Font font = tx.Box.SelectionFont;
+			Font font = null;
+			try
+			{
+				font = tx.Box.SelectionFont;
+			}
+			catch (NullReferenceException)
+			{
+				// Mono's box reads a selection end it has not yet moved while it splits a line for
+				// Enter; the state is shown again at the next input position change.
+			}
 			HorizontalAlignment align = tx.Alignment;
 			ListType listType = tx.Selection.ListFormat.Type;
 			this.updating = true;
