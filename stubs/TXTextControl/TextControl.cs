@@ -430,13 +430,54 @@ namespace TXTextControl
 			this.Change(delegate
 			{
 				if (data.GetDataPresent(DataFormats.Rtf))
-					this.box.SelectedRtf = (string)data.GetData(DataFormats.Rtf);
+					this.InsertRtf((string)data.GetData(DataFormats.Rtf));
 				else if (data.GetDataPresent(DataFormats.UnicodeText))
 					this.box.SelectedText = FromCrLf((string)data.GetData(DataFormats.UnicodeText));
 				else if (data.GetDataPresent(DataFormats.Text))
 					this.box.SelectedText = FromCrLf((string)data.GetData(DataFormats.Text));
 			});
 		}
+		/// <summary>
+		/// Puts RTF in place of the selection, the input position after it. Mono's SelectedRtf
+		/// moves a closing paragraph end past the rest of the line (at the end of the text it
+		/// leaves the line unsplit), so the RTF is read into a box of its own and its text and
+		/// formatting are copied over.
+		/// </summary>
+		private void InsertRtf(string rtf)
+		{
+			using (RichTextBox from = new RichTextBox())
+			{
+				from.Rtf = rtf;
+				string text = from.Text;
+				int at = this.box.SelectionStart;
+				this.box.SelectedText = text;
+				for (int i = 0, end; i < text.Length; i = end)
+				{
+					from.Select(i, 1);
+					Font font = from.SelectionFont;
+					Color color = from.SelectionColor;
+					for (end = i + 1; end < text.Length; end++)
+					{
+						from.Select(end, 1);
+						if (!object.Equals(from.SelectionFont, font) || from.SelectionColor != color)
+							break;
+					}
+					this.box.Select(at + i, end - i);
+					this.box.SelectionFont = font;
+					this.box.SelectionColor = color;
+				}
+				for (int p = 0; p < text.Length; p = text.IndexOf('\n', p) + 1)
+				{
+					from.Select(p, 0);
+					this.box.Select(at + p, 0);
+					this.box.SelectionAlignment = from.SelectionAlignment;
+					if (text.IndexOf('\n', p) < 0)
+						break;
+				}
+				this.box.Select(at + text.Length, 0);
+			}
+		}
+
 		public void SelectAll() { this.box.SelectAll(); }
 
 		/// <summary>
@@ -763,7 +804,7 @@ namespace TXTextControl
 					if (replace)
 						this.box.Clear();
 					if (content.TrimStart().StartsWith("{\\rtf"))
-						this.box.SelectedRtf = content;
+						this.InsertRtf(content);
 					else
 						this.box.SelectedText = FromCrLf(content);
 				});
