@@ -35,7 +35,7 @@ namespace TXTextControl
 		public int Length
 		{
 			get { return this.owner.Box.SelectionLength; }
-			set { this.owner.Box.SelectionLength = value; }
+			set { TextControl.SelectRange(this.owner.Box, this.owner.Box.SelectionStart, value); }
 		}
 
 		public Color ForeColor

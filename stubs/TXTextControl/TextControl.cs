@@ -376,7 +376,7 @@ namespace TXTextControl
 			to.Add(this.current);
 			this.updating++;
 			this.box.Rtf = step.Rtf;
-			this.box.Select(step.Start, step.Length);
+			SelectRange(this.box, step.Start, step.Length);
 			this.updating--;
 			this.current = step;
 			this.typing = false;
@@ -453,28 +453,28 @@ namespace TXTextControl
 				this.box.SelectedText = text;
 				for (int i = 0, end; i < text.Length; i = end)
 				{
-					from.Select(i, 1);
+					SelectRange(from, i, 1);
 					Font font = from.SelectionFont;
 					Color color = from.SelectionColor;
 					for (end = i + 1; end < text.Length; end++)
 					{
-						from.Select(end, 1);
+						SelectRange(from, end, 1);
 						if (!object.Equals(from.SelectionFont, font) || from.SelectionColor != color)
 							break;
 					}
-					this.box.Select(at + i, end - i);
+					SelectRange(this.box, at + i, end - i);
 					this.box.SelectionFont = font;
 					this.box.SelectionColor = color;
 				}
 				for (int p = 0; p < text.Length; p = text.IndexOf('\n', p) + 1)
 				{
-					from.Select(p, 0);
-					this.box.Select(at + p, 0);
+					SelectRange(from, p, 0);
+					SelectRange(this.box, at + p, 0);
 					this.box.SelectionAlignment = from.SelectionAlignment;
 					if (text.IndexOf('\n', p) < 0)
 						break;
 				}
-				this.box.Select(at + text.Length, 0);
+				SelectRange(this.box, at + text.Length, 0);
 			}
 		}
 
@@ -526,7 +526,7 @@ namespace TXTextControl
 				at = text.IndexOf(what, 0, cmp);
 			if (at < 0)
 				return false;
-			this.box.Select(at, what.Length);
+			SelectRange(this.box, at, what.Length);
 			this.box.ScrollToCaret();
 			return true;
 		}
@@ -552,7 +552,7 @@ namespace TXTextControl
 			{
 				for (int at = this.box.Text.IndexOf(what, 0, cmp); at >= 0; count++)
 				{
-					this.box.Select(at, what.Length);
+					SelectRange(this.box, at, what.Length);
 					this.box.SelectedText = with;
 					at = this.box.Text.IndexOf(what, at + with.Length, cmp);
 				}
@@ -583,7 +583,7 @@ namespace TXTextControl
 			List<KeyValuePair<int, Font>> runs = new List<KeyValuePair<int, Font>>();
 			for (int i = start; i < end; i++)
 			{
-				this.box.Select(i, 1);
+				SelectRange(this.box, i, 1);
 				Font f = this.box.SelectionFont ?? this.Font;
 				if (runs.Count == 0 || !runs[runs.Count - 1].Value.Equals(f))
 					runs.Add(new KeyValuePair<int, Font>(i, f));
@@ -591,10 +591,10 @@ namespace TXTextControl
 			for (int r = 0; r < runs.Count; r++)
 			{
 				int runEnd = r + 1 < runs.Count ? runs[r + 1].Key : end;
-				this.box.Select(runs[r].Key, runEnd - runs[r].Key);
+				SelectRange(this.box, runs[r].Key, runEnd - runs[r].Key);
 				this.box.SelectionFont = change(runs[r].Value);
 			}
-			this.box.Select(start, end - start);
+			SelectRange(this.box, start, end - start);
 		}
 
 		/// <summary>Switches a style (bold, italic, ...) on, or off when the selection starts with it.</summary>
@@ -605,9 +605,9 @@ namespace TXTextControl
 			{
 				int start = this.box.SelectionStart, length = this.box.SelectionLength;
 				this.updating++;
-				this.box.Select(start, 1);
+				SelectRange(this.box, start, 1);
 				first = this.box.SelectionFont ?? this.Font;
-				this.box.Select(start, length);
+				SelectRange(this.box, start, length);
 				this.updating--;
 			}
 			bool on = (first.Style & style) == 0;
@@ -728,12 +728,12 @@ namespace TXTextControl
 				int delta = 0;
 				for (int k = starts.Count - 1; k >= 0; k--)
 				{
-					this.box.Select(starts[k], oldLengths[k]);
+					SelectRange(this.box, starts[k], oldLengths[k]);
 					this.box.SelectedText = prefixes[k];
 					delta += prefixes[k].Length - oldLengths[k];
 				}
 				int newStart = Math.Max(starts[0], start + prefixes[0].Length - oldLengths[0]);
-				this.box.Select(newStart, Math.Max(0, end + delta - newStart));
+				SelectRange(this.box, newStart, Math.Max(0, end + delta - newStart));
 			});
 		}
 
@@ -917,6 +917,25 @@ namespace TXTextControl
 			foreach (Color c in colors)
 				rtf.Append("\\red").Append(c.R).Append("\\green").Append(c.G).Append("\\blue").Append(c.B).Append(';');
 			return rtf.Append("}\r\n").Append(body).Append("}\r\n").ToString();
+		}
+
+		/// <summary>
+		/// Selects length characters from start. Mono's box counts no character for the line ends
+		/// inside the length it is given, so they are taken off; a selection that would end just
+		/// after a line end ends before it.
+		/// </summary>
+		internal static void SelectRange(RichTextBox box, int start, int length)
+		{
+			string text = box.Text;
+			start = Math.Max(0, Math.Min(start, text.Length));
+			length = Math.Max(0, Math.Min(length, text.Length - start));
+			int ends = 0;
+			for (int i = start; i < start + length; i++)
+			{
+				if (text[i] == '\n')
+					ends++;
+			}
+			box.Select(start, length - ends);
 		}
 
 		internal static string ToCrLf(string s)
