@@ -965,12 +965,12 @@ namespace TXTextControl
 				doc.DefaultPageSettings.PaperSize = new PaperSize("Custom", this.pageSize.Width, this.pageSize.Height);
 				doc.DefaultPageSettings.Margins = new Margins(this.pageMargins.Left, this.pageMargins.Right,
 					this.pageMargins.Top, this.pageMargins.Bottom);
-				string text = this.box.Text;
+				Printout text = new Printout(this);
 				int printed = 0;
 				doc.BeginPrint += delegate { printed = 0; };
 				doc.PrintPage += delegate(object sender, PrintPageEventArgs e)
 				{
-					e.HasMorePages = this.PrintPage(e.Graphics, e.MarginBounds, text, ref printed);
+					e.HasMorePages = PrintPage(e.Graphics, e.MarginBounds, text, ref printed);
 				};
 				dlg.Document = doc;
 				try
@@ -995,7 +995,7 @@ namespace TXTextControl
 			Rectangle bounds = new Rectangle(this.pageMargins.Left, this.pageMargins.Top,
 				this.pageSize.Width - this.pageMargins.Left - this.pageMargins.Right,
 				this.pageSize.Height - this.pageMargins.Top - this.pageMargins.Bottom);
-			string text = this.box.Text;
+			Printout text = new Printout(this);
 			int printed = 0;
 			bool more = true;
 			while (more)
@@ -1005,7 +1005,7 @@ namespace TXTextControl
 				using (Graphics g = Graphics.FromImage(page))
 				{
 					g.Clear(Color.White);
-					more = this.PrintPage(g, bounds, text, ref printed);
+					more = PrintPage(g, bounds, text, ref printed);
 				}
 				pages.Add(page);
 			}
@@ -1013,20 +1013,102 @@ namespace TXTextControl
 				form.ShowDialog(this.FindForm());
 		}
 
-		/// <summary>Prints the text from position printed on, in the control's font, breaking lines
-		/// to the bounds; returns whether text is left for another page.</summary>
-		private bool PrintPage(Graphics g, Rectangle bounds, string text, ref int printed)
+		/// <summary>The text with the font, colour and alignment of each character, taken when
+		/// printing starts.</summary>
+		private class Printout
 		{
-			int chars, lines;
+			public string Text;
+			public Font[] Fonts;
+			public Color[] Colors;
+			public HorizontalAlignment[] Alignments;
+
+			public Printout(TextControl tx)
+			{
+				RichTextBox box = tx.box;
+				this.Text = box.Text;
+				this.Fonts = new Font[this.Text.Length];
+				this.Colors = new Color[this.Text.Length];
+				this.Alignments = new HorizontalAlignment[this.Text.Length];
+				int start = box.SelectionStart, length = box.SelectionLength;
+				tx.updating++;
+				try
+				{
+					for (int i = 0; i < this.Text.Length; i++)
+					{
+						box.Select(i, this.Text[i] == '\n' ? 0 : 1);
+						this.Fonts[i] = box.SelectionFont ?? tx.Font;
+						this.Colors[i] = box.SelectionColor;
+						this.Alignments[i] = box.SelectionAlignment;
+					}
+					SelectRange(box, start, length);
+				}
+				finally
+				{
+					tx.updating--;
+				}
+			}
+		}
+
+		/// <summary>Prints the text from position printed on in its fonts, colours and alignment,
+		/// breaking lines at spaces to the bounds; returns whether text is left for another page.</summary>
+		private static bool PrintPage(Graphics g, Rectangle bounds, Printout p, ref int printed)
+		{
+			string text = p.Text;
+			float y = bounds.Top;
 			using (StringFormat format = new StringFormat(StringFormat.GenericTypographic))
 			{
-				format.SetTabStops(0, new float[] { 50 });
-				string rest = text.Substring(printed);
-				g.MeasureString(rest, this.Font, bounds.Size, format, out chars, out lines);
-				g.DrawString(rest.Substring(0, chars), this.Font, Brushes.Black, bounds, format);
+				format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
+				while (printed < text.Length)
+				{
+					int end = text.IndexOf('\n', printed);
+					if (end < 0)
+						end = text.Length;
+					float[] widths = new float[end - printed];
+					int fit = printed, space = -1;
+					for (float width = 0; fit < end; fit++)
+					{
+						float w = text[fit] == '\t' ? 50 : g.MeasureString(text[fit].ToString(), p.Fonts[fit], PointF.Empty, format).Width;
+						if (width + w > bounds.Width && fit > printed)
+							break;
+						widths[fit - printed] = w;
+						width += w;
+						if (text[fit] == ' ')
+							space = fit;
+					}
+					if (fit < end && space >= printed)
+						fit = space + 1;
+					float lineWidth = 0, ascent = 0, height = 0;
+					for (int k = printed; k < Math.Max(fit, printed + 1); k++)
+					{
+						Font f = p.Fonts[k];
+						lineWidth += k < fit ? widths[k - printed] : 0;
+						height = Math.Max(height, f.GetHeight(g));
+						ascent = Math.Max(ascent, Ascent(g, f));
+					}
+					if (y + height > bounds.Bottom && y > bounds.Top)
+						return true;
+					HorizontalAlignment align = p.Alignments[printed];
+					float x = bounds.Left + (align == HorizontalAlignment.Center ? (bounds.Width - lineWidth) / 2
+						: align == HorizontalAlignment.Right ? bounds.Width - lineWidth : 0);
+					for (int k = printed, r; k < fit; k = r)
+					{
+						float pieceWidth = widths[k - printed];
+						for (r = k + 1; r < fit && text[k] != '\t' && text[r] != '\t' && p.Fonts[r].Equals(p.Fonts[k]) && p.Colors[r] == p.Colors[k]; r++)
+							pieceWidth += widths[r - printed];
+						using (Brush brush = new SolidBrush(p.Colors[k]))
+							g.DrawString(text[k] == '\t' ? "" : text.Substring(k, r - k), p.Fonts[k], brush, x, y + ascent - Ascent(g, p.Fonts[k]), format);
+						x += pieceWidth;
+					}
+					y += height;
+					printed = fit < end ? fit : end + 1;
+				}
 			}
-			printed += chars;
-			return chars > 0 && printed < text.Length;
+			return false;
+		}
+
+		private static float Ascent(Graphics g, Font f)
+		{
+			return f.GetHeight(g) * f.FontFamily.GetCellAscent(f.Style) / f.FontFamily.GetLineSpacing(f.Style);
 		}
 		#endregion
 	}
