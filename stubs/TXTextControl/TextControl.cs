@@ -226,11 +226,15 @@ namespace TXTextControl
 			set { this.viewMode = value; }
 		}
 
-		/// <summary>Zoom in percent.</summary>
+		/// <summary>Zoom in percent, shown on the bars (Mono's box draws the text unzoomed).</summary>
 		public int ZoomFactor
 		{
 			get { return (int)Math.Round(this.box.ZoomFactor * 100); }
-			set { this.box.ZoomFactor = value / 100f; }
+			set
+			{
+				this.box.ZoomFactor = value / 100f;
+				this.OnInputPositionChanged();
+			}
 		}
 
 		/// <summary>Page size in hundredths of an inch (US Letter by default).</summary>
