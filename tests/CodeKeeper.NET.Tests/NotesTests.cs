@@ -108,13 +108,14 @@ namespace CodeKeeper.NET.Tests
 				{
 					Driver.Get<TextBox>(dialog, "txtName").Text = "For";
 					TextControl tx = Notes(dialog);
-					tx.Selection.Text = "Title\r\nfirst\r\nsecond";
+					tx.Selection.Text = "Title\r\nfirst\r\nsecond\r\nend";
 					Select(tx, 0, 5);
 					Press(dialog, "Bold");
 					Press(dialog, "AlignCenter");
 					((ToolStripComboBox)BarItem(dialog, "FontSize")).SelectedItem = "16";
 					Select(tx, 6, 12);
 					Driver.Click(dialog, "iBullets");
+					Press(dialog, "Italic");
 					saved = Rtf(tx);
 					Driver.Get<Button>(dialog, "btnOK").PerformClick();
 				});
@@ -127,8 +128,9 @@ namespace CodeKeeper.NET.Tests
 				{
 					TextControl tx = Notes(dialog);
 					Assert.Equal(saved, Rtf(tx));
-					Assert.Equal("Title\r\n\u2022 first\r\n\u2022 second", tx.Text);
+					Assert.Equal("Title\r\n\u2022 first\r\n\u2022 second\r\nend", tx.Text);
 					Assert.True(FontAt(tx, 0).Bold && FontAt(tx, 0).SizeInPoints == 16 && !FontAt(tx, 6).Bold);
+					Assert.True(FontAt(tx, 8).Italic && FontAt(tx, 21).Italic && !FontAt(tx, 23).Italic);
 					Select(tx, 0, 0);
 					Assert.Equal(HorizontalAlignment.Center, Box(tx).SelectionAlignment);
 					dialog.Close();
