@@ -448,7 +448,7 @@ namespace DevComponents.DotNetBar
 			}
 			else
 			{
-				strip = new ToolStrip();
+				strip = new BarStrip();
 				strip.GripStyle = ToolStripGripStyle.Hidden;
 				this.BuildItems(bar.Items, strip.Items, "Toolbar");
 			}
@@ -577,6 +577,16 @@ namespace DevComponents.DotNetBar
 
 		private void View_Click(object sender, EventArgs e)
 		{
+			// Mono leaves a toolbar's overflow open while the clicked command runs (and its dialogs).
+			ToolStripItem top = (ToolStripItem)sender;
+			while (top.Owner is ToolStripDropDown && ((ToolStripDropDown)top.Owner).OwnerItem != null)
+			{
+				top = ((ToolStripDropDown)top.Owner).OwnerItem;
+			}
+			if (top.IsOnOverflow)
+			{
+				top.Owner.OverflowButton.HideDropDown();
+			}
 			BaseItem item = ((ToolStripItem)sender).Tag as BaseItem;
 			if (item != null && this.ItemClick != null)
 			{
@@ -668,5 +678,15 @@ namespace DevComponents.DotNetBar
 		}
 
 		#endregion
+	}
+
+	/// <summary>A toolbar laid out twice: Mono puts an item coming back from the overflow in place only on the second pass.</summary>
+	internal class BarStrip : ToolStrip
+	{
+		protected override void OnLayout(LayoutEventArgs e)
+		{
+			base.OnLayout(e);
+			base.OnLayout(e);
+		}
 	}
 }
