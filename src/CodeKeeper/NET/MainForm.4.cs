@@ -225,7 +225,8 @@ namespace CodeKeeper.NET
 				m_HistoryCounter--;
 				TreeNode tNode=(TreeNode)history[m_HistoryCounter];
 				m_TabKey=true;
-				treeViewCode.SelectedNode=tNode;
+				// LoadTree replaces the nodes, so the entry is found again by its id.
+				ua(((TreeNodeItem)tNode.Tag).ID);
 			}
 		}
 
@@ -239,7 +240,7 @@ namespace CodeKeeper.NET
 				m_HistoryCounter++;
 				TreeNode tNode=(TreeNode)history[m_HistoryCounter];
 				m_TabKey=true;
-				treeViewCode.SelectedNode=tNode;
+				ua(((TreeNodeItem)tNode.Tag).ID);
 			}
 		}
 

@@ -317,6 +317,8 @@ public partial class MainForm : System.Windows.Forms.Form
         // Create History
         if ( this.m_TabKey == false )
         {
+            // A new selection drops the entries after the current one, so Forward has nothing to walk to.
+            this.history.RemoveRange( this.m_HistoryCounter + 1, this.history.Count - this.m_HistoryCounter - 1 );
             this.m_HistoryCounter++;
             this.history.Add( oSelectedNode );
         }
