@@ -457,7 +457,7 @@ namespace CodeKeeper.NET
 							MessageBox.Show(this,"Cannot delete. Database may be error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 							return;
 						}
-						jq.Nodes.Remove(tnode);
+						tnode.Remove();
 						m_Languages.Remove(nItem);
 					}
 					catch
@@ -509,9 +509,8 @@ namespace CodeKeeper.NET
 								return;
 							}
 							bFound=false;
-							// Only the first bookmark row for the item is removed from the list,
-							// even though the SQL above deletes all of them.
-							for(int i=0;i<listView2.Items.Count && bFound==false;i++)
+							// Every bookmark row of the item goes from the list, as the SQL above deletes all of them.
+							for(int i=listView2.Items.Count-1;i>=0;i--)
 							{
 								ListViewItem item=listView2.Items[i];
 								BookmarkItem nTag=(BookmarkItem)item.Tag;
