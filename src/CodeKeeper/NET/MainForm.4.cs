@@ -303,6 +303,7 @@ namespace CodeKeeper.NET
 						}
 						tnode.Text=name;
 						txtFloat.Load(notes,StringStreamType.RichTextFormat);
+						m_RTFText=notes;
 					}
 					catch
 					{
@@ -370,6 +371,7 @@ namespace CodeKeeper.NET
 						tnode.Text=name;
 						txtCode.Text=code;
 						txtFloat.Load(notes,StringStreamType.RichTextFormat);
+						m_RTFText=notes;
 						// The language is applied to the editor only while syntax coloring is on.
 						if(m_HasLanguages)
 						{
