@@ -707,6 +707,8 @@ namespace CodeKeeper.NET
                 }
                 catch (Exception)
                 {
+                    MessageBox.Show(this, "Cannot save to database. Database error!", "Error",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
