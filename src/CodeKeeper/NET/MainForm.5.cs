@@ -512,6 +512,8 @@ namespace CodeKeeper.NET
 					else
 					{
 						TreeNodeItem cat = mit.Category;
+						// A top-level category preselects no category; OK without one moves nothing.
+						if (cat == null) return;
 						// This compares the item's own text with the target category's name, not
 						// the current parent, so it catches moving an item onto a category of the
 						// same name.
