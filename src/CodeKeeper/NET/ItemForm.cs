@@ -771,6 +771,9 @@ namespace CodeKeeper.NET {
 				case "sbReplace":
 					fm_Replace();
 					break;
+				case "sbGoTo":
+					fm_GoTo();
+					break;
 				case "sbUndo":
 					fm_Undo();
 					break;
