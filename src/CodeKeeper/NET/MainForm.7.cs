@@ -273,7 +273,7 @@ namespace CodeKeeper.NET
                 else
                 {
                     // An unknown name leaves SettingFile as it was and only turns colouring off.
-                    // None of the branches above set SyntaxColoringEnabled.
+                    // The branches above turn it on again through SettingFile.
                     txtCode.SyntaxColoringEnabled = false;
                     // All twelve items below are unchecked, so no language entry appears chosen.
                     dotNetBarManager.Bars["StatusBar"].Items["sbLanguage"].Text = "Syn: N/A";
