@@ -67,7 +67,6 @@ namespace CodeKeeper.NET
 			// 
 			// button1
 			// 
-			this.button1.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.button1.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.button1.Location = new System.Drawing.Point(109, 40);
 			this.button1.Name = "button1";
@@ -122,6 +121,7 @@ namespace CodeKeeper.NET
 					catch
 					{
 					}
+					this.DialogResult = DialogResult.OK;
 				}
 				else
 				{
@@ -147,6 +147,7 @@ namespace CodeKeeper.NET
 					catch
 					{
 					}
+					this.DialogResult = DialogResult.OK;
 				}
 				else
 				{
