@@ -1220,7 +1220,7 @@ public partial class MainForm : System.Windows.Forms.Form
     /// </summary>
     private void ni_Visit(object sender, System.EventArgs e)
     {
-        System.Diagnostics.Process.Start("http://www.product.example");
+        this.ub("http://www.product.example");
     }
 
     /// <summary>
