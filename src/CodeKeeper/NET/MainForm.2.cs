@@ -373,6 +373,7 @@ namespace CodeKeeper.NET
 			jv     = txtCode.Font;
 			jy     = txtCode.BackColor;
 			jz     = txtCode.ForeColor;
+			m_EditKeepTabs = txtCode.KeepTabs;
 
 			System.Xml.XmlTextReader settingsReader = null;
 
