@@ -113,6 +113,7 @@ namespace CodeKeeper.NET.Tests
 			MainForm form = Driver.Start(Filled());
 			try
 			{
+				Driver.Get<TreeView>(form, "treeViewCode").SelectedNode = Root(form).Nodes[0].Nodes[0];
 				string created = Path.Combine(Driver.Folder, Guid.NewGuid().ToString("N") + ".mdb");
 				Driver.AnswerFile(created);
 				Driver.Click(form, "iCreateDB");
@@ -124,6 +125,16 @@ namespace CodeKeeper.NET.Tests
 				Assert.Empty(Driver.Get<ListView>(form, "listView2").Items);
 				Assert.Equal(created, Setting("dbPath"));
 				Assert.Equal(new[] { created }, Recent(form));
+
+				// A new category goes to the top of the new database, not under the item selected before.
+				Driver.Answer<CategoryForm>(dialog =>
+				{
+					Driver.Get<TextBox>(dialog, "txtName").Text = "Fresh";
+					Driver.Get<Button>(dialog, "btnOK").PerformClick();
+				});
+				Driver.Click(form, "iNewCategory");
+				Driver.AssertAnswered();
+				Assert.Equal("Fresh", Root(form).Nodes[0].Text);
 			}
 			finally
 			{

@@ -199,6 +199,9 @@ namespace CodeKeeper.NET
 				listView2.Items.Clear();
 				LoadTree();
 				LoadBookmarks();
+				// The root is selected, so a new category does not go under a node of the database
+				// shown before (Mono's tree keeps reporting a removed node as selected).
+				treeViewCode.SelectedNode = treeViewCode.Nodes[0];
 			}
 
 			/// <summary>
