@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using Elnovik.Windows.Forms.Edit;
 using Mono.Data.Sqlite;
@@ -56,51 +55,17 @@ namespace CodeKeeper.NET.Tests
 			return box.SelectionColor;
 		}
 
-		private static void Enqueue(Func<Form, bool> answer)
-		{
-			typeof(Driver).GetMethod("Enqueue", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { answer });
-		}
-
 		/// <summary>Answers the editor's Go To dialog (internal to the program) with each line in turn.</summary>
 		private static void AnswerGoTo(params string[] lines)
 		{
-			Enqueue(delegate(Form dialog)
+			Driver.Answer("GoToDialog", dialog => dialog.BeginInvoke((MethodInvoker)delegate
 			{
-				if (dialog.GetType().Name != "GoToDialog")
+				foreach (string line in lines)
 				{
-					return false;
+					dialog.Controls["txtLine"].Text = line;
+					((Button)dialog.Controls["btnOK"]).PerformClick();
 				}
-				dialog.BeginInvoke((MethodInvoker)delegate
-				{
-					foreach (string line in lines)
-					{
-						dialog.Controls["txtLine"].Text = line;
-						((Button)dialog.Controls["btnOK"]).PerformClick();
-					}
-				});
-				return true;
-			});
-		}
-
-		/// <summary>
-		/// Types the path into the next file dialog and presses its Save/Open button: Mono's file
-		/// dialogs return Cancel when only their form's DialogResult is set (as Driver.AnswerFile does).
-		/// </summary>
-		private static void AnswerFileAsUser(string path)
-		{
-			Enqueue(delegate(Form form)
-			{
-				FieldInfo owner = form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
-				FileDialog dialog = owner == null ? null : owner.GetValue(form) as FileDialog;
-				if (dialog == null)
-				{
-					return false;
-				}
-				BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-				((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
-				((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(dialog)).PerformClick();
-				return true;
-			});
+			}));
 		}
 
 		/// <summary>Opens the item dialog (Edit > Edit) on the shown item, acts in it and cancels it.</summary>
@@ -226,7 +191,7 @@ namespace CodeKeeper.NET.Tests
 			try
 			{
 				string html = Path.Combine(Driver.Folder, Guid.NewGuid().ToString("N") + ".html");
-				AnswerFileAsUser(html);
+				Driver.AnswerFile(html);
 				Driver.Click(form, "iSaveAs");
 				Driver.AssertAnswered();
 				string saved = File.ReadAllText(html);

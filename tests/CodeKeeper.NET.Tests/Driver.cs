@@ -26,6 +26,8 @@ namespace CodeKeeper.NET.Tests
 		// instead of waiting for ever.
 		private static int idleTicks;
 		private static string unexpected;
+		// An answer that throws inside the timer closes its dialog; AssertAnswered throws it again.
+		private static Exception failure;
 
 		/// <summary>
 		/// Copies the empty database template the build makes to a new file.
@@ -176,14 +178,14 @@ namespace CodeKeeper.NET.Tests
 		}
 
 		/// <summary>
-		/// Queues an answer for the next dialog with that Name, for dialogs whose type is not
-		/// public.
+		/// Queues an answer for the next dialog with that Name or type name, for dialogs whose type
+		/// is not public.
 		/// </summary>
 		public static void Answer(string name, Action<Form> act)
 		{
 			Enqueue(delegate(Form form)
 			{
-				if (form.Name != name)
+				if (form.Name != name && form.GetType().Name != name)
 				{
 					return false;
 				}
@@ -271,7 +273,18 @@ namespace CodeKeeper.NET.Tests
 				{
 					continue;
 				}
-				if (answers.Count > 0 && answers.Peek()(form))
+				bool answered;
+				try
+				{
+					answered = answers.Count > 0 && answers.Peek()(form);
+				}
+				catch (Exception ex)
+				{
+					failure = ex;
+					answered = true;
+					form.Close();
+				}
+				if (answered)
 				{
 					answers.Dequeue();
 					idleTicks = 0;
@@ -307,8 +320,14 @@ namespace CodeKeeper.NET.Tests
 		{
 			int left = answers.Count;
 			string shown = unexpected;
+			Exception thrown = failure;
 			answers.Clear();
 			unexpected = null;
+			failure = null;
+			if (thrown != null)
+			{
+				throw new Exception(thrown.Message, thrown);
+			}
 			Assert.True(left == 0, left + " dialog(s) did not open");
 			Assert.True(shown == null, "unexpected dialog: " + shown);
 		}

@@ -55,45 +55,17 @@ namespace CodeKeeper.NET.Tests
 			BarItem(dialog, tooltip).PerformClick();
 		}
 
-		private static Exception failure;
-
-		/// <summary>Driver.Answer, keeping a failure for Done instead of letting it out of the timer.</summary>
-		private static void Answer<T>(Action<T> act) where T : Form
-		{
-			Driver.Answer<T>(dialog =>
-			{
-				try
-				{
-					act(dialog);
-				}
-				catch (Exception ex)
-				{
-					failure = ex;
-					dialog.Close();
-				}
-			});
-		}
-
-		private static void Done()
-		{
-			Driver.AssertAnswered();
-			Exception ex = failure;
-			failure = null;
-			if (ex != null)
-				throw new Exception(ex.Message, ex);
-		}
-
 		/// <summary>Adds a category through File > New Category, its notes written by fill.</summary>
 		private static void NewCategory(MainForm form, string name, Action<CategoryForm, TextControl> fill)
 		{
-			Answer<CategoryForm>(dialog =>
+			Driver.Answer<CategoryForm>(dialog =>
 			{
 				Driver.Get<TextBox>(dialog, "txtName").Text = name;
 				fill(dialog, Notes(dialog));
 				Driver.Get<Button>(dialog, "btnOK").PerformClick();
 			});
 			Driver.Click(form, "iNewCategory");
-			Done();
+			Driver.AssertAnswered();
 		}
 
 		[Fact]
@@ -104,7 +76,7 @@ namespace CodeKeeper.NET.Tests
 			{
 				NewCategory(form, "Loops", (dialog, tx) => { });
 				string saved = null;
-				Answer<ItemForm>(dialog =>
+				Driver.Answer<ItemForm>(dialog =>
 				{
 					Driver.Get<TextBox>(dialog, "txtName").Text = "For";
 					TextControl tx = Notes(dialog);
@@ -120,11 +92,11 @@ namespace CodeKeeper.NET.Tests
 					Driver.Get<Button>(dialog, "btnOK").PerformClick();
 				});
 				Driver.Click(form, "iNewItem");
-				Done();
+				Driver.AssertAnswered();
 
 				TreeView tree = Driver.Get<TreeView>(form, "treeViewCode");
 				tree.SelectedNode = tree.Nodes[0].Nodes[0].Nodes[0];
-				Answer<ItemForm>(dialog =>
+				Driver.Answer<ItemForm>(dialog =>
 				{
 					TextControl tx = Notes(dialog);
 					Assert.Equal(saved, Rtf(tx));
@@ -136,7 +108,7 @@ namespace CodeKeeper.NET.Tests
 					dialog.Close();
 				});
 				Driver.Click(form, "iEditCategoryItem");
-				Done();
+				Driver.AssertAnswered();
 			}
 			finally
 			{
@@ -167,13 +139,13 @@ namespace CodeKeeper.NET.Tests
 				Assert.Equal("plain italic under", panel.Text);
 				Assert.True(FontAt(panel, 6).Italic && !FontAt(panel, 5).Italic && FontAt(panel, 13).Underline);
 
-				Answer<CategoryForm>(dialog =>
+				Driver.Answer<CategoryForm>(dialog =>
 				{
 					Assert.Equal(saved, Rtf(Notes(dialog)));
 					dialog.Close();
 				});
 				Driver.Click(form, "iEditCategoryItem");
-				Done();
+				Driver.AssertAnswered();
 			}
 			finally
 			{
@@ -282,7 +254,7 @@ namespace CodeKeeper.NET.Tests
 				Driver.Click(form, "iNotes");
 				string shown = null, inch = null;
 				int top = 0;
-				Answer<Form>(dialog =>
+				Driver.Answer<Form>(dialog =>
 				{
 					PageSetupDialog setup = Driver.Get<PageSetupDialog>(dialog, "owner");
 					shown = Driver.Get<Control>(setup, "textbox_top").Text;
@@ -293,7 +265,7 @@ namespace CodeKeeper.NET.Tests
 					Driver.Get<Button>(setup, "button_ok").PerformClick();
 				});
 				Driver.Click(form, "iPageSetup");
-				Done();
+				Driver.AssertAnswered();
 				TextControl tx = Notes(form);
 				Assert.Equal(inch, shown);
 				Assert.Equal(new Size(1100, 850), tx.PageSize);
@@ -301,13 +273,13 @@ namespace CodeKeeper.NET.Tests
 					new[] { tx.PageMargins.Left, tx.PageMargins.Top, tx.PageMargins.Right, tx.PageMargins.Bottom });
 
 				int width = 0;
-				Answer<Form>(preview =>
+				Driver.Answer<Form>(preview =>
 				{
 					width = ((PictureBox)preview.Controls[0].Controls[0]).Image.Width;
 					preview.Close();
 				});
 				Driver.Click(form, "iPrintPreview");
-				Done();
+				Driver.AssertAnswered();
 				Assert.Equal(1100, width);
 			}
 			finally
@@ -327,7 +299,7 @@ namespace CodeKeeper.NET.Tests
 				string path = Path.Combine(Driver.Folder, Guid.NewGuid().ToString("N") + ".rtf");
 				Driver.AnswerFile(path);
 				Driver.Click(form, "iSaveAs");
-				Done();
+				Driver.AssertAnswered();
 				RichTextBox box = new RichTextBox();
 				box.Rtf = File.ReadAllText(path);
 				Assert.Equal("keep {this}", box.Text);
