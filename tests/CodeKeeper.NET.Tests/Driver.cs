@@ -273,6 +273,9 @@ namespace CodeKeeper.NET.Tests
 				{
 					continue;
 				}
+				// Mono's finalizer of a dialog left undisposed lays out its owner on the finalizer
+				// thread, which crashes once the owner is gone; the program never disposes its dialogs.
+				form.Owner = null;
 				bool answered;
 				try
 				{

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Elnovik.Windows.Forms.Edit;
-using Mono.Data.Sqlite;
 using Xunit;
 
 namespace CodeKeeper.NET.Tests
@@ -40,11 +39,7 @@ namespace CodeKeeper.NET.Tests
 
 		private static string Sql(string sql)
 		{
-			using (SqliteConnection conn = new SqliteConnection("Data Source=" + db))
-			{
-				conn.Open();
-				return Convert.ToString(new SqliteCommand(sql, conn).ExecuteScalar());
-			}
+			return Convert.ToString(DatabaseTests.Sql(db, sql));
 		}
 
 		private static TreeNode Node(MainForm form, string text, TreeNodeCollection nodes = null)
