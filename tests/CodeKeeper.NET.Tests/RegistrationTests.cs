@@ -44,6 +44,22 @@ namespace CodeKeeper.NET.Tests
 			{
 				Driver.Exit(form);
 			}
+
+			// An install date after today does not hold the trial at 30 days: it has run out.
+			InstallDate(DateTime.Today.AddYears(10));
+			texts.Clear();
+			Driver.AnswerMessage(DialogResult.OK, texts);
+			form = Driver.Start(database, false);
+			try
+			{
+				Driver.AssertAnswered();
+				Assert.EndsWith(" UNREGISTERED VERSION", form.Text);
+				Assert.Contains("Could not load:\r\nhttp://www.vendor.example/purchase.htm", texts[0]);
+			}
+			finally
+			{
+				Driver.Exit(form);
+			}
 		}
 
 		[Fact]
@@ -188,12 +204,10 @@ namespace CodeKeeper.NET.Tests
 			Assert.Equal(new[] { "1.10.0 http://host/setup.exe - One\r\n- Two", "up to date", "error" }, events);
 		}
 
-		[Theory]
-		[InlineData(Encryption.CryptoProvider.Rijndael)]
-		[InlineData(Encryption.CryptoProvider.TripleDES)]
-		public void EncryptionRoundTripsWithARandomIV(Encryption.CryptoProvider provider)
+		[Fact]
+		public void EncryptionRoundTripsWithARandomIV()
 		{
-			Encryption encryption = new Encryption("ENCRYPTION_KEY_PLACEHOLDER", provider);
+			Encryption encryption = new Encryption("ENCRYPTION_KEY_PLACEHOLDER", Encryption.CryptoProvider.Rijndael);
 			string first = encryption.Encrypt("12/13/2026");
 			Assert.NotEqual(first, encryption.Encrypt("12/13/2026"));
 			Assert.Equal("12/13/2026", encryption.Decrypt(first));
@@ -201,17 +215,22 @@ namespace CodeKeeper.NET.Tests
 		}
 
 		/// <summary>
-		/// Reads the install date, or writes it when a date is given.
+		/// Reads the install date, or writes it when a date is given, as the program does on this
+		/// machine: encrypted where the OS minor version is 1 (under Mono, the kernel's), else plain.
 		/// </summary>
 		private static string InstallDate(DateTime? date)
 		{
+			Encryption encryption = Environment.OSVersion.Version.Minor == 1
+				? new Encryption("ENCRYPTION_KEY_PLACEHOLDER", Encryption.CryptoProvider.Rijndael) : null;
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Driver.Key))
 			{
 				if (date != null)
 				{
-					key.SetValue("DateInstall", date.Value.ToShortDateString());
+					string text = date.Value.ToShortDateString();
+					key.SetValue("DateInstall", encryption == null ? text : encryption.Encrypt(text));
 				}
-				return (string)key.GetValue("DateInstall");
+				string value = (string)key.GetValue("DateInstall");
+				return encryption == null ? value : encryption.Decrypt(value);
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace Elnovik.Evaluation
 
 		/// <summary>
 		/// True while fewer than daysSelect days have passed since dateInstall. A date that cannot
-		/// be read counts as expired.
+		/// be read, or one after today, counts as expired.
 		/// </summary>
 		public bool expireStatus
 		{
@@ -34,7 +34,8 @@ namespace Elnovik.Evaluation
 		}
 
 		/// <summary>
-		/// The days left of the trial, 0 when it is over, never more than daysSelect.
+		/// The days left of the trial, 0 when it is over or the install date is after today,
+		/// never more than daysSelect.
 		/// </summary>
 		public int daysRemaining
 		{
@@ -46,7 +47,11 @@ namespace Elnovik.Evaluation
 				{
 					return 0;
 				}
-				int passed = Math.Max(0, (DateTime.Today - installed.Date).Days);
+				int passed = (DateTime.Today - installed.Date).Days;
+				if (passed < 0)
+				{
+					return 0;
+				}
 				return Math.Max(0, this.daysSelect - passed);
 			}
 		}
