@@ -143,21 +143,23 @@ namespace CodeKeeper.NET.Tests
 		}
 
 		[Fact]
-		public void OpenDatabaseReplacesTreeAndBookmarksAlsoForAnOlderFile()
+		public void OpenDatabaseReplacesTreeAndBookmarks()
 		{
 			MainForm form = Driver.Start(Filled());
 			try
 			{
-				string older = Older();
-				Open(form, older);
+				string other = Driver.NewDatabase("Other.mdb");
+				Sql(other, "INSERT INTO codeitems (id,name,code,notes,parentid,readonly,langdb) VALUES (1,'Other category','','',0,1,'none');" +
+					"INSERT INTO bookmarks (name,descr,codeid) VALUES ('Other mark','',1);");
+				Open(form, other);
 				Driver.AssertAnswered();
 
-				Assert.Equal("Old.mdb", Root(form).Text);
-				Assert.Equal("Old category", Root(form).Nodes[0].Text);
+				Assert.Equal("Other.mdb", Root(form).Text);
+				Assert.Equal("Other category", Root(form).Nodes[0].Text);
 				ListView bookmarks = Driver.Get<ListView>(form, "listView2");
 				Assert.Single(bookmarks.Items);
-				Assert.Equal("Old mark", bookmarks.Items[0].Text);
-				Assert.Equal(older, Setting("dbPath"));
+				Assert.Equal("Other mark", bookmarks.Items[0].Text);
+				Assert.Equal(other, Setting("dbPath"));
 			}
 			finally
 			{

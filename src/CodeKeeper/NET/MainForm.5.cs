@@ -422,7 +422,7 @@ namespace CodeKeeper.NET
 					nr();
 					break;
 				// Each recent-file item carries its full database path as its Text, which is what
-				// ms receives.
+				// OpenConnection receives.
 				case "iRf1":
 					OpenConnection(this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text);
 					break;

@@ -264,7 +264,7 @@ public partial class MainForm : System.Windows.Forms.Form
             {
                 string sItemName = oCategoryForm.ItemName;
                 string sNotes = oCategoryForm.Notes;
-                // A null result from InsertListItem is treated as a database failure; the
+                // A null result from InsertDataInSelectedNode is treated as a database failure; the
                 // languages are reloaded either way.
                 if ( this.InsertDataInSelectedNode( sItemName, sNotes ) == null )
                 {
@@ -668,7 +668,7 @@ public partial class MainForm : System.Windows.Forms.Form
         try
         {
             // The Jet 4.0 provider only runs in a 32-bit process; if opening fails, conn
-            // is left unset and the error is not shown.
+            // is left unset and LoadFiles below shows "Could not open connection for:".
             connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + sConnectionString + ";Persist Security Info=False;";
             System.Data.OleDb.OleDbConnection oDbConnectionObj = new System.Data.OleDb.OleDbConnection(connString);
             oDbConnectionObj.Open();
