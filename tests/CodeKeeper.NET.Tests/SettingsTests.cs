@@ -134,9 +134,11 @@ namespace CodeKeeper.NET.Tests
 		[Fact]
 		public void CloseButtonMinimizesToTheTrayWhichBringsTheWindowBack()
 		{
-			MainForm form = Driver.Start(Driver.NewDatabase());
+			MainForm form = Driver.Start(DatabaseTests.Filled());
 			try
 			{
+				TreeView tree = Driver.Get<TreeView>(form, "treeViewCode");
+				tree.SelectedNode = DatabaseTests.Root(form).Nodes[0].Nodes[1];
 				NotifyIcon tray = Driver.Get<NotifyIcon>(form, "notifyIcon");
 				SetCloseButton(form, true, false);
 				form.Close();
@@ -156,6 +158,9 @@ namespace CodeKeeper.NET.Tests
 				Application.DoEvents();
 				Assert.True(form.Visible);
 				Assert.True(Driver.Get<bool>(form, "m_ResetCode"));
+				// The window comes back as it was: the item selected before is still selected and shown.
+				Assert.Equal("Loop", tree.SelectedNode.Text);
+				Assert.Equal("for (;;) sleep();", Driver.Get<EditControl>(form, "txtCode").Text);
 
 				List<string> texts = new List<string>();
 				Driver.AnswerMessage(DialogResult.OK, texts);

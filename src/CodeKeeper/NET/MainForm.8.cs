@@ -634,6 +634,12 @@ public partial class MainForm : System.Windows.Forms.Form
     /// </summary>
     private void Form1_Load( object sender, System.EventArgs e )
     {
+        // Mono raises Load again when the tray shows the form after ShowInTaskbar recreated it.
+        if ( this.isFirstLoad == false )
+        {
+            return;
+        }
+        this.isFirstLoad = false;
         this.isEvaluationVersion();
         // load events
         this.listView2.DoubleClick += new System.EventHandler(this.tvlv_OpenBookmark);
