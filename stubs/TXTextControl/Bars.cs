@@ -234,7 +234,7 @@ namespace TXTextControl
 			Font font = null;
 			try
 			{
-				font = tx.Box.SelectionFont;
+				font = tx.StartFont();
 			}
 			catch (NullReferenceException)
 			{

@@ -567,8 +567,8 @@ namespace TXTextControl
 
 		#region Formatting
 		/// <summary>
-		/// Changes the font of the selection. A selection of mixed fonts is changed run by run so
-		/// that each keeps what the change leaves alone.
+		/// Changes the font of the selection run by run, read character by character, so that each
+		/// keeps what the change leaves alone (Mono's box gives no reliable font for a selection).
 		/// </summary>
 		internal void ChangeFont(Converter<Font, Font> change)
 		{
@@ -577,10 +577,9 @@ namespace TXTextControl
 
 		private void ChangeRuns(Converter<Font, Font> change)
 		{
-			Font font = this.box.SelectionFont;
-			if (font != null || this.box.SelectionLength == 0)
+			if (this.box.SelectionLength == 0)
 			{
-				this.box.SelectionFont = change(font ?? this.Font);
+				this.box.SelectionFont = change(this.box.SelectionFont ?? this.Font);
 				return;
 			}
 			int start = this.box.SelectionStart, end = start + this.box.SelectionLength;
@@ -601,20 +600,39 @@ namespace TXTextControl
 			SelectRange(this.box, start, end - start);
 		}
 
+		/// <summary>
+		/// Mono's box reads the font of a selection from a length it keeps only for a selection
+		/// made in code (-1 for one made with the mouse or the keys, which gives the font of the
+		/// text before the selection).
+		/// </summary>
+		private static readonly FieldInfo monoSelectionLength = typeof(TextBoxBase).GetField("selection_length",
+			BindingFlags.Instance | BindingFlags.NonPublic);
+
+		/// <summary>
+		/// The font at the start of the selection, or at the input position. With Mono's kept
+		/// length at 1 the box reads the selection's first character, and the selection stays as
+		/// the user made it.
+		/// </summary>
+		internal Font StartFont()
+		{
+			if (this.box.SelectionLength == 0 || monoSelectionLength == null)
+				return this.box.SelectionFont ?? this.Font;
+			object kept = monoSelectionLength.GetValue(this.box);
+			monoSelectionLength.SetValue(this.box, 1);
+			try
+			{
+				return this.box.SelectionFont ?? this.Font;
+			}
+			finally
+			{
+				monoSelectionLength.SetValue(this.box, kept);
+			}
+		}
+
 		/// <summary>Switches a style (bold, italic, ...) on, or off when the selection starts with it.</summary>
 		internal void ToggleStyle(FontStyle style)
 		{
-			Font first = this.box.SelectionFont;
-			if (first == null)
-			{
-				int start = this.box.SelectionStart, length = this.box.SelectionLength;
-				this.updating++;
-				SelectRange(this.box, start, 1);
-				first = this.box.SelectionFont ?? this.Font;
-				SelectRange(this.box, start, length);
-				this.updating--;
-			}
-			bool on = (first.Style & style) == 0;
+			bool on = (this.StartFont().Style & style) == 0;
 			this.ChangeFont(delegate(Font f) { return new Font(f, on ? f.Style | style : f.Style & ~style); });
 		}
 
@@ -636,7 +654,7 @@ namespace TXTextControl
 		{
 			using (FontDialog dlg = new FontDialog())
 			{
-				dlg.Font = this.box.SelectionFont ?? this.Font;
+				dlg.Font = this.StartFont();
 				dlg.ShowColor = true;
 				dlg.Color = this.box.SelectionColor;
 				if (dlg.ShowDialog(this.FindForm()) == DialogResult.OK)

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using StringStreamType = TXTextControl.StringStreamType;
 using TextControl = TXTextControl.TextControl;
@@ -109,6 +110,48 @@ namespace CodeKeeper.NET.Tests
 				});
 				Driver.Click(form, "iEditCategoryItem");
 				Driver.AssertAnswered();
+			}
+			finally
+			{
+				Driver.Exit(form);
+			}
+		}
+
+		[Fact]
+		public void SizeBoldAndItalicOnASelectionAreStoredTogether()
+		{
+			string database = Driver.NewDatabase();
+			MainForm form = Driver.Start(database);
+			try
+			{
+				NewCategory(form, "Styles", (dialog, tx) => { });
+				Driver.Answer<ItemForm>(dialog =>
+				{
+					Driver.Get<TextBox>(dialog, "txtName").Text = "Styled";
+					Driver.Get<TabControl>(dialog, "tabControl1").SelectedIndex = 1;
+					TextControl tx = Notes(dialog);
+					tx.Selection.Text = "plain bold next";
+					Select(tx, 6, 5);
+					Press(dialog, "Bold");
+					// A word chosen with a double-click after a click (Select(0, 0)): Mono's box then
+					// reads the selection's font as that of the bold text before it.
+					Select(tx, 0, 0);
+					Point at = Box(tx).GetPositionFromCharIndex(12);
+					foreach (string handler in new[] { "OnMouseDown", "OnMouseUp", "OnMouseDown", "OnMouseUp" })
+					{
+						typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+							.Invoke(Box(tx), new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X + 1, at.Y + 2, 0) });
+					}
+					Assert.Equal("next", tx.Selection.Text);
+					((ToolStripComboBox)BarItem(dialog, "FontSize")).SelectedItem = "16";
+					Press(dialog, "Bold");
+					Press(dialog, "Italic");
+					Assert.True(((ToolStripButton)BarItem(dialog, "Bold")).Checked);
+					Driver.Get<Button>(dialog, "btnOK").PerformClick();
+				});
+				Driver.Click(form, "iNewItem");
+				Driver.AssertAnswered();
+				Assert.Contains(@"\fs20\b\i0\ul0\strike0\cf1 bold \f0\fs32\b\i\ul0\strike0\cf1 next}", (string)DatabaseTests.Sql(database, "SELECT notes FROM codeitems WHERE name = 'Styled'"));
 			}
 			finally
 			{
