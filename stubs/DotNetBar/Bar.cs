@@ -88,11 +88,6 @@ namespace DevComponents.DotNetBar
 	{
 		internal readonly List<Bar> List = new List<Bar>();
 
-		public int Count
-		{
-			get { return this.List.Count; }
-		}
-
 		public Bar this[string name]
 		{
 			get

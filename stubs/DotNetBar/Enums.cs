@@ -43,7 +43,6 @@ namespace DevComponents.DotNetBar
 	public enum eBackgroundImagePosition
 	{
 		Stretch,
-		Center,
-		Tile
+		Center
 	}
 }

@@ -151,7 +151,7 @@ namespace DevComponents.DotNetBar
 		}
 	}
 
-	/// <summary>Items by position or by name (direct children only).</summary>
+	/// <summary>Items by name (direct children only).</summary>
 	public class BarItemCollection : IEnumerable
 	{
 		private readonly List<BaseItem> items = new List<BaseItem>();
@@ -159,11 +159,6 @@ namespace DevComponents.DotNetBar
 		public int Count
 		{
 			get { return this.items.Count; }
-		}
-
-		public BaseItem this[int index]
-		{
-			get { return this.items[index]; }
 		}
 
 		public BaseItem this[string name]
@@ -221,7 +216,7 @@ namespace DevComponents.DotNetBar
 	}
 
 	/// <summary>The manager's context menus by name.</summary>
-	public class ContextMenuCollection : IEnumerable
+	public class ContextMenuCollection
 	{
 		internal readonly List<BaseItem> Menus = new List<BaseItem>();
 
@@ -239,26 +234,16 @@ namespace DevComponents.DotNetBar
 				throw new KeyNotFoundException("DotNetBar context menu not found: " + name);
 			}
 		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return this.Menus.GetEnumerator();
-		}
 	}
 
 	/// <summary>The shortcuts the manager dispatches itself (kept as state).</summary>
-	public class ShortcutsCollection : IEnumerable
+	public class ShortcutsCollection
 	{
 		private readonly List<eShortcut> shortcuts = new List<eShortcut>();
 
 		public void Add(eShortcut shortcut)
 		{
 			this.shortcuts.Add(shortcut);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return this.shortcuts.GetEnumerator();
 		}
 	}
 }
