@@ -992,7 +992,12 @@ namespace TXTextControl
 				doc.BeginPrint += delegate { printed = 0; };
 				doc.PrintPage += delegate(object sender, PrintPageEventArgs e)
 				{
+					// Mono's printer graphics measures in hundredths of an inch, as the margins are
+					// given, but draws in points, and keeps its transform from page to page.
+					if (Type.GetType("Mono.Runtime") != null && !doc.PrintController.IsPreview)
+						e.Graphics.ScaleTransform(0.72f, 0.72f);
 					e.HasMorePages = PrintPage(e.Graphics, e.MarginBounds, text, ref printed);
+					e.Graphics.ResetTransform();
 				};
 				dlg.Document = doc;
 				try

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Elnovik.Windows.Forms.Edit;
 using Mono.Data.Sqlite;
@@ -227,6 +228,30 @@ namespace CodeKeeper.NET.Tests
 				Driver.Click(form, "iPrintPreview");
 				Driver.AssertAnswered();
 				Assert.Contains("2 pages", shown);
+			}
+			finally
+			{
+				Driver.Exit(form);
+			}
+		}
+
+		[Fact]
+		public void PrintHoldsEveryLineOfCodeLongerThanAPage()
+		{
+			string[] lines = new string[125];
+			for (int i = 0; i < lines.Length; i++)
+			{
+				lines[i] = "int line" + (i + 1) + "x = 0;";
+			}
+			MainForm form = StartWithItem(string.Join("\n", lines), "CSharpIni");
+			try
+			{
+				string printed = Driver.PrintToPdf(() => Driver.Click(form, "iPrint"));
+				Driver.AssertAnswered();
+				for (int i = 1; i <= lines.Length; i++)
+				{
+					Assert.Single(Regex.Matches(printed, @"\bline" + i + "x"));
+				}
 			}
 			finally
 			{

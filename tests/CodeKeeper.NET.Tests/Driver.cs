@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -21,7 +23,7 @@ namespace CodeKeeper.NET.Tests
 		public const string Key = @"Software\Elnovik.com\CodeKeeper.NET";
 		public static readonly string Folder = Path.Combine(Path.GetTempPath(), "codekeeper-tests-" + Guid.NewGuid().ToString("N"));
 		private static readonly Queue<Func<Form, bool>> answers = new Queue<Func<Form, bool>>();
-		private static Timer timer;
+		private static System.Windows.Forms.Timer timer;
 		// A dialog no answer was queued for is closed after about ten seconds, so the test fails
 		// instead of waiting for ever.
 		private static int idleTicks;
@@ -247,6 +249,64 @@ namespace CodeKeeper.NET.Tests
 			});
 		}
 
+		/// <summary>
+		/// Answers the print dialog that the action opens with OK and returns the text of the PDF
+		/// that the default printer, CUPS-PDF, writes for the job into the user's ~/PDF.
+		/// </summary>
+		public static string PrintToPdf(Action print)
+		{
+			string home = null;
+			foreach (string line in File.ReadAllLines("/etc/passwd"))
+			{
+				string[] fields = line.Split(':');
+				if (fields[0] == Environment.UserName)
+				{
+					home = fields[5];
+				}
+			}
+			string folder = Path.Combine(home, "PDF");
+			List<string> before = new List<string>(Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0]);
+			Enqueue(delegate(Form form)
+			{
+				FieldInfo owner = form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+				if (owner == null || !(owner.GetValue(form) is PrintDialog))
+				{
+					return false;
+				}
+				form.DialogResult = DialogResult.OK;
+				return true;
+			});
+			print();
+			string found = null;
+			long size = -1;
+			for (int wait = 0; wait < 150; wait++)
+			{
+				Thread.Sleep(200);
+				foreach (string file in Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0])
+				{
+					found = found ?? (before.Contains(file) ? null : file);
+				}
+				// CUPS-PDF may still be writing it: it is read once its size holds.
+				long now = found == null ? -1 : new FileInfo(found).Length;
+				if (now <= 0 || now != size)
+				{
+					size = now;
+					continue;
+				}
+				using (Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + found + "\" -") { UseShellExecute = false, RedirectStandardOutput = true }))
+				{
+					string printed = text.StandardOutput.ReadToEnd();
+					text.WaitForExit();
+					if (text.ExitCode == 0)
+					{
+						File.Delete(found);
+						return printed;
+					}
+				}
+			}
+			throw new TimeoutException("no PDF in " + folder);
+		}
+
 		private static void Enqueue(Func<Form, bool> answer)
 		{
 			answers.Enqueue(answer);
@@ -257,7 +317,7 @@ namespace CodeKeeper.NET.Tests
 		{
 			if (timer == null)
 			{
-				timer = new Timer();
+				timer = new System.Windows.Forms.Timer();
 				timer.Interval = 50;
 				timer.Tick += Tick;
 			}

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using StringStreamType = TXTextControl.StringStreamType;
 using TextControl = TXTextControl.TextControl;
@@ -244,6 +245,41 @@ namespace CodeKeeper.NET.Tests
 				Driver.Click(form, "cmnSelectAll");
 				Driver.Click(form, "cmnCopy");
 				Assert.Equal("plain {notes}\r\nline two", Clipboard.GetText());
+			}
+			finally
+			{
+				Driver.Exit(form);
+			}
+		}
+
+		[Fact]
+		public void PrintHoldsEveryLineOfNotesLongerThanAPage()
+		{
+			string[] lines = new string[75];
+			for (int i = 0; i < lines.Length; i++)
+			{
+				lines[i] = "note" + (i + 1) + "y";
+			}
+			for (int word = 1; word <= 60; word++)
+			{
+				lines[9] += " word" + word + "y";
+			}
+			string database = Driver.NewDatabase();
+			DatabaseTests.Sql(database, "INSERT INTO codeitems (id, name, notes, readonly, langdb) VALUES (1, 'Long', '" + string.Join("\r\n", lines) + "', 1, 'none')");
+			MainForm form = Driver.Start(database);
+			try
+			{
+				TreeView tree = Driver.Get<TreeView>(form, "treeViewCode");
+				tree.SelectedNode = tree.Nodes[0].Nodes[0];
+				Driver.Click(form, "iNotes");
+				string printed = Driver.PrintToPdf(() => Driver.Click(form, "iPrint"));
+				Driver.AssertAnswered();
+				foreach (Match word in Regex.Matches(string.Join(" ", lines), @"\w+"))
+				{
+					Assert.Single(Regex.Matches(printed, @"\b" + word.Value + @"\b"));
+				}
+				// The long line is wrapped at the right margin.
+				Assert.Matches(new Regex(@"^word\d+y", RegexOptions.Multiline), printed);
 			}
 			finally
 			{

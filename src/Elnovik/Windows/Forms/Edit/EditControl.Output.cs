@@ -361,8 +361,21 @@ namespace Elnovik.Windows.Forms.Edit
 			document.DocumentName = "Code";
 			int next = 0;
 			document.BeginPrint += delegate { next = 0; };
-			document.PrintPage += delegate(object sender, PrintPageEventArgs e) { e.HasMorePages = this.DrawPage(e.Graphics, e.MarginBounds, ref next); };
+			document.PrintPage += delegate(object sender, PrintPageEventArgs e)
+			{
+				e.HasMorePages = this.DrawPage(e.Graphics, e.MarginBounds, ref next, PrintScale(document));
+			};
 			return document;
+		}
+
+		/// <summary>
+		/// Mono's printer graphics measures and clips in hundredths of an inch, as the margins are
+		/// given, but draws in points, so drawing is scaled by 72/100 there once the clip is set.
+		/// A preview draws as it measures.
+		/// </summary>
+		private static float PrintScale(PrintDocument document)
+		{
+			return Type.GetType("Mono.Runtime") != null && !document.PrintController.IsPreview ? 0.72f : 1f;
 		}
 
 		/// <summary>
@@ -381,15 +394,16 @@ namespace Elnovik.Windows.Forms.Edit
 				using (Graphics g = Graphics.FromImage(page))
 				{
 					g.Clear(Color.White);
-					more = this.DrawPage(g, new RectangleF(100, 100, 650, 900), ref next);
+					more = this.DrawPage(g, new RectangleF(100, 100, 650, 900), ref next, 1f);
 				}
 				pages.Add(page);
 			}
 			return pages;
 		}
 
-		/// <summary>Draws the lines from next on that fit the area; true while lines remain.</summary>
-		private bool DrawPage(Graphics g, RectangleF area, ref int next)
+		/// <summary>Draws the lines from next on that fit the area, scaled by scale after the area is
+		/// clipped; true while lines remain.</summary>
+		private bool DrawPage(Graphics g, RectangleF area, ref int next, float scale)
 		{
 			float lh = this.Font.GetHeight(g);
 			float y = area.Top;
@@ -398,6 +412,7 @@ namespace Elnovik.Windows.Forms.Edit
 			{
 				format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap;
 				g.SetClip(area);
+				g.ScaleTransform(scale, scale);
 				while (next < this.lineStarts.Length && (printed == 0 || y + lh <= area.Bottom))
 				{
 					float x = area.Left;
@@ -431,6 +446,7 @@ namespace Elnovik.Windows.Forms.Edit
 					printed++;
 				}
 				g.ResetClip();
+				g.ResetTransform();
 			}
 			return next < this.lineStarts.Length;
 		}
