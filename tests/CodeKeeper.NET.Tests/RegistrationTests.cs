@@ -30,35 +30,23 @@ namespace CodeKeeper.NET.Tests
 			Assert.EndsWith(" - 1 DAY(S) REMAINING", form.Text);
 			Driver.Exit(form);
 
-			InstallDate(DateTime.Today.AddDays(-31));
-			List<string> texts = new List<string>();
-			Driver.AnswerMessage(DialogResult.OK, texts);
-			form = Driver.Start(database, false);
-			try
+			// Past 30 days, and with an install date after today, the trial has run out.
+			foreach (DateTime installed in new[] { DateTime.Today.AddDays(-31), DateTime.Today.AddYears(10) })
 			{
-				Driver.AssertAnswered();
-				Assert.EndsWith(" UNREGISTERED VERSION", form.Text);
-				Assert.Contains("Could not load:\r\nhttp://www.vendor.example/purchase.htm", texts[0]);
-			}
-			finally
-			{
-				Driver.Exit(form);
-			}
-
-			// An install date after today does not hold the trial at 30 days: it has run out.
-			InstallDate(DateTime.Today.AddYears(10));
-			texts.Clear();
-			Driver.AnswerMessage(DialogResult.OK, texts);
-			form = Driver.Start(database, false);
-			try
-			{
-				Driver.AssertAnswered();
-				Assert.EndsWith(" UNREGISTERED VERSION", form.Text);
-				Assert.Contains("Could not load:\r\nhttp://www.vendor.example/purchase.htm", texts[0]);
-			}
-			finally
-			{
-				Driver.Exit(form);
+				InstallDate(installed);
+				List<string> texts = new List<string>();
+				Driver.AnswerMessage(DialogResult.OK, texts);
+				form = Driver.Start(database, false);
+				try
+				{
+					Driver.AssertAnswered();
+					Assert.EndsWith(" UNREGISTERED VERSION", form.Text);
+					Assert.Contains("Could not load:\r\nhttp://www.vendor.example/purchase.htm", texts[0]);
+				}
+				finally
+				{
+					Driver.Exit(form);
+				}
 			}
 		}
 
