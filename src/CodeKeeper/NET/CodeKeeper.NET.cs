@@ -305,7 +305,7 @@ namespace CodeKeeper.NET
 			this.rtbUpdates.AppendText("Checking for a new version of program...\r\n");
 
 			//VersionCheck.xml web site
-			string xmlFile="http://www.vendor-updates.example/update.xml";
+			string xmlFile="https://www.vendor-updates.example/update.xml";
 
 			//Current program version number
 			string programVersion = Version.Major.ToString() + "." + Version.Minor.ToString() + "." + Version.Build.ToString();
