@@ -10,18 +10,20 @@ namespace CodeKeeper.NET.Tests
 {
 	public class ImportExportTests
 	{
-		// Two categories and three items, two of them with the same name.
+		// Two categories and three items, two of them with the same name, one with no author.
 		private const string Items = "INSERT INTO codeitems (id,name,code,notes,parentid,readonly,langdb,author) VALUES" +
 			" (1,'Algorithms','','',0,1,'none','')," +
 			" (2,'Quick sort','int p = a[hi]; // <swap> & \"done\"\nreturn p;','Average n log n',1,0,'CSharpIni','ann')," +
 			" (3,'Web','','',0,1,'none','')," +
 			" (4,'Quick sort','function qs(a) {}','JS version',3,0,'JScriptIni','bob')," +
-			" (5,'Read/Write?','File.ReadAllText(p);','plain',1,0,'na','')";
+			" (5,'Read/Write?','File.ReadAllText(p);','plain',1,0,'na',NULL)";
 
+		// codeitems as Jet leaves an older table once the program has added the author column:
+		// the rows already there have no author (NULL).
 		private static string Database(string sql)
 		{
 			string path = Driver.NewDatabase();
-			Rows(path, sql);
+			Rows(path, "ALTER TABLE codeitems DROP COLUMN author; ALTER TABLE codeitems ADD COLUMN author TEXT;" + sql);
 			return path;
 		}
 
@@ -72,6 +74,11 @@ namespace CodeKeeper.NET.Tests
 			MainForm form = Driver.Start(Database(Items));
 			try
 			{
+				string none = Path.Combine(Path.GetDirectoryName(path), "none.xml");
+				Driver.Call(form, "ua", 5);
+				Driver.AnswerFile(none);
+				Driver.Click(form, "iExportToFile");
+				Assert.Equal("", (string)XElement.Load(none).Attribute("author"));
 				Driver.Call(form, "ua", 2);
 				Driver.AnswerFile(path);
 				Driver.Click(form, "iExportToFile");

@@ -81,32 +81,38 @@ namespace CodeKeeper.NET
 										System.IO.FileStream fileStream = new FileStream( fileName, FileMode.Create, FileAccess.Write );
 										System.IO.StreamWriter streamWriter = new StreamWriter( fileStream );
 										System.Xml.XmlTextWriter xmlWriter = new System.Xml.XmlTextWriter( streamWriter );
-										xmlWriter.Indentation = 2;
-										xmlWriter.Formatting = System.Xml.Formatting.Indented;
+										try
+										{
+											xmlWriter.Indentation = 2;
+											xmlWriter.Formatting = System.Xml.Formatting.Indented;
 										
-										xmlWriter.WriteStartDocument();
-										xmlWriter.WriteStartElement("codekeeper");
+											xmlWriter.WriteStartDocument();
+											xmlWriter.WriteStartElement("codekeeper");
 
-										xmlWriter.WriteAttributeString("name", (string)detailRow["name"]);
-										xmlWriter.WriteAttributeString("category", (string)detailRow["catname"]);
-										xmlWriter.WriteAttributeString("author", (string)detailRow["author"]);
-										xmlWriter.WriteAttributeString("langdb", (string)detailRow["langdb"]);
+											xmlWriter.WriteAttributeString("name", (string)detailRow["name"]);
+											xmlWriter.WriteAttributeString("category", (string)detailRow["catname"]);
+											xmlWriter.WriteAttributeString("author", detailRow["author"].ToString());
+											xmlWriter.WriteAttributeString("langdb", detailRow["langdb"].ToString());
 
-										xmlWriter.WriteStartElement("code");
-										xmlWriter.WriteString(txtCode.Text);
-										xmlWriter.WriteEndElement();
+											xmlWriter.WriteStartElement("code");
+											xmlWriter.WriteString(txtCode.Text);
+											xmlWriter.WriteEndElement();
 									
-										xmlWriter.WriteStartElement("notes");
-										xmlWriter.WriteString(txtFloat.Text);
-										xmlWriter.WriteEndElement();
+											xmlWriter.WriteStartElement("notes");
+											xmlWriter.WriteString(txtFloat.Text);
+											xmlWriter.WriteEndElement();
 
-										xmlWriter.WriteEndElement();
-										xmlWriter.WriteEndDocument();
+											xmlWriter.WriteEndElement();
+											xmlWriter.WriteEndDocument();
 
-										xmlWriter.Flush();
-										xmlWriter.Close();
-										streamWriter.Close();
-										fileStream.Close();
+											xmlWriter.Flush();
+										}
+										finally
+										{
+											xmlWriter.Close();
+											streamWriter.Close();
+											fileStream.Close();
+										}
 									}
 								}
 							}

@@ -859,6 +859,7 @@ namespace CodeKeeper.NET
                         {
                             MessageBox.Show(this, "Cannot save to database. Database error!", "Error",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
                         }
                         else
                         {
@@ -874,6 +875,7 @@ namespace CodeKeeper.NET
                     {
                         MessageBox.Show(this, "Cannot save to database. Database error!", "Error",
                         MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
                 }
                 catch

@@ -173,7 +173,7 @@ namespace CodeKeeper.NET
 				}
 				// With neither code nor notes chosen, no condition is added and every item in the
 				// scope is returned.
-				sql+="ORDER BY parentid,id";
+				sql+=" ORDER BY parentid,id";
 				DataSet ds=new DataSet();
 				OleDbDataAdapter adapter=new OleDbDataAdapter(sql,conn);
 				// One LIKE pattern is bound for each ? in the same order as the clauses were
@@ -681,10 +681,14 @@ namespace CodeKeeper.NET
 
 				// Minimize to tray
 				m_WindowState=f.MinimizeToTray;
-				// The tray icon is only shown here; turning the option off does not hide it.
+				// The tray icon is shown with the option and hidden without it.
 				if(m_WindowState)
 				{
 					notifyIcon.Visible=true;
+				}
+				else
+				{
+					notifyIcon.Visible=false;
 				}
 
 				// TabSize
@@ -810,29 +814,34 @@ namespace CodeKeeper.NET
 				FileStream fs=new FileStream(path,FileMode.Create,FileAccess.Write);
 				StreamWriter sw=new StreamWriter(fs);
 				XmlTextWriter xWriter=new XmlTextWriter(sw);
-				xWriter.Indentation=2;
-				xWriter.Formatting=Formatting.Indented;
-				xWriter.WriteStartDocument();
-				xWriter.WriteStartElement("codekeeper");
-				// The author and langdb columns are cast to string, so a DBNull value there
-				// throws.
-				xWriter.WriteAttributeString("name",(string)row["name"]);
-				xWriter.WriteAttributeString("category",(string)row["catname"]);
-				xWriter.WriteAttributeString("author",(string)row["author"]);
-				xWriter.WriteAttributeString("langdb",(string)row["langdb"]);
-				xWriter.WriteStartElement("code");
-				// The code and notes come from the editors as they are now, not from the database.
-				xWriter.WriteString(txtCode.Text);
-				xWriter.WriteEndElement();
-				xWriter.WriteStartElement("notes");
-				xWriter.WriteString(txtFloat.Text);
-				xWriter.WriteEndElement();
-				xWriter.WriteEndElement();
-				xWriter.WriteEndDocument();
-				xWriter.Flush();
-				xWriter.Close();
-				sw.Close();
-				fs.Close();
+				try
+				{
+					xWriter.Indentation=2;
+					xWriter.Formatting=Formatting.Indented;
+					xWriter.WriteStartDocument();
+					xWriter.WriteStartElement("codekeeper");
+					// An empty author or langdb column (DBNull) is written as an empty attribute.
+					xWriter.WriteAttributeString("name",(string)row["name"]);
+					xWriter.WriteAttributeString("category",(string)row["catname"]);
+					xWriter.WriteAttributeString("author",row["author"].ToString());
+					xWriter.WriteAttributeString("langdb",row["langdb"].ToString());
+					xWriter.WriteStartElement("code");
+					// The code and notes come from the editors as they are now, not from the database.
+					xWriter.WriteString(txtCode.Text);
+					xWriter.WriteEndElement();
+					xWriter.WriteStartElement("notes");
+					xWriter.WriteString(txtFloat.Text);
+					xWriter.WriteEndElement();
+					xWriter.WriteEndElement();
+					xWriter.WriteEndDocument();
+					xWriter.Flush();
+				}
+				finally
+				{
+					xWriter.Close();
+					sw.Close();
+					fs.Close();
+				}
 			}
 		}
 

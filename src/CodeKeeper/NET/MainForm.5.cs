@@ -683,8 +683,8 @@ namespace CodeKeeper.NET
 						try
 						{
 							// The path goes straight into the connection string, so a path
-							// containing ';' would split it. Errors after the copy are swallowed,
-							// which leaves conn closed if the open fails.
+							// containing ';' would split it. An error after the copy is reported,
+							// and conn stays closed if the open fails.
 							string conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
 							System.Data.OleDb.OleDbConnection t1 = new System.Data.OleDb.OleDbConnection(conn);
 							t1.Open();
@@ -699,7 +699,10 @@ namespace CodeKeeper.NET
 							this.LoadRecentFiles();
 							this.LoadFiles();
 						}
-						catch {}
+						catch
+						{
+							MessageBox.Show("Could not open connection for:\r\n" + path, "Database Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+						}
 					}
 				}
 				else
@@ -711,7 +714,8 @@ namespace CodeKeeper.NET
 		}
 
 		/// <summary>
-		/// On a failed open the old connection stays assigned and the error is swallowed.
+		/// On a failed open the old connection stays assigned and the error is reported; on success
+		/// the old connection is closed.
 		/// </summary>
 		private void oa()
 		{
@@ -727,6 +731,8 @@ namespace CodeKeeper.NET
 					string conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
 					System.Data.OleDb.OleDbConnection t1 = new System.Data.OleDb.OleDbConnection(conn);
 					t1.Open();
+					if (this.conn != null)
+						this.conn.Close();
 					this.conn = t1;
 					this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
 					this.rGPD.SetValue("dbPath", path);
@@ -737,7 +743,10 @@ namespace CodeKeeper.NET
 					this.LoadFiles();
 					this.treeViewCode.Nodes[0].Expand();
 				}
-				catch{}
+				catch
+				{
+					MessageBox.Show("Could not open connection for:\r\n" + path, "Database Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
 			}
 		}
 
@@ -770,7 +779,7 @@ namespace CodeKeeper.NET
 			try
 			{
 				this.rGPS = this.rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-				lRU = this.rGPS.GetValue("LastDB").ToString();
+				lRU = this.rGPS.GetValue("LastDB", "1").ToString();
 				rGPS.Close();
 			}
 			catch

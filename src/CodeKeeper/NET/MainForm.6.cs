@@ -23,10 +23,10 @@ namespace CodeKeeper.NET
 				string DBPath5 = "";
 				
 				try {
-					// A missing key, a missing value or a failed open throws inside the try, and
-					// the path then stays empty, so that menu item is hidden.
+					// A missing value reads as empty; a missing key or a failed open throws inside
+					// the try, and the path then stays empty, so that menu item is hidden.
 					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath1 = rGPS.GetValue("db1").ToString();
+					DBPath1 = rGPS.GetValue("db1", "").ToString();
 					rGPS.Close();
 					// A path whose file no longer exists is treated as empty, so a deleted or
 					// moved database never appears in the menu.
@@ -38,7 +38,7 @@ namespace CodeKeeper.NET
 				}
 				try {
 					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath2 = rGPS.GetValue("db2").ToString();
+					DBPath2 = rGPS.GetValue("db2", "").ToString();
 					rGPS.Close();
 					if(!File.Exists(DBPath2))
 					{
@@ -48,7 +48,7 @@ namespace CodeKeeper.NET
 				}
 				try {
 					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath3 = rGPS.GetValue("db3").ToString();
+					DBPath3 = rGPS.GetValue("db3", "").ToString();
 					rGPS.Close();
 					if(!File.Exists(DBPath3))
 					{
@@ -58,7 +58,7 @@ namespace CodeKeeper.NET
 				}
 				try {
 					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath4 = rGPS.GetValue("db4").ToString();
+					DBPath4 = rGPS.GetValue("db4", "").ToString();
 					rGPS.Close();
 					if(!File.Exists(DBPath4))
 					{
@@ -68,7 +68,7 @@ namespace CodeKeeper.NET
 				}
 				try {
 					rGPS = rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-					DBPath5 = rGPS.GetValue("db5").ToString();
+					DBPath5 = rGPS.GetValue("db5", "").ToString();
 					rGPS.Close();
 					if(!File.Exists(DBPath5))
 					{
@@ -77,10 +77,9 @@ namespace CodeKeeper.NET
 				} catch {
 				}
 				
-				// A path equal to any of the other four is hidden in every slot that holds it, so
-				// a duplicated entry shows nowhere, not just once. For example, db1 and db3 both
-				// "C:\a.mdb" hides iRf1 and iRf3.
-				if(DBPath1 != "" && DBPath1 != DBPath2 && DBPath1 != DBPath3 && DBPath1 != DBPath4 && DBPath1 != DBPath5)
+				// A path equal to one in an earlier slot is hidden, so a duplicated entry shows
+				// once. For example, db1 and db3 both "C:\a.mdb" shows iRf1 and hides iRf3.
+				if(DBPath1 != "")
 				{
 					dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Visible = true;
 					dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text = DBPath1;
@@ -91,7 +90,7 @@ namespace CodeKeeper.NET
 				}
 					
 			
-				if(DBPath2 != "" && DBPath2 != DBPath1 && DBPath2 != DBPath3 && DBPath2 != DBPath4 && DBPath2 != DBPath5)
+				if(DBPath2 != "" && DBPath2 != DBPath1)
 				{
 					dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Visible = true;
 					dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text = DBPath2;
@@ -102,7 +101,7 @@ namespace CodeKeeper.NET
 				}
 			
 			
-				if(DBPath3 != "" && DBPath3 != DBPath1 && DBPath3 != DBPath2 && DBPath3 != DBPath4 && DBPath3 != DBPath5)
+				if(DBPath3 != "" && DBPath3 != DBPath1 && DBPath3 != DBPath2)
 				{
 					dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Visible = true;
 					dotNetBarManager.Bars["MainMenu"].GetItem("iRf3").Text = DBPath3;
@@ -113,7 +112,7 @@ namespace CodeKeeper.NET
 				}
 			
 			
-				if(DBPath4 != "" && DBPath4 != DBPath1 && DBPath4 != DBPath2 && DBPath4 != DBPath3 && DBPath4 != DBPath5)
+				if(DBPath4 != "" && DBPath4 != DBPath1 && DBPath4 != DBPath2 && DBPath4 != DBPath3)
 				{
 					dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Visible = true;
 					dotNetBarManager.Bars["MainMenu"].GetItem("iRf4").Text = DBPath4;
@@ -162,7 +161,11 @@ namespace CodeKeeper.NET
 						OleDbConnection DBConn = new OleDbConnection(strAccessConn);
 						DBConn.Open();
 						// The field is assigned only after Open succeeds, so a failed open leaves
-						// any earlier connection in conn.
+						// any earlier connection in conn; the earlier one is closed on success.
+						if(conn != null)
+						{
+							conn.Close();
+						}
 						conn = DBConn;
 
 						// The path is stored only after a successful open, so an unreadable file

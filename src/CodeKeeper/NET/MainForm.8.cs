@@ -118,7 +118,7 @@ public partial class MainForm : System.Windows.Forms.Form
         try
         {
             // With no selected node, or a node whose Tag is not a TreeNodeItem, this throws and
-            // the catch leaves the previous CodeID in the registry.
+            // the catch leaves the previous CodeID in the registry and closes the key.
             this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
             System.Windows.Forms.TreeNode oSelectedNode = this.treeViewCode.SelectedNode;
             TreeNodeItem oTreeNodeItem = (TreeNodeItem)oSelectedNode.Tag;
@@ -128,7 +128,8 @@ public partial class MainForm : System.Windows.Forms.Form
         }
         catch
         {
-            // Nothing
+            if ( this.rGPS != null )
+                this.rGPS.Close();
         }
         // CodeSize
         try
@@ -516,9 +517,13 @@ public partial class MainForm : System.Windows.Forms.Form
         if ( baseItem.Name == "dbBookmark" )
         {
             DevComponents.DotNetBar.DockContainerItem oDockContainerItemBookmarks = baseItem as DevComponents.DotNetBar.DockContainerItem;
-            // Each time the container is shown, a new bookmark list replaces the old one, so the
-            // event handlers attached in Form1_Load are not on the new list and any items it held
-            // are gone.
+            // The list is made the first time only; later the same list, with its items and the
+            // handlers attached in Form1_Load, is re-parented into the container, as the tree is.
+            if ( this.listView2 != null )
+            {
+                oDockContainerItemBookmarks.Control = this.listView2;
+                return;
+            }
             this.listView2 = new System.Windows.Forms.ListView();
             // Column widths come from the sizes loaded from the registry.
             this.listView2.Columns.Add( "Bookmark", this.m_BookmarkSize, System.Windows.Forms.HorizontalAlignment.Left );
@@ -534,6 +539,11 @@ public partial class MainForm : System.Windows.Forms.Form
         if ( baseItem.Name == "dbSearch" )
         {
             DevComponents.DotNetBar.DockContainerItem oDockContainerItemSearch = baseItem as DevComponents.DotNetBar.DockContainerItem;
+            if ( this.listView1 != null )
+            {
+                oDockContainerItemSearch.Control = this.listView1;
+                return;
+            }
             this.listView1 = new System.Windows.Forms.ListView();
             this.listView1.Columns.Add( "Code", this.m_CodeSize, System.Windows.Forms.HorizontalAlignment.Left );
             this.listView1.TabIndex = 0;
@@ -951,6 +961,8 @@ public partial class MainForm : System.Windows.Forms.Form
         }
         catch
         {
+            if ( this.rGPS != null )
+                this.rGPS.Close();
             if ( this.treeViewCode.Nodes.Count > 0 )
             {
                 this.treeViewCode.Nodes[0].Expand();
@@ -1012,7 +1024,7 @@ public partial class MainForm : System.Windows.Forms.Form
         if (this.tabControl1.SelectedIndex == 0)
         {
             // if text available
-            if (this.txtCode.Text != "" || this.txtCode.HasContent == false)
+            if (this.txtCode.Text != "" && this.txtCode.HasContent == true)
             {
                 this.dotNetBarManager.ContextMenus["ContextMenuCode"].SubItems["cmcSelectAll"].Enabled = true;
             }

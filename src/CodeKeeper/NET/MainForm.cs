@@ -174,8 +174,10 @@ namespace CodeKeeper.NET
 			{
 				Application.Run(new MainForm());
 			}
-			catch (Exception)
-			{}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, "CodeKeeper .NET", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 		public MainForm() 
 		{
