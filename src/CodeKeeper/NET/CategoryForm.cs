@@ -585,8 +585,8 @@ namespace CodeKeeper.NET
 		/// <summary>
 		/// One handler serves the toolbars, the main menu and the context menu, dispatching on the
 		/// item name, so renaming an item in the layout XML silently disconnects it. Every
-		/// exception is swallowed, so a failing command, such as a table command with no table
-		/// under the cursor, does nothing visible.
+		/// exception is shown in an error message, so a failing command, such as a Save As that
+		/// cannot write its file, is reported.
 		/// </summary>
 		private void dnbCategory_ItemClick(object sender, EventArgs e)
 		{
@@ -749,7 +749,7 @@ namespace CodeKeeper.NET
 					case "iProperties":		txtNotes.TableFormatDialog(); break;
 				}
 			}
-			catch { }
+			catch (Exception ex) { MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
 		}
 		
 		/// <summary>
@@ -831,7 +831,7 @@ namespace CodeKeeper.NET
 			}
 			else
 			{
-				dnbCategory.Bars["TopMainMenu"].Items["mmTable"].SubItems["smDelete"].SubItems["iDeleteTable"].Enabled = table.Columns.CanRemove;
+				dnbCategory.Bars["TopMainMenu"].Items["mmTable"].SubItems["smDelete"].SubItems["iDeleteTable"].Enabled = true;
 				dnbCategory.Bars["TopMainMenu"].Items["mmTable"].SubItems["smDelete"].SubItems["iDeleteColumn"].Enabled = table.Columns.CanRemove;
 				dnbCategory.Bars["TopMainMenu"].Items["mmTable"].SubItems["smDelete"].SubItems["iDeleteRows"].Enabled = table.Rows.CanRemove;
 			}
@@ -1061,6 +1061,7 @@ namespace CodeKeeper.NET
 			frmInsertTable f = new frmInsertTable();
 			f.tx = txtNotes;
 			f.ShowDialog();
+			f.Dispose();
 		}
 
 		/// <summary>
@@ -1124,6 +1125,7 @@ namespace CodeKeeper.NET
 				
 				frm.tx = txtNotes;
 				frm.ShowDialog();
+				frm.Dispose();
 			}
 			catch { }
 		}
@@ -1134,6 +1136,7 @@ namespace CodeKeeper.NET
 			f.tx = txtNotes;
 			f.Image = txtNotes.Images.GetItem();
 			f.ShowDialog();
+			f.Dispose();
 		}
 		
 		private void iExportToPDF_Click(object sender, System.EventArgs e)

@@ -545,6 +545,8 @@ namespace CodeKeeper.NET {
             this.txtName.TabIndex = 7;
             this.txtName.Text = "";
             this.txtName.TextChanged += new System.EventHandler(this.txtName_TextChanged);
+            this.txtName.GotFocus += new System.EventHandler(this.txtName_GotFocus);
+            this.txtName.LostFocus += new System.EventHandler(this.txtName_LostFocus);
             // 
             // lblName
             // 
@@ -1040,6 +1042,7 @@ namespace CodeKeeper.NET {
 					f.tx = txtNotes;
 					f.Image = txtNotes.Images.GetItem();
 					f.ShowDialog();
+					f.Dispose();
 					break;
 				case "iInsertTable":
 					TextTable();
@@ -1578,6 +1581,7 @@ namespace CodeKeeper.NET {
 					frmHeaderSettings f = new frmHeaderSettings();
 					f.tx = txtNotes;
 					f.ShowDialog();
+					f.Dispose();
 				} catch (Exception e) {
 					MessageBox.Show(e.Message, "CodeKeeper .NET");
 				}
@@ -1595,6 +1599,7 @@ namespace CodeKeeper.NET {
 				frmInsertTable f = new frmInsertTable();
 				f.tx = txtNotes;
 				f.ShowDialog();
+				f.Dispose();
 			}
         }
 		private void tbl_InsertColumnLeft() {
