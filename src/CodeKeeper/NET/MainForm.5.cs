@@ -514,10 +514,9 @@ namespace CodeKeeper.NET
 						TreeNodeItem cat = mit.Category;
 						// A top-level category preselects no category; OK without one moves nothing.
 						if (cat == null) return;
-						// This compares the item's own text with the target category's name, not
-						// the current parent, so it catches moving an item onto a category of the
-						// same name.
-						if (name == cat.Name)
+						// The target may be neither the category itself nor the one it is in
+						// already; another category of the same name is a valid target.
+						if (tn.ID == cat.ID || tn.ParentID == cat.ID)
 						{
 							MessageBox.Show("Could not move to the same category", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 							return;
