@@ -462,7 +462,6 @@ namespace CodeKeeper.NET
 			if (tn.ParentID == -1) return;
 			if (tn.ParentID == 0 || tn.ReadOnly)
 			{       
-				string name = this.treeViewCode.SelectedNode.Text;
 				// theNode.Parent is used unchecked, so the selected node is expected to always
 				// have a parent here.
 				MoveItem mit = new MoveItem(this.m_Languages, tn, theNode.Parent.Text, true);
