@@ -75,11 +75,11 @@ namespace CodeKeeper.NET.Tests
 			try
 			{
 				string none = Path.Combine(Path.GetDirectoryName(path), "none.xml");
-				Driver.Call(form, "ua", 5);
+				Driver.Call(form, "SelectNodeById", 5);
 				Driver.AnswerFile(none);
 				Driver.Click(form, "iExportToFile");
 				Assert.Equal("", (string)XElement.Load(none).Attribute("author"));
-				Driver.Call(form, "ua", 2);
+				Driver.Call(form, "SelectNodeById", 2);
 				Driver.AnswerFile(path);
 				Driver.Click(form, "iExportToFile");
 				Driver.AssertAnswered();
@@ -105,7 +105,7 @@ namespace CodeKeeper.NET.Tests
 			try
 			{
 				// Back from the tray, the next selection defers loading the notes to a timer.
-				Driver.Call(form, "ua", 2);
+				Driver.Call(form, "SelectNodeById", 2);
 				form.Hide();
 				Driver.Call(form, "ni_Click", null, System.EventArgs.Empty);
 				Driver.AnswerFile(folder);
@@ -131,7 +131,7 @@ namespace CodeKeeper.NET.Tests
 			MainForm form = Driver.Start(Database(Items));
 			try
 			{
-				Driver.Call(form, "ua", 1);
+				Driver.Call(form, "SelectNodeById", 1);
 				Driver.Answer<ExportForm>(dialog =>
 				{
 					fileOffered = Driver.Get<RadioButton>(dialog, "rbFile").Enabled;
@@ -143,7 +143,7 @@ namespace CodeKeeper.NET.Tests
 				Assert.False(fileOffered);
 				Assert.Equal(3, Directory.GetFiles(folder).Length);
 
-				Driver.Call(form, "ua", 4);
+				Driver.Call(form, "SelectNodeById", 4);
 				Driver.Answer<ExportForm>(dialog => Choose(dialog, "rbFile"));
 				Driver.AnswerFile(Path.Combine(folder, "one.xml"));
 				Driver.Click(form, "cmcExportCode");
@@ -165,7 +165,7 @@ namespace CodeKeeper.NET.Tests
 			try
 			{
 				// With an item selected, the new category goes into that item's category.
-				Driver.Call(form, "ua", 2);
+				Driver.Call(form, "SelectNodeById", 2);
 				Driver.AnswerFile(file);
 				Driver.AnswerMessage(DialogResult.OK);
 				Driver.Click(form, "iImportFromFile");

@@ -62,7 +62,7 @@ namespace CodeKeeper.NET.Tests
 				Assert.True(code.LineNumberMarginVisible);
 				Assert.Equal(8, code.TabSize);
 				Assert.Equal(Color.Yellow.ToArgb(), code.BackColor.ToArgb());
-				Assert.Equal("Ann", Driver.Get<string>(form, "ka"));
+				Assert.Equal("Ann", Driver.Get<string>(form, "m_UserName"));
 			}
 			finally
 			{

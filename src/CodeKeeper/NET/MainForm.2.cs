@@ -39,15 +39,15 @@ namespace CodeKeeper.NET
 						itemId = (int)idRow[0];
 
 						// Each database id is looked up under every top-level tree node, and a
-						// file is written for each node where mt finds it.
+						// file is written for each node where FindNode finds it.
 						foreach( TreeNode rootNode in treeViewCode.Nodes )
 						{
-							TreeNode itemNode = mt( rootNode, itemId );
+							TreeNode itemNode = FindNode( rootNode, itemId );
 
 							if(itemNode!=null)
 							{
 
-								string fileName = folder + "\\" + nk( itemNode.Text ) + ".xml";
+								string fileName = folder + "\\" + SafeFileName( itemNode.Text ) + ".xml";
 
 								int fileIndex = 0;
 				
@@ -55,7 +55,7 @@ namespace CodeKeeper.NET
 								while( File.Exists( fileName ) )
 								{
 									fileIndex++;
-									fileName = folder + "\\" + nk( itemNode.Text ) + "(" + fileIndex + ").xml";
+									fileName = folder + "\\" + SafeFileName( itemNode.Text ) + "(" + fileIndex + ").xml";
 								}
 
 								//Do the stuff!
@@ -197,7 +197,7 @@ namespace CodeKeeper.NET
 							}
 						}
 
-						TreeNodeItem categoryItem = FindExistingCategory( m_Languages, category );
+						TreeNodeItem categoryItem = FindExistingCategory( m_Categories, category );
  
 						if( categoryItem == null )
 						{
@@ -214,10 +214,10 @@ namespace CodeKeeper.NET
 						}
 
 						TreeNode itemNode = new TreeNode( name, 2, 3 );	
-						// jo holds the highest id seen by LoadTree, so incrementing it gives the
+						// m_MaxID holds the highest id seen by LoadTree, so incrementing it gives the
 						// new row's id.
-						jo++;
-						TreeNodeItem newItem = new TreeNodeItem( jo, name, categoryItem.ID );
+						m_MaxID++;
+						TreeNodeItem newItem = new TreeNodeItem( m_MaxID, name, categoryItem.ID );
 						itemNode.Tag = newItem;
 	
 						try
@@ -243,11 +243,11 @@ namespace CodeKeeper.NET
 							}
 							else
 							{
-							// The new node is attached only where a direct child of jq has the
+							// The new node is attached only where a direct child of m_DatabaseNode has the
 							// category's id.
-							for( int i = 0; i < jq.Nodes.Count; i++ )
+							for( int i = 0; i < m_DatabaseNode.Nodes.Count; i++ )
 							{
-								TreeNode categoryNode = jq.Nodes[i];
+								TreeNode categoryNode = m_DatabaseNode.Nodes[i];
 								TreeNodeItem categoryNodeItem = (TreeNodeItem)categoryNode.Tag;
 
 								if( categoryNodeItem.ID == categoryItem.ID )
@@ -274,7 +274,7 @@ namespace CodeKeeper.NET
 						xmlReader.Close();
 						
 						// The tree is reloaded after every file, whether or not the import
-						// succeeded. This rebuilds m_Languages and jo for the next file's category lookup
+						// succeeded. This rebuilds m_Categories and m_MaxID for the next file's category lookup
 						// and id.
 						LoadTree();
 		
@@ -303,21 +303,21 @@ namespace CodeKeeper.NET
 			DataRowCollection itemRows = itemTable.Rows;
 
 			Hashtable childrenByParent = new Hashtable();
-			m_Languages = new ArrayList();
+			m_Categories = new ArrayList();
 
 			foreach( DataRow itemRow in itemRows )
 			{
 				TreeNodeItem item = new TreeNodeItem( (int)itemRow[0], (string)itemRow[1], (int)itemRow[2], (bool)itemRow[3], (string)itemRow[4] );
 				int parentId = item.ParentID;
 
-				// jo ends as the largest id in the table and is the base for new ids.
-				if( item.ID > jo )
-					jo = item.ID;
+				// m_MaxID ends as the largest id in the table and is the base for new ids.
+				if( item.ID > m_MaxID )
+					m_MaxID = item.ID;
 
-				// m_Languages collects root-level and read-only items; the import searches this list for
+				// m_Categories collects root-level and read-only items; the import searches this list for
 				// categories.
 				if( item.ParentID == 0 || item.ReadOnly )
-					m_Languages.Add( item );
+					m_Categories.Add( item );
 
 				ArrayList children = (ArrayList)childrenByParent[parentId];
 				if( children == null )
@@ -330,18 +330,18 @@ namespace CodeKeeper.NET
 
 			// The synthetic root uses id 0, so every row with parentid 0 hangs under it. Its own
 			// parent is -1.
-			jq = new TreeNode( m_DataBaseFileName, 0, 0 );
-			jq.NodeFont = new Font( treeViewCode.Font, FontStyle.Bold );
-			jq.Tag = new TreeNodeItem( 0, m_DataBaseFileName, -1 );
+			m_DatabaseNode = new TreeNode( m_DataBaseFileName, 0, 0 );
+			m_DatabaseNode.NodeFont = new Font( treeViewCode.Font, FontStyle.Bold );
+			m_DatabaseNode.Tag = new TreeNodeItem( 0, m_DataBaseFileName, -1 );
 			lblTitle.Text = m_DataBaseFileName;
 			dotNetBarManager.Bars["StatusBar"].Items["sbFullPath"].Text = "";
-			treeViewCode.Nodes.Add( jq );
+			treeViewCode.Nodes.Add( m_DatabaseNode );
 
-			// An empty table leaves jo at -1, so it is raised to 0 and the first new id is 1.
-			if( jo == -1 )
-				jo = 0;
+			// An empty table leaves m_MaxID at -1, so it is raised to 0 and the first new id is 1.
+			if( m_MaxID == -1 )
+				m_MaxID = 0;
 
-			SelectNode( childrenByParent, 0, jq );
+			SelectNode( childrenByParent, 0, m_DatabaseNode );
 		}
 
 		//Bookmark extraction function
@@ -373,12 +373,12 @@ namespace CodeKeeper.NET
 		{
 			// The current look is captured first, so these fields keep valid values if the file is
 			// missing or fails to parse.
-			ju     = treeViewCode.Font;
-			jw     = treeViewCode.BackColor;
-			jx     = treeViewCode.ForeColor;
-			jv     = txtCode.Font;
-			jy     = txtCode.BackColor;
-			jz     = txtCode.ForeColor;
+			m_TreeFont     = treeViewCode.Font;
+			m_TreeBackColor     = treeViewCode.BackColor;
+			m_TreeForeColor     = treeViewCode.ForeColor;
+			m_CodeFont     = txtCode.Font;
+			m_CodeBackColor     = txtCode.BackColor;
+			m_CodeForeColor     = txtCode.ForeColor;
 			m_EditKeepTabs = txtCode.KeepTabs;
 
 			System.Xml.XmlTextReader settingsReader = null;
@@ -412,7 +412,7 @@ namespace CodeKeeper.NET
 					{		
 						if( settingsReader.Name == "Name" )
 						{
-							ka = settingsReader.ReadElementString();
+							m_UserName = settingsReader.ReadElementString();
 						}
  
 						if( settingsReader.Name == "Tree" )
@@ -450,7 +450,7 @@ namespace CodeKeeper.NET
 								// the keyboard layout.
 								System.Drawing.Font treeFont = new Font( fontName, (float)double.Parse( fontSize, System.Windows.Forms.InputLanguage.CurrentInputLanguage.Culture.NumberFormat ), fontStyle );
 								treeViewCode.Font = treeFont;
-								ju = treeFont;
+								m_TreeFont = treeFont;
 								
 								// After ReadElementString the reader is assumed to sit on the
 								// back-colour element, then two reads later on the fore-colour
@@ -464,7 +464,7 @@ namespace CodeKeeper.NET
 								// the catch applies the fallback.
 								System.Drawing.Color treeColor = Color.FromArgb( int.Parse(alpha), int.Parse(red), int.Parse(green), int.Parse(blue) );
 								treeViewCode.BackColor = treeColor;
-								jw     = treeColor;
+								m_TreeBackColor     = treeColor;
 								
 								settingsReader.Read();
 								settingsReader.Read();
@@ -475,7 +475,7 @@ namespace CodeKeeper.NET
 								blue  = settingsReader.GetAttribute( "b" );
 								treeColor = Color.FromArgb( int.Parse(alpha), int.Parse(red), int.Parse(green), int.Parse(blue) );
 								treeViewCode.ForeColor = treeColor;
-								jx     = treeColor;
+								m_TreeForeColor     = treeColor;
 							}
 						}
 			
@@ -509,9 +509,9 @@ namespace CodeKeeper.NET
 								fontName = settingsReader.ReadElementString();
 								// Unlike the tree font, the code font size is truncated to a whole
 								// number, so "12.5" gives 12.
-								System.Drawing.Font codeFont = new Font( fontName, (float)(int)float.Parse( fontSize, System.Windows.Forms.InputLanguage.CurrentInputLanguage.Culture.NumberFormat ), fontStyle );
+								System.Drawing.Font codeFont = new Font( fontName, (int)float.Parse( fontSize, System.Windows.Forms.InputLanguage.CurrentInputLanguage.Culture.NumberFormat ), fontStyle );
 								txtCode.Font = codeFont;
-								jv = codeFont;
+								m_CodeFont = codeFont;
 								
 								settingsReader.Read();
 								alpha = settingsReader.GetAttribute( "a" );
@@ -520,7 +520,7 @@ namespace CodeKeeper.NET
 								blue  = settingsReader.GetAttribute( "b" );
 								System.Drawing.Color codeColor = Color.FromArgb( int.Parse(alpha), int.Parse(red), int.Parse(green), int.Parse(blue) );
 								txtCode.BackColor = codeColor;
-								jy     = codeColor;
+								m_CodeBackColor     = codeColor;
 								
 								settingsReader.Read();
 								settingsReader.Read();
@@ -531,44 +531,44 @@ namespace CodeKeeper.NET
 								blue  = settingsReader.GetAttribute( "b" );
 								codeColor = Color.FromArgb( int.Parse(alpha), int.Parse(red), int.Parse(green), int.Parse(blue) );
 								txtCode.ForeColor = codeColor;
-								jz     = codeColor;
+								m_CodeForeColor     = codeColor;
 							}
 						}
 
 						if( settingsReader.Name == "IndicatorMargin" )
 						{
 							txtCode.IndicatorMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							kv = txtCode.IndicatorMarginVisible;
+							m_IndicatorMargin = txtCode.IndicatorMarginVisible;
 						}
 				
 						if( settingsReader.Name == "LineNumber" )
 						{
 							txtCode.LineNumberMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							kw = txtCode.LineNumberMarginVisible;
+							m_LineNumberMargin = txtCode.LineNumberMarginVisible;
 						}
 				
 						if( settingsReader.Name == "SelectionMargin" )
 						{
 							txtCode.SelectionMarginVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							kx = txtCode.SelectionMarginVisible;
+							m_SelectionMargin = txtCode.SelectionMarginVisible;
 						}
 				
 						if( settingsReader.Name == "StatusBar" )
 						{
 							txtCode.StatusBarVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							ky = txtCode.StatusBarVisible;
+							m_StatusBar = txtCode.StatusBarVisible;
 						}
 				
 						if( settingsReader.Name == "UserMargin" )
 						{
 							txtCode.GridLinesVisible = bool.Parse( settingsReader.GetAttribute( "state" ) );
-							kz = txtCode.GridLinesVisible;
+							m_GridLines = txtCode.GridLinesVisible;
 						}
 				
 						if( settingsReader.Name == "SyntaxColoring" )
 						{
 							txtCode.SyntaxColoringEnabled = bool.Parse( settingsReader.GetAttribute( "state" ));
-							m_HasLanguages = txtCode.SyntaxColoringEnabled;
+							m_SyntaxColoring = txtCode.SyntaxColoringEnabled;
 						}
 				
 						//Right click and Minimize Co-relations
@@ -583,22 +583,22 @@ namespace CodeKeeper.NET
 				
 						if( settingsReader.Name == "MinimizeToTray" )
 						{
-							m_WindowState = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_MinimizeToTray = bool.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "TreeDrag" )
 						{
-							mn = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_ConfirmTreeDrag = bool.Parse( settingsReader.GetAttribute( "state" ));
 						}
 
 						if( settingsReader.Name == "Spelling" )
 						{
-							m_SpellLanguage = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_Spelling = bool.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "SpellDict" )
 						{
-							m_DefaultLanguage = int.Parse( settingsReader.GetAttribute( "state" ));
+							m_SpellDictionary = int.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "Skin" )
@@ -608,7 +608,7 @@ namespace CodeKeeper.NET
 				
 						if( settingsReader.Name == "ThemeSupport" )
 						{
-							m_AddAsChildren = bool.Parse( settingsReader.GetAttribute( "state" ));
+							m_ThemeAware = bool.Parse( settingsReader.GetAttribute( "state" ));
 						}
 				
 						if( settingsReader.Name == "TabSize" )

@@ -24,29 +24,29 @@ namespace CodeKeeper.NET
         private void WriteXmlSettings()
         {
             //font of tree view
-            ju = treeViewCode.Font;
+            m_TreeFont = treeViewCode.Font;
             //background color of tree view
-            jw = treeViewCode.BackColor;
+            m_TreeBackColor = treeViewCode.BackColor;
             //foreground color of tree view
-            jx = treeViewCode.ForeColor;
+            m_TreeForeColor = treeViewCode.ForeColor;
             //font of code editor
-            jv = txtCode.Font;
+            m_CodeFont = txtCode.Font;
             //background color of code editor
-            jy = txtCode.BackColor;
+            m_CodeBackColor = txtCode.BackColor;
             //foreground color of code editor
-            jz = txtCode.ForeColor;
+            m_CodeForeColor = txtCode.ForeColor;
             //state of indicator margin
-            kv = txtCode.IndicatorMarginVisible;
+            m_IndicatorMargin = txtCode.IndicatorMarginVisible;
             //state of line numbers margin
-            kw = txtCode.LineNumberMarginVisible;
+            m_LineNumberMargin = txtCode.LineNumberMarginVisible;
             //state of selection margin
-            kx = txtCode.SelectionMarginVisible;
+            m_SelectionMargin = txtCode.SelectionMarginVisible;
             //status of the statusbar in the code editor
-            ky = txtCode.StatusBarVisible;
+            m_StatusBar = txtCode.StatusBarVisible;
             //state to display the grid lines
-            kz = txtCode.GridLinesVisible;
+            m_GridLines = txtCode.GridLinesVisible;
             //state of syntaxcoloring
-            m_HasLanguages = txtCode.SyntaxColoringEnabled;
+            m_SyntaxColoring = txtCode.SyntaxColoringEnabled;
             // Tab and indent values are read here and used only for the Tabs section below.
             int tabSize = txtCode.TabSize;
             int intent = txtCode.IndentSize;
@@ -77,94 +77,94 @@ namespace CodeKeeper.NET
             writer1.WriteStartElement("Settings");
             // Write user name
             writer1.WriteStartElement("Name");
-            writer1.WriteString(ka);
+            writer1.WriteString(m_UserName);
             writer1.WriteEndElement();
             // Write elements for treeview
             writer1.WriteStartElement("Tree");
             writer1.WriteStartElement("Font");
             // Font size is written as a float through XmlConvert, so it does not depend on the
             // current culture. For example, 9.75 is always written as "9.75".
-            writer1.WriteAttributeString("size", XmlConvert.ToString(ju.Size));
-            writer1.WriteAttributeString("bold", XmlConvert.ToString(ju.Bold));
-            writer1.WriteAttributeString("italic", XmlConvert.ToString(ju.Italic));
-            writer1.WriteAttributeString("strikeout", XmlConvert.ToString(ju.Strikeout));
-            writer1.WriteAttributeString("underline", XmlConvert.ToString(ju.Underline));
-            writer1.WriteString(ju.Name);
+            writer1.WriteAttributeString("size", XmlConvert.ToString(m_TreeFont.Size));
+            writer1.WriteAttributeString("bold", XmlConvert.ToString(m_TreeFont.Bold));
+            writer1.WriteAttributeString("italic", XmlConvert.ToString(m_TreeFont.Italic));
+            writer1.WriteAttributeString("strikeout", XmlConvert.ToString(m_TreeFont.Strikeout));
+            writer1.WriteAttributeString("underline", XmlConvert.ToString(m_TreeFont.Underline));
+            writer1.WriteString(m_TreeFont.Name);
             writer1.WriteEndElement();
             writer1.WriteStartElement("BackgroundColor");
             // Each colour is written as four separate byte attributes. For example, opaque green
             // is a="255" r="0" g="128" b="0".
-            writer1.WriteAttributeString("a", XmlConvert.ToString(jw.A));
-            writer1.WriteAttributeString("r", XmlConvert.ToString(jw.R));
-            writer1.WriteAttributeString("g", XmlConvert.ToString(jw.G));
-            writer1.WriteAttributeString("b", XmlConvert.ToString(jw.B));
+            writer1.WriteAttributeString("a", XmlConvert.ToString(m_TreeBackColor.A));
+            writer1.WriteAttributeString("r", XmlConvert.ToString(m_TreeBackColor.R));
+            writer1.WriteAttributeString("g", XmlConvert.ToString(m_TreeBackColor.G));
+            writer1.WriteAttributeString("b", XmlConvert.ToString(m_TreeBackColor.B));
             writer1.WriteEndElement();
             writer1.WriteStartElement("ForeColor");
-            writer1.WriteAttributeString("a", XmlConvert.ToString(jx.A));
-            writer1.WriteAttributeString("r", XmlConvert.ToString(jx.R));
-            writer1.WriteAttributeString("g", XmlConvert.ToString(jx.G));
-            writer1.WriteAttributeString("b", XmlConvert.ToString(jx.B));
+            writer1.WriteAttributeString("a", XmlConvert.ToString(m_TreeForeColor.A));
+            writer1.WriteAttributeString("r", XmlConvert.ToString(m_TreeForeColor.R));
+            writer1.WriteAttributeString("g", XmlConvert.ToString(m_TreeForeColor.G));
+            writer1.WriteAttributeString("b", XmlConvert.ToString(m_TreeForeColor.B));
             writer1.WriteEndElement();
             writer1.WriteEndElement();
             // Write elements for code editor
             writer1.WriteStartElement("Code");
             writer1.WriteStartElement("Font");
-            writer1.WriteAttributeString("size", XmlConvert.ToString(jv.Size));
-            writer1.WriteAttributeString("bold", XmlConvert.ToString(jv.Bold));
-            writer1.WriteAttributeString("italic", XmlConvert.ToString(jv.Italic));
-            writer1.WriteAttributeString("strikeout", XmlConvert.ToString(jv.Strikeout));
-            writer1.WriteAttributeString("underline", XmlConvert.ToString(jv.Underline));
-            writer1.WriteString(jv.Name);
+            writer1.WriteAttributeString("size", XmlConvert.ToString(m_CodeFont.Size));
+            writer1.WriteAttributeString("bold", XmlConvert.ToString(m_CodeFont.Bold));
+            writer1.WriteAttributeString("italic", XmlConvert.ToString(m_CodeFont.Italic));
+            writer1.WriteAttributeString("strikeout", XmlConvert.ToString(m_CodeFont.Strikeout));
+            writer1.WriteAttributeString("underline", XmlConvert.ToString(m_CodeFont.Underline));
+            writer1.WriteString(m_CodeFont.Name);
             writer1.WriteEndElement();
             writer1.WriteStartElement("BackgroundColor");
-            writer1.WriteAttributeString("a", XmlConvert.ToString(jy.A));
-            writer1.WriteAttributeString("r", XmlConvert.ToString(jy.R));
-            writer1.WriteAttributeString("g", XmlConvert.ToString(jy.G));
-            writer1.WriteAttributeString("b", XmlConvert.ToString(jy.B));
+            writer1.WriteAttributeString("a", XmlConvert.ToString(m_CodeBackColor.A));
+            writer1.WriteAttributeString("r", XmlConvert.ToString(m_CodeBackColor.R));
+            writer1.WriteAttributeString("g", XmlConvert.ToString(m_CodeBackColor.G));
+            writer1.WriteAttributeString("b", XmlConvert.ToString(m_CodeBackColor.B));
             writer1.WriteEndElement();
             writer1.WriteStartElement("ForeColor");
-            writer1.WriteAttributeString("a", XmlConvert.ToString(jz.A));
-            writer1.WriteAttributeString("r", XmlConvert.ToString(jz.R));
-            writer1.WriteAttributeString("g", XmlConvert.ToString(jz.G));
-            writer1.WriteAttributeString("b", XmlConvert.ToString(jz.B));
+            writer1.WriteAttributeString("a", XmlConvert.ToString(m_CodeForeColor.A));
+            writer1.WriteAttributeString("r", XmlConvert.ToString(m_CodeForeColor.R));
+            writer1.WriteAttributeString("g", XmlConvert.ToString(m_CodeForeColor.G));
+            writer1.WriteAttributeString("b", XmlConvert.ToString(m_CodeForeColor.B));
             writer1.WriteEndElement();
             writer1.WriteEndElement();
             // Write elements for panels
             writer1.WriteStartElement("Panel");
             writer1.WriteStartElement("IndicatorMargin");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(kv));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_IndicatorMargin));
             writer1.WriteEndElement();
             writer1.WriteStartElement("LineNumber");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(kw));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_LineNumberMargin));
             writer1.WriteEndElement();
             writer1.WriteStartElement("SelectionMargin");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(kx));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_SelectionMargin));
             writer1.WriteEndElement();
             writer1.WriteStartElement("StatusBar");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(ky));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_StatusBar));
             writer1.WriteEndElement();
-            // The UserMargin element holds the grid-lines flag (kz), not a margin state. Any code
+            // The UserMargin element holds the grid-lines flag (m_GridLines), not a margin state. Any code
             // that reads this file must map it back the same way.
             writer1.WriteStartElement("UserMargin");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(kz));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_GridLines));
             writer1.WriteEndElement();
             writer1.WriteStartElement("SyntaxColoring");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(m_HasLanguages));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_SyntaxColoring));
             writer1.WriteEndElement();
             writer1.WriteStartElement("Minimize");
             writer1.WriteAttributeString("state", XmlConvert.ToString(m_CloseOnly));
             writer1.WriteEndElement();
             writer1.WriteStartElement("MinimizeToTray");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(m_WindowState));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_MinimizeToTray));
             writer1.WriteEndElement();
             writer1.WriteStartElement("TreeDrag");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(mn));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_ConfirmTreeDrag));
             writer1.WriteEndElement();
             writer1.WriteStartElement("Spelling");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(m_SpellLanguage));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_Spelling));
             writer1.WriteEndElement();
             writer1.WriteStartElement("SpellDict");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(m_DefaultLanguage));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_SpellDictionary));
             writer1.WriteEndElement();
             writer1.WriteEndElement();
             // Write elements for window and controls
@@ -173,7 +173,7 @@ namespace CodeKeeper.NET
             writer1.WriteAttributeString("state", XmlConvert.ToString(m_Theme));
             writer1.WriteEndElement();
             writer1.WriteStartElement("ThemeSupport");
-            writer1.WriteAttributeString("state", XmlConvert.ToString(m_AddAsChildren));
+            writer1.WriteAttributeString("state", XmlConvert.ToString(m_ThemeAware));
             writer1.WriteEndElement();
             writer1.WriteEndElement();
             // Write elements for tabs
@@ -265,7 +265,7 @@ namespace CodeKeeper.NET
                 // currentLanguage keeps the item's language, which later inserts and SetSyntaxLanguage use.
                 currentLanguage = codeItem.LangDB;
                 // look if syntaxcoloring is enabled
-                if (m_HasLanguages)
+                if (m_SyntaxColoring)
                 {
                     dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled = true;
                     dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = true;
@@ -324,10 +324,10 @@ namespace CodeKeeper.NET
                 if (currentNodeItem.LanguageState == "none" || currentNodeItem.ReadOnly)
                 {
                     newNode = new TreeNode(text, 1, 1);
-                    // jo is increased before the insert and is not rolled back on failure. This
+                    // m_MaxID is increased before the insert and is not rolled back on failure. This
                     // means an ID is never handed out twice, but gaps can appear.
-                    jo++;
-                    item = new TreeNodeItem(jo, text, currentNodeItem.ID);
+                    m_MaxID++;
+                    item = new TreeNodeItem(m_MaxID, text, currentNodeItem.ID);
                     newNode.Tag = item;
                     try
                     {
@@ -360,7 +360,7 @@ namespace CodeKeeper.NET
                         // exists.
                         LoadTree();
                         // select the inserted record
-                        ua(item.ID);
+                        SelectNodeById(item.ID);
                     }
                     catch
                     {
@@ -376,10 +376,10 @@ namespace CodeKeeper.NET
                     // -1.
                     TreeNodeItem currentParentNodeItem = (TreeNodeItem)nd.Parent.Tag;
                     newNode = new TreeNode(text, 1, 1);
-                    jo++;
+                    m_MaxID++;
                     // The item object records the selected item's ID as its parent, but the row is
                     // stored under the parent's ID.
-                    item = new TreeNodeItem(jo, text, currentNodeItem.ID);
+                    item = new TreeNodeItem(m_MaxID, text, currentNodeItem.ID);
                     newNode.Tag = item;
                     try
                     {
@@ -405,7 +405,7 @@ namespace CodeKeeper.NET
                         }
                         LoadTree();
                         // select the inserted record
-                        ua(item.ID);
+                        SelectNodeById(item.ID);
                     }
                     catch
                     {
@@ -416,8 +416,8 @@ namespace CodeKeeper.NET
                 else
                 {
                     newNode = new TreeNode(text, 1, 1);
-                    jo++;
-                    item = new TreeNodeItem(jo, text, currentNodeItem.ID);
+                    m_MaxID++;
+                    item = new TreeNodeItem(m_MaxID, text, currentNodeItem.ID);
                     newNode.Tag = item;
                     try
                     {
@@ -444,7 +444,7 @@ namespace CodeKeeper.NET
                         }
                         LoadTree();
                         // select the inserted record
-                        ua(item.ID);
+                        SelectNodeById(item.ID);
                     }
                     catch
                     {
@@ -456,8 +456,8 @@ namespace CodeKeeper.NET
             else
             {
                 TreeNode newNode = new TreeNode(text, 1, 1);
-                jo++;
-                TreeNodeItem item = new TreeNodeItem(jo, text, 0);
+                m_MaxID++;
+                TreeNodeItem item = new TreeNodeItem(m_MaxID, text, 0);
                 newNode.Tag = item;
                 try
                 {
@@ -483,7 +483,7 @@ namespace CodeKeeper.NET
                     }
                     LoadTree();
                     // select the inserted record
-                    ua(item.ID);
+                    SelectNodeById(item.ID);
                 }
                 catch
                 {
@@ -500,8 +500,8 @@ namespace CodeKeeper.NET
         private TreeNodeItem CreateCategory(String text, String notes)
         {
             TreeNode newNode = new TreeNode(text, 1, 1);
-            jo++;
-            TreeNodeItem item = new TreeNodeItem(jo, text, 0);
+            m_MaxID++;
+            TreeNodeItem item = new TreeNodeItem(m_MaxID, text, 0);
             newNode.Tag = item;
 
             try
@@ -528,7 +528,7 @@ namespace CodeKeeper.NET
                 }
                 LoadTree();
                 // select the inserted record
-                ua(item.ID);
+                SelectNodeById(item.ID);
             }
     		catch
 			{
@@ -562,8 +562,8 @@ namespace CodeKeeper.NET
                     categoryName = currentParentNodeItem.Name;
                 }
             }
-            // m_Theme, m_AddAsChildren, m_SpellLanguage and m_DefaultLanguage pass the skin, theme and spelling settings through to the dialog.
-            CategoryForm dlg = new CategoryForm(m_Theme, m_AddAsChildren, categoryName, m_SpellLanguage, m_DefaultLanguage);
+            // m_Theme, m_ThemeAware, m_Spelling and m_SpellDictionary pass the skin, theme and spelling settings through to the dialog.
+            CategoryForm dlg = new CategoryForm(m_Theme, m_ThemeAware, categoryName, m_Spelling, m_SpellDictionary);
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 String newCategoryName = dlg.ItemName;
@@ -633,16 +633,16 @@ namespace CodeKeeper.NET
                 oldIntentting = "Smart";
             }
 
-            ItemForm dlg = new ItemForm(m_Languages, oldIndicatorMarginValue,
+            ItemForm dlg = new ItemForm(m_Categories, oldIndicatorMarginValue,
                                         oldLineNumberMarginValue, oldSelectionMarginValue,
-                                        oldStatusbarValue, oldgridlinesValue, oldCategory, m_Theme, m_AddAsChildren,
+                                        oldStatusbarValue, oldgridlinesValue, oldCategory, m_Theme, m_ThemeAware,
                                         currentLanguage, oldfont, oldTabSize, oldIntent,
-                                        oldKeepTabs, oldIntentting, m_NoStore, m_HasLanguages,
-                                        m_SpellLanguage, m_DefaultLanguage);
+                                        oldKeepTabs, oldIntentting, m_NewItemFromClipboard, m_SyntaxColoring,
+                                        m_Spelling, m_SpellDictionary);
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-				// m_NoStore is cleared once the dialog is confirmed.
-				m_NoStore = false;
+				// m_NewItemFromClipboard is cleared once the dialog is confirmed.
+				m_NewItemFromClipboard = false;
                 // take the entered values
                 string itemName = dlg.ItemName;
                 string code = dlg.Code;
@@ -660,8 +660,8 @@ namespace CodeKeeper.NET
 
                 // Add the node to the DB
                 TreeNode newNode = new TreeNode(itemName, 2, 3);
-                jo++;
-                TreeNodeItem item = new TreeNodeItem(jo, itemName, cat.ID);
+                m_MaxID++;
+                TreeNodeItem item = new TreeNodeItem(m_MaxID, itemName, cat.ID);
                 newNode.Tag = item;
 
                 try
@@ -684,7 +684,7 @@ namespace CodeKeeper.NET
                     dbCommand.Parameters.AddWithValue("@code", code ?? "");
                     dbCommand.Parameters.AddWithValue("@notes", notes ?? "");
                     dbCommand.Parameters.AddWithValue("@langdb", currentLanguage ?? "");
-                    dbCommand.Parameters.AddWithValue("@author", ka ?? "");
+                    dbCommand.Parameters.AddWithValue("@author", m_UserName ?? "");
                     // execute the insert command
                     int retVal = dbCommand.ExecuteNonQuery();
 
@@ -698,12 +698,12 @@ namespace CodeKeeper.NET
                     // The tree is rebuilt before selecting the new ID, so the node exists.
                     LoadTree();
                     // Syntaxcoloring if enabled
-                    if (m_HasLanguages)
+                    if (m_SyntaxColoring)
                     {
                         SetSyntaxLanguage(currentLanguage);
                     }
                     // select the inserted record
-                    ua(item.ID);
+                    SelectNodeById(item.ID);
                 }
                 catch (Exception)
                 {
@@ -812,7 +812,7 @@ namespace CodeKeeper.NET
                     }
 
                     // check if category exists
-                    TreeNodeItem categoryItem = FindExistingCategory(m_Languages, category);
+                    TreeNodeItem categoryItem = FindExistingCategory(m_Categories, category);
                     if (categoryItem == null)
                     {
                         // create category and get object
@@ -827,8 +827,8 @@ namespace CodeKeeper.NET
 
                     // Add the node to the DB
                     TreeNode newNode = new TreeNode(name, 2, 3);
-                    jo++;
-                    TreeNodeItem item = new TreeNodeItem(jo, name, categoryItem.ID);
+                    m_MaxID++;
+                    TreeNodeItem item = new TreeNodeItem(m_MaxID, name, categoryItem.ID);
                     newNode.Tag = item;
                     try
                     {
@@ -864,7 +864,7 @@ namespace CodeKeeper.NET
                         else
                         {
                             // add to tree, also under a category inside another one
-                            TreeNode nodeX = mt(jq, categoryItem.ID);
+                            TreeNode nodeX = FindNode(m_DatabaseNode, categoryItem.ID);
                             if (nodeX != null)
                             {
                                 nodeX.Nodes.Add(newNode);

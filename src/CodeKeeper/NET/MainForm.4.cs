@@ -19,7 +19,7 @@ namespace CodeKeeper.NET
 	{
 		#region Private Methods
 
-		private void ng()
+		private void AddBookmark()
 		{
 			TreeNode tnode=treeViewCode.SelectedNode;
 			if(tnode==null) return;
@@ -85,9 +85,9 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private void nh()
+		private void SearchItems()
 		{
-			SearchForm f=new SearchForm(m_Languages);
+			SearchForm f=new SearchForm(m_Categories);
 			if(f.ShowDialog()==DialogResult.OK)
 			{
 				string criteria=f.Criteria;
@@ -209,58 +209,58 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private string mt (string nb)
+		private string TabsToSpaces (string text)
 		{
-			return nb.Replace("\t","    ");
+			return text.Replace("\t","    ");
 		}
 
 		/// <summary>
-		/// Steps back in the navigation history. m_TabKey is set before changing the selection so the
+		/// Steps back in the navigation history. m_FromHistory is set before changing the selection so the
 		/// selection handler can tell that the change came from history.
 		/// </summary>
-		private void ni()
+		private void HistoryBack()
 		{
 			if(m_HistoryCounter>0)
 			{
 				m_HistoryCounter--;
 				TreeNode tNode=(TreeNode)history[m_HistoryCounter];
-				m_TabKey=true;
+				m_FromHistory=true;
 				// LoadTree replaces the nodes, so the entry is found again by its id.
-				ua(((TreeNodeItem)tNode.Tag).ID);
+				SelectNodeById(((TreeNodeItem)tNode.Tag).ID);
 			}
 		}
 
 		/// <summary>
 		/// Steps forward in the history, stopping at the last entry.
 		/// </summary>
-		private void nj()
+		private void HistoryForward()
 		{
 			if(m_HistoryCounter<history.Count-1)
 			{
 				m_HistoryCounter++;
 				TreeNode tNode=(TreeNode)history[m_HistoryCounter];
-				m_TabKey=true;
-				ua(((TreeNodeItem)tNode.Tag).ID);
+				m_FromHistory=true;
+				SelectNodeById(((TreeNodeItem)tNode.Tag).ID);
 			}
 		}
 
-		private string nb ( string jd )
+		private string EscapeQuotes ( string text )
 		{
-			return jd.Replace("'","''");
+			return text.Replace("'","''");
 		}
 
-		private string tz ( string jd )
+		private string EscapeSqlQuotes ( string text )
 		{
-			return jd.Replace("'","''");
+			return text.Replace("'","''");
 		}
 
 		// only <,>,?,|,\,/ are invalid
-		private string nk ( string jd )
+		private string SafeFileName ( string text )
 		{
-			return jd.Replace("<"," ").Replace(">"," ").Replace("?"," ").Replace("|"," ").Replace("\\"," ").Replace("/"," ");
+			return text.Replace("<"," ").Replace(">"," ").Replace("?"," ").Replace("|"," ").Replace("\\"," ").Replace("/"," ");
 		}
 
-		private void nl()
+		private void EditSelectedNode()
 		{
 			TreeNode tnode=treeViewCode.SelectedNode;
 			if(tnode==null) return;
@@ -280,7 +280,7 @@ namespace CodeKeeper.NET
 				// the stored formatting.
 				txtFloat.Save(out sRtf,StringStreamType.RichTextFormat);
 
-				CategoryForm f=new CategoryForm(tnode.Text,sRtf,m_Theme,m_AddAsChildren,m_SpellLanguage,m_DefaultLanguage);
+				CategoryForm f=new CategoryForm(tnode.Text,sRtf,m_Theme,m_ThemeAware,m_Spelling,m_SpellDictionary);
 				if(f.ShowDialog()==DialogResult.OK)
 				{
 					string name=f.ItemName;
@@ -338,7 +338,7 @@ namespace CodeKeeper.NET
 				string sRtf;
 				txtFloat.Save(out sRtf,StringStreamType.RichTextFormat);
 
-				ItemForm f=new ItemForm(m_Languages,nItem,new CodeItem(txtCode.Text,sRtf),tnode.Parent.Text,old_indentor,old_line,old_select,old_status,old_grid,m_Theme,m_AddAsChildren,currentLanguage,old_font,old_tabsize,old_indent,old_tabs,old_indentType,old_syntax,m_SpellLanguage,m_DefaultLanguage);
+				ItemForm f=new ItemForm(m_Categories,nItem,new CodeItem(txtCode.Text,sRtf),tnode.Parent.Text,old_indentor,old_line,old_select,old_status,old_grid,m_Theme,m_ThemeAware,currentLanguage,old_font,old_tabsize,old_indent,old_tabs,old_indentType,old_syntax,m_Spelling,m_SpellDictionary);
 				if(f.ShowDialog()==DialogResult.OK)
 				{
 					string name=f.ItemName;
@@ -373,7 +373,7 @@ namespace CodeKeeper.NET
 						txtFloat.Load(notes,StringStreamType.RichTextFormat);
 						m_RTFText=notes;
 						// The language is applied to the editor only while syntax coloring is on.
-						if(m_HasLanguages)
+						if(m_SyntaxColoring)
 						{
 							SetSyntaxLanguage(currentLanguage);
 						}
@@ -391,7 +391,7 @@ namespace CodeKeeper.NET
 		/// Depth-first search of one subtree for the node whose tag has the given id; returns null
 		/// when no node matches.
 		/// </summary>
-		private TreeNode mt ( TreeNode tNode, int id )
+		private TreeNode FindNode ( TreeNode tNode, int id )
 		{
 			TreeNodeItem cNode=(TreeNodeItem)tNode.Tag;
 			if(cNode.ID==id)
@@ -400,7 +400,7 @@ namespace CodeKeeper.NET
 			}
 			foreach(TreeNode node in tNode.Nodes)
 			{
-				TreeNode nNode=mt(node,id);
+				TreeNode nNode=FindNode(node,id);
 				if(nNode!=null)
 				{
 					return nNode;
@@ -413,11 +413,11 @@ namespace CodeKeeper.NET
 		/// Selects and focuses the first node with this id across all roots; returns false when the
 		/// id is not in the tree.
 		/// </summary>
-		private bool ua(int id)
+		private bool SelectNodeById(int id)
 		{
 			foreach(TreeNode node in treeViewCode.Nodes)
 			{
-				TreeNode result=mt(node,id);
+				TreeNode result=FindNode(node,id);
 				if(result!=null)
 				{
 					treeViewCode.SelectedNode=result;
@@ -428,7 +428,7 @@ namespace CodeKeeper.NET
 			return false;
 		}
 
-		private void nm()
+		private void DeleteSelectedNode()
 		{
 			TreeNode tnode=treeViewCode.SelectedNode;
 			if(tnode==null) return;
@@ -460,7 +460,7 @@ namespace CodeKeeper.NET
 							return;
 						}
 						tnode.Remove();
-						m_Languages.Remove(nItem);
+						m_Categories.Remove(nItem);
 					}
 					catch
 					{
@@ -488,11 +488,11 @@ namespace CodeKeeper.NET
 						else
 						{
 							bool bFound=false;
-							// The item node is removed from the first top-level category under jq
+							// The item node is removed from the first top-level category under m_DatabaseNode
 							// whose id equals its parent id.
-							for(int i=0;i<jq.Nodes.Count && bFound==false;i++)
+							for(int i=0;i<m_DatabaseNode.Nodes.Count && bFound==false;i++)
 							{
-								TreeNode item=jq.Nodes[i];
+								TreeNode item=m_DatabaseNode.Nodes[i];
 								TreeNodeItem nTag=(TreeNodeItem)item.Tag;
 								if(nTag.ID==parentID)
 								{
@@ -535,7 +535,7 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private void nn()
+		private void EditBookmark()
 		{
 			if(listView2.SelectedItems.Count==0) return;
 			ListViewItem item=listView2.SelectedItems[0];
@@ -581,13 +581,13 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private void no()
+		private void ShowAbout()
 		{
 			AboutForm f=new AboutForm(inRegistration);
 			f.ShowDialog();
 		}
 
-		private void np()
+		private void ShowRegister()
 		{
 			RegisterForm f=new RegisterForm();
 			if(f.ShowDialog()==DialogResult.OK)
@@ -596,21 +596,21 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private void nq()
+		private void ShowSettings()
 		{
 			// The current editor settings are turned into the string forms SettingForm expects;
 			// IndentType maps None, Block and Smart to "1", "2" and "3".
-			lb=txtCode.TabSize.ToString();
-			lc=txtCode.IndentSize.ToString();
+			m_TabSize=txtCode.TabSize.ToString();
+			m_IndentSize=txtCode.IndentSize.ToString();
 			m_EditKeepTabs=txtCode.KeepTabs;
 			if(txtCode.IndentType.ToString()=="None")
-				ld="1";
+				m_IndentCode="1";
 			else if(txtCode.IndentType.ToString()=="Block")
-				ld="2";
+				m_IndentCode="2";
 			else if(txtCode.IndentType.ToString()=="Smart")
-				ld="3";
+				m_IndentCode="3";
 
-			SettingForm f=new SettingForm(ka,ju,jw,jx,jv,jy,jz,kv,kw,kx,ky,kz,m_Theme,m_AddAsChildren,lb,lc,m_EditKeepTabs,ld,m_HasLanguages,m_CloseOnly,m_WindowState,mn,m_SpellLanguage,m_GermanDict,m_FrenchDict,m_SpanishDict,m_DefaultLanguage);
+			SettingForm f=new SettingForm(m_UserName,m_TreeFont,m_TreeBackColor,m_TreeForeColor,m_CodeFont,m_CodeBackColor,m_CodeForeColor,m_IndicatorMargin,m_LineNumberMargin,m_SelectionMargin,m_StatusBar,m_GridLines,m_Theme,m_ThemeAware,m_TabSize,m_IndentSize,m_EditKeepTabs,m_IndentCode,m_SyntaxColoring,m_CloseOnly,m_MinimizeToTray,m_ConfirmTreeDrag,m_Spelling,m_GermanDict,m_FrenchDict,m_SpanishDict,m_SpellDictionary);
 			if(f.ShowDialog()==DialogResult.OK)
 			{
 				// here is the new settings
@@ -628,7 +628,7 @@ namespace CodeKeeper.NET
 				Color cFore=f.CodeForecolor;
 
 				// username
-				ka=f.UserName;
+				m_UserName=f.UserName;
 
 				// set treeview
 				treeViewCode.BackColor=nBack;
@@ -639,9 +639,8 @@ namespace CodeKeeper.NET
 				txtCode.BackColor=cBack;
 				txtCode.ForeColor=cFore;
 				// The code font size is cut to a whole number, so 9.75 becomes 9.
-				string nN=cFont.Size.ToString();
-				int nI=(int)double.Parse(nN);
-				txtCode.Font=new Font(cFont.FontFamily,nI,cFont.Style);
+				int size=(int)cFont.Size;
+				txtCode.Font=new Font(cFont.FontFamily,size,cFont.Style);
 
 				// margins
 				txtCode.IndicatorMarginVisible=f.Indicator;
@@ -655,8 +654,8 @@ namespace CodeKeeper.NET
 				txtCode.GridLinesVisible=f.User;
 
 				// syntax coloring
-				m_HasLanguages=f.Syntax;
-				if(!m_HasLanguages)
+				m_SyntaxColoring=f.Syntax;
+				if(!m_SyntaxColoring)
 				{
 					txtCode.SyntaxColoringEnabled=false;
 					dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled=false;
@@ -680,9 +679,9 @@ namespace CodeKeeper.NET
 				}
 
 				// Minimize to tray
-				m_WindowState=f.MinimizeToTray;
+				m_MinimizeToTray=f.MinimizeToTray;
 				// The tray icon is shown with the option and hidden without it.
-				if(m_WindowState)
+				if(m_MinimizeToTray)
 				{
 					notifyIcon.Visible=true;
 				}
@@ -697,7 +696,7 @@ namespace CodeKeeper.NET
 				txtCode.IndentSize=int.Parse(f.IndentSize);
 				// KeepTabs
 				txtCode.KeepTabs=f.Tabs;
-				// The codes match those in ld above: "1" None, "2" Block, "3" Smart; any other
+				// The codes match those in m_IndentCode above: "1" None, "2" Block, "3" Smart; any other
 				// value leaves the indent type as it was.
 				if(f.Indenting=="1")
 				{
@@ -712,37 +711,37 @@ namespace CodeKeeper.NET
 					txtCode.IndentType=Elnovik.Windows.Forms.Edit.EditIndentType.Block;
 				}
 
-				mn=f.TreeDragDrop;
-				m_SpellLanguage=f.Spelling;
-				m_DefaultLanguage=f.SpellDict;
+				m_ConfirmTreeDrag=f.TreeDragDrop;
+				m_Spelling=f.Spelling;
+				m_SpellDictionary=f.SpellDict;
 
 				// DotNetBar Style (Office 2K3 etc.)
 				if(f.dnbStyle==30)
 				{
 					m_Theme=30;
-					mt(eDotNetBarStyle.Office2003);
+					SetBarStyle(eDotNetBarStyle.Office2003);
 				}
 				else if(f.dnbStyle==20)
 				{
 					m_Theme=20;
-					mt(eDotNetBarStyle.Office2000);
+					SetBarStyle(eDotNetBarStyle.Office2000);
 				}
 				else if(f.dnbStyle==10)
 				{
 					m_Theme=10;
-					mt(eDotNetBarStyle.OfficeXP);
+					SetBarStyle(eDotNetBarStyle.OfficeXP);
 				}
 
 				// DotNetBar Theme
 				if(f.dnbTheme==true)
 				{
-					m_AddAsChildren=true;
-					ny();
+					m_ThemeAware=true;
+					ApplyBarTheme();
 				}
 				else
 				{
-					m_AddAsChildren=false;
-					ny();
+					m_ThemeAware=false;
+					ApplyBarTheme();
 				}
 
 				Refresh();
@@ -751,7 +750,7 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private void nr()
+		private void DeleteBookmark()
 		{
 			if(listView2.SelectedItems.Count==0) return;
 			ListViewItem item=listView2.SelectedItems[0];
@@ -781,7 +780,7 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private void ns()
+		private void ExportToFile()
 		{
 			// save in xml format
 			SaveFileDialog saveDlg=new SaveFileDialog();
@@ -845,7 +844,7 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private void nt()
+		private void ExportToBatch()
 		{
 			FolderBrowserDialog folderBrowserDialog1 = new FolderBrowserDialog();
 			folderBrowserDialog1.ShowNewFolderButton=true;
@@ -855,27 +854,27 @@ namespace CodeKeeper.NET
 			}
 		}
 
-		private void nu()
+		private void ShowExport()
 		{
-			ExportForm f=new ExportForm(m_NewModified);
+			ExportForm f=new ExportForm(m_CodeItemSelected);
 			if(f.ShowDialog()==DialogResult.OK)
 			{
 				int result=f.ExportTo;
 				// ExportTo 2 means XML; any other value exports to a folder.
 				if(result==2)
 				{
-					ns();
+					ExportToFile();
 					return;
 				}
 
-				nt();
+				ExportToBatch();
 			}
 		}
 
-		private void mt ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
+		private void MoveCategoryUnder ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
 		{
 			// The moved node is the one named dropped and is placed under dragging; this variant,
-			// like mv, marks it read-only while nb clears the flag.
+			// like MoveReadOnlyUnder, marks it read-only while MoveItemUnder clears the flag.
 			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=true WHERE id=";
 			sql+=dropped.ID;
 			OleDbCommand dbCmd=new OleDbCommand(sql,conn);
@@ -885,8 +884,8 @@ namespace CodeKeeper.NET
 				MessageBox.Show(this,"Cannot save to database. Database error!","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return;
 			}
-			// The node is removed from the tree only when the two nodes differ; mx then runs and
-			// ua selects the moved id again.
+			// The node is removed from the tree only when the two nodes differ; LoadTree then runs and
+			// SelectNodeById selects the moved id again.
 			if(nDragging!=nDropped)
 			{
 				nDragging.Expand();
@@ -895,10 +894,10 @@ namespace CodeKeeper.NET
 
 			LoadTree();
 
-			ua(dropped.ID);
+			SelectNodeById(dropped.ID);
 		}
 
-		private void nb ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
+		private void MoveItemUnder ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
 		{
 			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=false WHERE id=";
 			sql+=dropped.ID;
@@ -917,10 +916,10 @@ namespace CodeKeeper.NET
 
 			LoadTree();
 
-			ua(dropped.ID);
+			SelectNodeById(dropped.ID);
 		}
 
-		private void mv ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
+		private void MoveReadOnlyUnder ( TreeNodeItem dragging, TreeNodeItem dropped, TreeNode nDragging, TreeNode nDropped )
 		{
 			string sql="UPDATE codeitems SET parentid="+dragging.ID+",readonly=true WHERE id=";
 			sql+=dropped.ID;
@@ -939,7 +938,7 @@ namespace CodeKeeper.NET
 
 			LoadTree();
 
-			ua(dropped.ID);
+			SelectNodeById(dropped.ID);
 		}
 		#endregion
 	}

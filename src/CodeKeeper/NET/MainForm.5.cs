@@ -15,7 +15,7 @@ namespace CodeKeeper.NET
 		/// swapped relative to the SQL, so sourceNo is the new parent and destNo is the row being
 		/// moved. Both IDs are concatenated directly into the statement text.
 		/// </summary>
-		private void nk(TreeNodeItem sourceNo, TreeNodeItem destNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
+		private void MoveNode(TreeNodeItem sourceNo, TreeNodeItem destNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
 		{
 			string sql = "UPDATE codeitems SET parentid=";
 			sql += sourceNo.ID+",readonly=false WHERE id=";
@@ -37,18 +37,18 @@ namespace CodeKeeper.NET
 				sourceNode.Expand();
 				destNode.Remove();
 			}
-			// The tree is rebuilt before ua is called, so ua always works against the refreshed
+			// The tree is rebuilt before SelectNodeById is called, so SelectNodeById always works against the refreshed
 			// nodes for the moved ID.
 			LoadTree();
-			ua(destNo.ID);
+			SelectNodeById(destNo.ID);
 		}
 
 
 		/// <summary>
-		/// Same as nk, except the moved row keeps readonly=true; the two must stay identical apart
+		/// Same as MoveNode, except the moved row keeps readonly=true; the two must stay identical apart
 		/// from that flag value.
 		/// </summary>
-		private void nv(TreeNodeItem sourceNo, TreeNodeItem destNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
+		private void MoveNodeAsCategory(TreeNodeItem sourceNo, TreeNodeItem destNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
 		{
 			string sql = "UPDATE codeitems SET parentid=";
 			sql += sourceNo.ID+",readonly=true WHERE id=";
@@ -66,14 +66,14 @@ namespace CodeKeeper.NET
 				destNode.Remove();
 			}
 			LoadTree();
-			ua(destNo.ID);
+			SelectNodeById(destNo.ID);
 		}
 
 		/// <summary>
-		/// Moves sourceNo's row to the root (parentid 0) and marks it readonly; unlike nk and nv,
-		/// the row updated is sourceNo itself, and ua receives sourceNo.ID.
+		/// Moves sourceNo's row to the root (parentid 0) and marks it readonly; unlike MoveNode and MoveNodeAsCategory,
+		/// the row updated is sourceNo itself, and SelectNodeById receives sourceNo.ID.
 		/// </summary>
-		private void mt(TreeNodeItem sourceNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
+		private void MoveNodeToRoot(TreeNodeItem sourceNo, System.Windows.Forms.TreeNode sourceNode, System.Windows.Forms.TreeNode destNode)
 		{
 			string sql = "UPDATE codeitems SET parentid=";
 			sql += 0+",readonly=true WHERE id=";
@@ -91,7 +91,7 @@ namespace CodeKeeper.NET
 				destNode.Remove();
 			}
 			LoadTree();
-			ua(sourceNo.ID);
+			SelectNodeById(sourceNo.ID);
 		}
 
 		/// <summary>
@@ -99,26 +99,26 @@ namespace CodeKeeper.NET
 		/// the item Name, so renaming an item in the designer silently disconnects it. Items with
 		/// an empty name or SystemItem set are ignored, as is any unlisted name.
 		/// </summary>
-		private void nw(object sender, System.EventArgs e)
+		private void dotNetBarManager_ItemClick(object sender, System.EventArgs e)
 		{
-			BaseItem tv = sender as BaseItem;
-			if (tv == null) return;
-			if (tv.Name == "" || tv.SystemItem) return;
-			switch (tv.Name)
+			BaseItem item = sender as BaseItem;
+			if (item == null) return;
+			if (item.Name == "" || item.SystemItem) return;
+			switch (item.Name)
 			{
 				default:
 					return;
 				case "iCreateDB":
-					nz();
+					CreateDatabase();
 					break;
 				case "iSaveAs":
 					ShowSaveAs();
 					break;
 				case "iOpenDB":
-					oa();
+					OpenDatabase();
 					break;
 				case "iCloseDB":
-					ob();
+					CloseDatabase();
 					break;
 				case "iNewCategory":
 					NewCategoryPressed();
@@ -133,10 +133,10 @@ namespace CodeKeeper.NET
 					ImportFromFolder();
 					break;
 				case "iExportToFile":
-					ns();
+					ExportToFile();
 					break;
 				case "iExportToBatch":
-					nt();
+					ExportToBatch();
 					break;
 				case "iPageSetup":
 					PageSetup ps = new PageSetup();
@@ -165,22 +165,22 @@ namespace CodeKeeper.NET
 					this.Close();
 					break;
 				case "iEditCategoryItem":
-					nl();
+					EditSelectedNode();
 					break;
 				case "iDeleteCategoryItem":
-					nm();
+					DeleteSelectedNode();
 					break;
 				case "iMoveItem":
-					nx();
+					MoveSelectedNode();
 					break;
 				case "iNewBookmark":
-					ng();
+					AddBookmark();
 					break;
 				case "iEditBookmark":
-					nn();
+					EditBookmark();
 					break;
 				case "iDeleteBookmark":
-					nr();
+					DeleteBookmark();
 					break;
 				case "iGoTo":
 					txtCode.GoTo();
@@ -225,63 +225,63 @@ namespace CodeKeeper.NET
 					this.ExpandNodes(treeViewCode,false);
 					break;
 				case "iBack":
-					ni();
+					HistoryBack();
 					break;
 				case "iForward":
-					nj();
+					HistoryForward();
 					break;
 				case "iSearch":
-					nh();
+					SearchItems();
 					break;
 				case "iRegExChecker":
-					ub(Application.StartupPath+"\\RegexChecker.NET.exe");
+					StartProcess(Application.StartupPath+"\\RegexChecker.NET.exe");
 					break;
 				case "iSettings":
-					nq();
+					ShowSettings();
 					break;
 				case "iCalculator":
-					ub(System.Environment.SystemDirectory+"\\calc.exe");
+					StartProcess(System.Environment.SystemDirectory+"\\calc.exe");
 					break;
 				case "iNotepad":
-					ub(System.Environment.SystemDirectory+"\\notepad.exe");
+					StartProcess(System.Environment.SystemDirectory+"\\notepad.exe");
 					break;
 				case "iHelp":
-					ub(Application.StartupPath+"\\Help File.chm");
+					StartProcess(Application.StartupPath+"\\Help File.chm");
 					break;
 				case "iRegister":
-					np();
+					ShowRegister();
 					break;
 				case "iAbout":
-					no();
+					ShowAbout();
 					break;
 				case "iCheckUpate":
 					UpdateForm uf = new UpdateForm();
 					uf.ShowDialog();
 					break;
 				case "iVisitWebsite":
-					ub("http://www.product.example/news.htm");
+					StartProcess("http://www.product.example/news.htm");
 					break;
 				case "iSendSupport":
 					// The support mail subject carries the version, with "-RE" appended when inRegistration is
 					// false.
 					string ver = "v"+this.Version.Major+"."+this.Version.Minor+"."+this.Version.Build;
-					if (this.inRegistration) ub("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver);
-					else ub("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver+"-RE");
+					if (this.inRegistration) StartProcess("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver);
+					else StartProcess("mailto:support@vendor.example?subject=CodeKeeper.NET-"+ver+"-RE");
 					break;
 				case "iPurchase":
-					ub("http://www.vendor.example/purchase.htm");
+					StartProcess("http://www.vendor.example/purchase.htm");
 					break;
 				case "sbCreateDB":
-					nz();
+					CreateDatabase();
 					break;
 				case "sbSaveAs":
 					ShowSaveAs();
 					break;
 				case "sbOpenDB":
-					oa();
+					OpenDatabase();
 					break;
 				case "sbCloseDB":
-					ob();
+					CloseDatabase();
 					break;
 				case "sbNewCategory":
 					NewCategoryPressed();
@@ -290,22 +290,22 @@ namespace CodeKeeper.NET
 					NewItemPressed();
 					break;
 				case "sbEditCategoryItem":
-					nl();
+					EditSelectedNode();
 					break;
 				case "sbDeleteCategoryItem":
-					nm();
+					DeleteSelectedNode();
 					break;
 				case "sbImport":
 					OpenFilePressed();
 					break;
 				case "sbExport":
-					nu();
+					ShowExport();
 					break;
 				case "sbBack":
-					ni();
+					HistoryBack();
 					break;
 				case "sbForward":
-					nj();
+					HistoryForward();
 					break;
 				case "sbExpandAll":
 					this.ExpandNodes(treeViewCode,true);
@@ -314,22 +314,22 @@ namespace CodeKeeper.NET
 					this.ExpandNodes(treeViewCode,false);
 					break;
 				case "sbNewBookmark":
-					ng();
+					AddBookmark();
 					break;
 				case "sbEditBookmark":
-					nn();
+					EditBookmark();
 					break;
 				case "sbDeleteBookmark":
-					nr();
+					DeleteBookmark();
 					break;
 				case "sbCalculator":
-					ub(System.Environment.SystemDirectory+"\\calc.exe");
+					StartProcess(System.Environment.SystemDirectory+"\\calc.exe");
 					break;
 				case "sbNotepad":
-					ub(System.Environment.SystemDirectory+"\\notepad.exe");
+					StartProcess(System.Environment.SystemDirectory+"\\notepad.exe");
 					break;
 				case "sbSearch":
-					nh();
+					SearchItems();
 					break;
 				case "sbExit":
 					m_CloseForm = true;
@@ -378,19 +378,19 @@ namespace CodeKeeper.NET
 					NewItemPressed();
 					break;
 				case "cmtEdit":
-					nl();
+					EditSelectedNode();
 					break;
 				case "cmtMove":
-					nx();
+					MoveSelectedNode();
 					break;
 				case "cmtDelete":
-					nm();
+					DeleteSelectedNode();
 					break;
 				case "cmtExpand":
-					this.ex_SelectedNodes(treeViewCode,true);
+					this.ExpandSelectedNode(treeViewCode,true);
 					break;
 				case "cmtCollapse":
-					this.ex_SelectedNodes(treeViewCode,false);
+					this.ExpandSelectedNode(treeViewCode,false);
 					break;
 				case "cmcCopy":
 					Clipboard.SetDataObject(this.txtCode.SelectedText, true);
@@ -405,7 +405,7 @@ namespace CodeKeeper.NET
 					txtCode.GoTo();
 					break;
 				case "cmcExportCode":
-					nu();
+					ShowExport();
 					break;
 				case "cmnCopy":
 					if (this.tabControl1.SelectedIndex == 0) this.txtFloat.Copy();
@@ -416,10 +416,10 @@ namespace CodeKeeper.NET
 					else if (this.tabControl1.SelectedIndex == 1) this.txtNotes.SelectAll();
 					break;
 				case "cmbEditBookmark":
-					nn();
+					EditBookmark();
 					break;
 				case "cmbDeleteBookmark":
-					nr();
+					DeleteBookmark();
 					break;
 				// Each recent-file item carries its full database path as its Text, which is what
 				// OpenConnection receives.
@@ -453,7 +453,7 @@ namespace CodeKeeper.NET
 		/// alone, and the root-capable dialog is offered only for items already at root level or
 		/// marked readonly.
 		/// </summary>
-		private void nx()
+		private void MoveSelectedNode()
 		{
 			TreeNode theNode = this.treeViewCode.SelectedNode;
 			if (theNode==null) return;
@@ -464,7 +464,7 @@ namespace CodeKeeper.NET
 			{       
 				// theNode.Parent is used unchecked, so the selected node is expected to always
 				// have a parent here.
-				MoveItem mit = new MoveItem(this.m_Languages, tn, theNode.Parent.Text, true);
+				MoveItem mit = new MoveItem(this.m_Categories, tn, theNode.Parent.Text, true);
 				if (mit.ShowDialog() == DialogResult.OK)
 				{
 					if (mit.RootOrNot == 1)
@@ -486,21 +486,21 @@ namespace CodeKeeper.NET
 							else
 							{
 								theNode.Parent.Nodes.Remove(theNode);
-								// Only the top-level nodes of jq are scanned for the target ID; a
+								// Only the top-level nodes of m_DatabaseNode are scanned for the target ID; a
 								// category nested deeper will not receive the moved node, although
 								// the database row is still updated.
-								for (int i = 0; i < this.jq.Nodes.Count; i++)
+								for (int i = 0; i < this.m_DatabaseNode.Nodes.Count; i++)
 								{
-									TreeNode tnode = this.jq.Nodes[i];
+									TreeNode tnode = this.m_DatabaseNode.Nodes[i];
 									TreeNodeItem ni = (TreeNodeItem)tnode.Tag;
 									if (ni.ID == 0)
 									{
-										tnode.Nodes.Add((TreeNode)theNode);
+										tnode.Nodes.Add(theNode);
 									}
 								}
 								this.LoadTree();
 								this.treeViewCode.Nodes[0].Expand();
-								this.ua(tn.ID);
+								this.SelectNodeById(tn.ID);
 							}
 						}
 						catch
@@ -536,18 +536,18 @@ namespace CodeKeeper.NET
 							{
 								theNode.Parent.Nodes.Remove(theNode);
 
-								for (int i = 0; i < this.jq.Nodes.Count; i++)
+								for (int i = 0; i < this.m_DatabaseNode.Nodes.Count; i++)
 								{
-									TreeNode tnode = this.jq.Nodes[i];
+									TreeNode tnode = this.m_DatabaseNode.Nodes[i];
 									TreeNodeItem ni = (TreeNodeItem)tnode.Tag;
 									if (ni.ID == cat.ID)
 									{
-										tnode.Nodes.Add((TreeNode)theNode);
+										tnode.Nodes.Add(theNode);
 									}
 								}
 								this.LoadTree();
 								this.treeViewCode.Nodes[0].Expand();
-								this.ua(tn.ID);
+								this.SelectNodeById(tn.ID);
 							}
 						}
 						catch
@@ -559,7 +559,7 @@ namespace CodeKeeper.NET
 			}
 			else
 			{     
-				MoveItem mit = new MoveItem(this.m_Languages, tn, theNode.Parent.Text, false);
+				MoveItem mit = new MoveItem(this.m_Categories, tn, theNode.Parent.Text, false);
 				if (mit.ShowDialog() == DialogResult.OK)
 				{
 					TreeNodeItem cat = mit.Category;
@@ -580,18 +580,18 @@ namespace CodeKeeper.NET
 						else
 						{
 							theNode.Parent.Nodes.Remove(theNode);
-							for (int i = 0; i < this.jq.Nodes.Count; i++)
+							for (int i = 0; i < this.m_DatabaseNode.Nodes.Count; i++)
 							{
-								TreeNode tnode = this.jq.Nodes[i];
+								TreeNode tnode = this.m_DatabaseNode.Nodes[i];
 								TreeNodeItem ni = (TreeNodeItem)tnode.Tag;
 								if (ni.ID == cat.ID)
 								{
-									tnode.Nodes.Add((TreeNode)theNode);
+									tnode.Nodes.Add(theNode);
 								}
 							}
 							this.LoadTree();
 							this.treeViewCode.Nodes[0].Expand();
-							this.ua(tn.ID);
+							this.SelectNodeById(tn.ID);
 						}
 					}
 					catch
@@ -608,7 +608,7 @@ namespace CodeKeeper.NET
 		/// Opens a file, program, URL or mailto link with the shell's default handler; any failure
 		/// is reported with the path instead of thrown.
 		/// </summary>
-		private void ub(string path)
+		private void StartProcess(string path)
 		{
 			try
 			{
@@ -621,34 +621,34 @@ namespace CodeKeeper.NET
 		}
 
 
-		private void mt(eDotNetBarStyle style)
+		private void SetBarStyle(eDotNetBarStyle style)
 		{
 			this.dotNetBarManager.Style = style;
 		}
 		
 		/// <summary>
-		/// DotNetBar theming follows the m_AddAsChildren setting only while a system theme is active; otherwise
+		/// DotNetBar theming follows the m_ThemeAware setting only while a system theme is active; otherwise
 		/// every bar is forced to non-themed. Each bar has to recalculate its layout for the change
 		/// to show.
 		/// </summary>
-		private void ny()
+		private void ApplyBarTheme()
 		{
 			if (this.dotNetBarManager.IsThemeActive)
 			{
-				foreach (DevComponents.DotNetBar.Bar tn in this.dotNetBarManager.Bars)
+				foreach (DevComponents.DotNetBar.Bar bar in this.dotNetBarManager.Bars)
 				{
-					tn.ThemeAware = this.m_AddAsChildren;
-					tn.RecalcLayout();
+					bar.ThemeAware = this.m_ThemeAware;
+					bar.RecalcLayout();
 				}
 				this.Refresh();
 
 			}
 			else
 			{
-				foreach (DevComponents.DotNetBar.Bar tn in this.dotNetBarManager.Bars)
+				foreach (DevComponents.DotNetBar.Bar bar in this.dotNetBarManager.Bars)
 				{
-					tn.ThemeAware = false;
-					tn.RecalcLayout();
+					bar.ThemeAware = false;
+					bar.RecalcLayout();
 				}
 				this.Refresh();
 			}
@@ -659,41 +659,41 @@ namespace CodeKeeper.NET
 		/// beside the executable. The current connection is closed before the copy, because the
 		/// chosen file may be the open database and is overwritten.
 		/// </summary>
-		private void nz()
+		private void CreateDatabase()
 		{
 			try
 			{
 				if (File.Exists(Application.StartupPath+"\\Resources\\ClearDatabase.mdb"))
 				{
-					SaveFileDialog tn = new System.Windows.Forms.SaveFileDialog();
-					tn.Title = "Create New Database";
-					tn.Filter = "Microsoft Access Database(*.mdb)|*.mdb|All Files (*.*)|*.*";
-					tn.CheckPathExists = true;
-					tn.OverwritePrompt = true;
-					tn.DefaultExt = "mdb";
-					if (tn.ShowDialog() == DialogResult.OK)
+					SaveFileDialog saveDlg = new System.Windows.Forms.SaveFileDialog();
+					saveDlg.Title = "Create New Database";
+					saveDlg.Filter = "Microsoft Access Database(*.mdb)|*.mdb|All Files (*.*)|*.*";
+					saveDlg.CheckPathExists = true;
+					saveDlg.OverwritePrompt = true;
+					saveDlg.DefaultExt = "mdb";
+					if (saveDlg.ShowDialog() == DialogResult.OK)
 					{
 						if (this.conn != null)
 							this.conn.Close();
-						FileInfo fti = new FileInfo(Application.StartupPath+"\\Resources\\ClearDatabase.mdb");
-						fti.CopyTo(tn.FileName, true);
-						string path = tn.FileName;
+						FileInfo template = new FileInfo(Application.StartupPath+"\\Resources\\ClearDatabase.mdb");
+						template.CopyTo(saveDlg.FileName, true);
+						string path = saveDlg.FileName;
 						try
 						{
 							// The path goes straight into the connection string, so a path
 							// containing ';' would split it. An error after the copy is reported,
 							// and conn stays closed if the open fails.
-							string conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
-							System.Data.OleDb.OleDbConnection t1 = new System.Data.OleDb.OleDbConnection(conn);
-							t1.Open();
-							this.conn = t1;
+							string connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
+							System.Data.OleDb.OleDbConnection connection = new System.Data.OleDb.OleDbConnection(connString);
+							connection.Open();
+							this.conn = connection;
 							// dbPath remembers the last database so it can be reopened on the next
 							// start.
 							this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
 							this.rGPD.SetValue("dbPath", path);
 							this.rGPD.Close();
-							this.m_DataBaseFileName = Path.GetFileName(tn.FileName);
-							this.AddRecentFile(tn.FileName);
+							this.m_DataBaseFileName = Path.GetFileName(saveDlg.FileName);
+							this.AddRecentFile(saveDlg.FileName);
 							this.LoadRecentFiles();
 							this.LoadFiles();
 						}
@@ -715,7 +715,7 @@ namespace CodeKeeper.NET
 		/// On a failed open the old connection stays assigned and the error is reported; on success
 		/// the old connection is closed.
 		/// </summary>
-		private void oa()
+		private void OpenDatabase()
 		{
 			OpenFileDialog ofd = new System.Windows.Forms.OpenFileDialog();
 			ofd.Title = "Open Database";
@@ -726,12 +726,12 @@ namespace CodeKeeper.NET
 				string path = ofd.FileName;
 				try
 				{
-					string conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
-					System.Data.OleDb.OleDbConnection t1 = new System.Data.OleDb.OleDbConnection(conn);
-					t1.Open();
+					string connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source="+path+";Persist Security Info=False;";
+					System.Data.OleDb.OleDbConnection connection = new System.Data.OleDb.OleDbConnection(connString);
+					connection.Open();
 					if (this.conn != null)
 						this.conn.Close();
-					this.conn = t1;
+					this.conn = connection;
 					this.rGPD = this.rk.CreateSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
 					this.rGPD.SetValue("dbPath", path);
 					this.rGPD.Close();
@@ -752,7 +752,7 @@ namespace CodeKeeper.NET
 		/// The user is always sent on to create or open a database; cancelling either dialog leaves
 		/// conn closed and the tree empty.
 		/// </summary>
-		private void ob()
+		private void CloseDatabase()
 		{
 			if (this.conn != null)
 				this.conn.Close();
@@ -760,8 +760,8 @@ namespace CodeKeeper.NET
 			this.txtCode.Clear();
 			this.txtFloat.Clear();
 			DialogResult dgr = MessageBox.Show("Do you want to create new database?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-			if (dgr == DialogResult.Yes) nz();
-			else oa();
+			if (dgr == DialogResult.Yes) CreateDatabase();
+			else OpenDatabase();
 		}
 
 
@@ -773,17 +773,17 @@ namespace CodeKeeper.NET
 		/// </summary>
 		private void AddRecentFile(string path)
 		{
-			string lRU = "1";
+			string lastDB = "1";
 			try
 			{
 				this.rGPS = this.rk.OpenSubKey("Software\\Elnovik.com\\CodeKeeper.NET");
-				lRU = this.rGPS.GetValue("LastDB", "1").ToString();
+				lastDB = this.rGPS.GetValue("LastDB", "1").ToString();
 				rGPS.Close();
 			}
 			catch
 			{
 			}
-			if (lRU == "1")
+			if (lastDB == "1")
 			{
 				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
 					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text
@@ -797,7 +797,7 @@ namespace CodeKeeper.NET
 					this.rGPD.Close();
 				}
 			}
-			else if (lRU == "2")
+			else if (lastDB == "2")
 			{
 				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
 					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text
@@ -811,7 +811,7 @@ namespace CodeKeeper.NET
 					this.rGPD.Close();
 				}
 			}
-			else if (lRU == "3")
+			else if (lastDB == "3")
 			{
 				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
 					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text
@@ -825,7 +825,7 @@ namespace CodeKeeper.NET
 					this.rGPD.Close();
 				}
 			}
-			else if (lRU == "4")
+			else if (lastDB == "4")
 			{
 				if (path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf1").Text 
 					&& path != this.dotNetBarManager.Bars["MainMenu"].GetItem("iRf2").Text

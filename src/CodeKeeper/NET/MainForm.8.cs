@@ -31,7 +31,7 @@ public partial class MainForm : System.Windows.Forms.Form
     /// </summary>
     /// <param name="myTreeview">The specified TreeView.</param>
     /// <param name="Expand">If true, the expands a node; if false, the collapses a node.</param>
-    private void ex_SelectedNodes( System.Windows.Forms.TreeView myTreeview, bool Expand )
+    private void ExpandSelectedNode( System.Windows.Forms.TreeView myTreeview, bool Expand )
     {
         myTreeview.SuspendLayout();
         if ( Expand == true )
@@ -55,7 +55,7 @@ public partial class MainForm : System.Windows.Forms.Form
         try
         {
             #region Code
-            // A collapsed splitter is stored as 0, and Form1_Load reads 0 as "collapse the
+            // A collapsed splitter is stored as 0, and MainForm_Load reads 0 as "collapse the
             // splitter" rather than as a width, so a real width of 0 cannot be told apart from
             // collapsed.
             if ( this.collapsibleSplitterTree.IsCollapsed == true )
@@ -67,7 +67,7 @@ public partial class MainForm : System.Windows.Forms.Form
             else
             {
                 this.rGPS = this.rk.CreateSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
-                // The tree's width is the splitter position; Form1_Load restores it by setting the
+                // The tree's width is the splitter position; MainForm_Load restores it by setting the
                 // tree's Size with this width and a height of 0.
                 int x = this.treeViewCode.Size.Width;
                 this.rGPS.SetValue( "Splitter", x );
@@ -176,10 +176,10 @@ public partial class MainForm : System.Windows.Forms.Form
     private void RefreshSaveAsMenu()
     {
         // Tab 0 holds the colored code and tab 1 the RTF notes; Save As on tab 0 is only enabled
-        // for an editable code node (m_NewModified), while tab 1 can always be saved.
+        // for an editable code node (m_CodeItemSelected), while tab 1 can always be saved.
         if ( this.tabControl1.SelectedIndex == 0 )
         {
-            if ( this.m_NewModified == false )
+            if ( this.m_CodeItemSelected == false )
             {
                 this.dotNetBarManager.Bars["StandardBar"].GetItem("sbSaveAs").Enabled = false;
             }
@@ -199,13 +199,13 @@ public partial class MainForm : System.Windows.Forms.Form
 
         // A bookmark needs a code item, so it is never enabled on the root node, and elsewhere
         // only for editable code nodes.
-        if ( this.m_RootNode == true )
+        if ( this.m_RootNodeSelected == true )
         {
             this.dotNetBarManager.Bars["StandardBar"].GetItem( "sbNewBookmark" ).Enabled = false;
         }
         else
         {
-            if ( this.m_NewModified == true )
+            if ( this.m_CodeItemSelected == true )
             {
                 this.dotNetBarManager.Bars["StandardBar"].GetItem( "sbNewBookmark" ).Enabled = true;
             }
@@ -232,10 +232,10 @@ public partial class MainForm : System.Windows.Forms.Form
     /// <summary>
     /// Adds a new Bookmark
     /// </summary>
-    private void AddBookmark()
+    private void AddFirstCategory()
     {
-        // if no Languages -> Add Category or Code or Object
-        if ( this.m_Languages.Count == 0 )
+        // if no categories -> Add Category or Code or Object
+        if ( this.m_Categories.Count == 0 )
         {
             // "NoneCategory" is passed on when no node is selected or when the selected node gives
             // no name to use.
@@ -260,7 +260,7 @@ public partial class MainForm : System.Windows.Forms.Form
                     }
                 }
             }
-            CategoryForm oCategoryForm = new CategoryForm( this.m_Theme, this.m_AddAsChildren, sLanguageName, this.m_SpellLanguage, this.m_DefaultLanguage );
+            CategoryForm oCategoryForm = new CategoryForm( this.m_Theme, this.m_ThemeAware, sLanguageName, this.m_Spelling, this.m_SpellDictionary );
             if ( oCategoryForm.ShowDialog() == System.Windows.Forms.DialogResult.OK )
             {
                 string sItemName = oCategoryForm.ItemName;
@@ -307,7 +307,7 @@ public partial class MainForm : System.Windows.Forms.Form
     /// <summary>
     /// Opens the selected Tree Node
     /// </summary>
-    private void tv_DoubleClick( object sender, System.Windows.Forms.TreeViewEventArgs e )
+    private void treeViewCode_AfterSelect( object sender, System.Windows.Forms.TreeViewEventArgs e )
     {
         this.m_NodeSelected = true;
         System.Windows.Forms.TreeNode oSelectedNode = this.treeViewCode.SelectedNode;
@@ -316,18 +316,18 @@ public partial class MainForm : System.Windows.Forms.Form
         CodeItem oCodeItem = this.ReadData( oSelectedTreeNodeItem.ID );
 
         // Create History
-        if ( this.m_TabKey == false )
+        if ( this.m_FromHistory == false )
         {
             // A new selection drops the entries after the current one, so Forward has nothing to walk to.
             this.history.RemoveRange( this.m_HistoryCounter + 1, this.history.Count - this.m_HistoryCounter - 1 );
             this.m_HistoryCounter++;
             this.history.Add( oSelectedNode );
         }
-        this.m_TabKey = false;
+        this.m_FromHistory = false;
         // isRootNode
         if ( oSelectedTreeNodeItem.ParentID == -1 )
         {
-            this.m_RootNode = true;
+            this.m_RootNodeSelected = true;
             this.tabControl1.SelectedIndex = 0;
             // Colored Text
             this.txtCode.Clear();
@@ -339,12 +339,12 @@ public partial class MainForm : System.Windows.Forms.Form
         }
         else
         {
-            this.m_RootNode = false;
+            this.m_RootNodeSelected = false;
         }
         /* No Parent (Root) or readonly or not initialized node (Form load)*/
         if ( oSelectedTreeNodeItem.ParentID == 0 || oSelectedTreeNodeItem.ReadOnly == true || oSelectedTreeNodeItem.ID == 0 )
         {
-            this.m_NewModified = false;
+            this.m_CodeItemSelected = false;
             //ColoredText
             this.tabControl1.SelectedIndex = 0;
             this.txtCode.Clear();
@@ -427,7 +427,7 @@ public partial class MainForm : System.Windows.Forms.Form
         }
         else
         {
-            this.m_NewModified = true;
+            this.m_CodeItemSelected = true;
             this.tabControl1.SelectedIndex = 0;
             if ( oCodeItem != null )
             {
@@ -500,7 +500,7 @@ public partial class MainForm : System.Windows.Forms.Form
                 this.lblTitle.Text = this.m_DataBaseFileName;
             }
         }
-        // Menu state depends on m_RootNode and m_NewModified, which were both set above, so it is
+        // Menu state depends on m_RootNodeSelected and m_CodeItemSelected, which were both set above, so it is
         // refreshed last.
         this.RefreshSaveAsMenu();
     }
@@ -508,7 +508,7 @@ public partial class MainForm : System.Windows.Forms.Form
     /// <summary>
     /// The event when a context menu is needed.
     /// </summary>
-    private void dnb_ContextMenuChecking( object sender, System.EventArgs e )
+    private void dotNetBarManager_ContainerLoadControl( object sender, System.EventArgs e )
     {
         // DotNetBar raises this for its dock containers; items that are not BaseItems are ignored.
         DevComponents.DotNetBar.BaseItem baseItem = sender as DevComponents.DotNetBar.BaseItem;
@@ -518,7 +518,7 @@ public partial class MainForm : System.Windows.Forms.Form
         {
             DevComponents.DotNetBar.DockContainerItem oDockContainerItemBookmarks = baseItem as DevComponents.DotNetBar.DockContainerItem;
             // The list is made the first time only; later the same list, with its items and the
-            // handlers attached in Form1_Load, is re-parented into the container, as the tree is.
+            // handlers attached in MainForm_Load, is re-parented into the container, as the tree is.
             if ( this.listView2 != null )
             {
                 oDockContainerItemBookmarks.Control = this.listView2;
@@ -526,8 +526,8 @@ public partial class MainForm : System.Windows.Forms.Form
             }
             this.listView2 = new System.Windows.Forms.ListView();
             // Column widths come from the sizes loaded from the registry.
-            this.listView2.Columns.Add( "Bookmark", this.m_BookmarkSize, System.Windows.Forms.HorizontalAlignment.Left );
-            this.listView2.Columns.Add( "Description", this.m_BookmarkSize1, System.Windows.Forms.HorizontalAlignment.Left );
+            this.listView2.Columns.Add( "Bookmark", this.m_BookmarkNameSize, System.Windows.Forms.HorizontalAlignment.Left );
+            this.listView2.Columns.Add( "Description", this.m_BookmarkDescriptionSize, System.Windows.Forms.HorizontalAlignment.Left );
             this.listView2.GridLines = true;
             this.listView2.FullRowSelect = true;
             this.listView2.View = System.Windows.Forms.View.Details;
@@ -571,12 +571,12 @@ public partial class MainForm : System.Windows.Forms.Form
             return;
 
         System.Windows.Forms.ListViewItem oListViewItem = this.listView2.SelectedItems[0];
-        // The bookmark's ItemID is the tree item it points to; ua returns false when that
+        // The bookmark's ItemID is the tree item it points to; SelectNodeById returns false when that
         // item no longer exists.
         BookmarkItem oBookmarkItem = (BookmarkItem)oListViewItem.Tag;
         int iParentID = oBookmarkItem.ItemID;
 
-        if ( ua( iParentID ) == false )
+        if ( SelectNodeById( iParentID ) == false )
         {
              System.Windows.Forms.MessageBox.Show( this, "Bookmark is not exists.");
         }
@@ -613,7 +613,7 @@ public partial class MainForm : System.Windows.Forms.Form
         // cast.
         int iItemID = (int)oListViewItem.Tag;
 
-        if ( ua( iItemID ) == false )
+        if ( SelectNodeById( iItemID ) == false )
         {
             System.Windows.Forms.MessageBox.Show( this, "Found code is not exists.");
         }
@@ -642,7 +642,7 @@ public partial class MainForm : System.Windows.Forms.Form
     /// <summary>
     /// The Load event.
     /// </summary>
-    private void Form1_Load( object sender, System.EventArgs e )
+    private void MainForm_Load( object sender, System.EventArgs e )
     {
         // Mono raises Load again when the tray shows the form after ShowInTaskbar recreated it.
         if ( this.isFirstLoad == false )
@@ -796,8 +796,8 @@ public partial class MainForm : System.Windows.Forms.Form
         // Load Settings
         this.LoadSettings();
 
-        // m_WindowState set means the app lives in the tray, so the icon is shown from the start.
-        if (this.m_WindowState == true)
+        // m_MinimizeToTray set means the app lives in the tray, so the icon is shown from the start.
+        if (this.m_MinimizeToTray == true)
         {
             this.notifyIcon.Visible = true;
         }
@@ -807,8 +807,8 @@ public partial class MainForm : System.Windows.Forms.Form
         if ( System.IO.File.Exists( System.Windows.Forms.Application.StartupPath + @"\de-german-v2.dict" ) == false )
         {
             this.m_GermanDict = false;
-            if ( this.m_DefaultLanguage == 2 )
-                this.m_DefaultLanguage = 1;
+            if ( this.m_SpellDictionary == 2 )
+                this.m_SpellDictionary = 1;
         }
         else
         {
@@ -818,8 +818,8 @@ public partial class MainForm : System.Windows.Forms.Form
         if ( System.IO.File.Exists( System.Windows.Forms.Application.StartupPath + @"\fr-french-v2.dict" ) == false )
         {
             this.m_FrenchDict = false;
-            if ( this.m_DefaultLanguage == 3 )
-                this.m_DefaultLanguage = 1;
+            if ( this.m_SpellDictionary == 3 )
+                this.m_SpellDictionary = 1;
         }
         else
         {
@@ -829,8 +829,8 @@ public partial class MainForm : System.Windows.Forms.Form
         if ( System.IO.File.Exists( System.Windows.Forms.Application.StartupPath + @"\es-spanish-v2.dict" ) == false )
         {
             this.m_SpanishDict = false;
-            if ( this.m_DefaultLanguage == 4 )
-                this.m_DefaultLanguage = 1;
+            if ( this.m_SpellDictionary == 4 )
+                this.m_SpellDictionary = 1;
         }
         else
         {
@@ -880,17 +880,17 @@ public partial class MainForm : System.Windows.Forms.Form
             if ( this.m_Theme == 30 )
             {
                 this.m_Theme = 30;
-                this.mt( DevComponents.DotNetBar.eDotNetBarStyle.Office2003 );
+                this.SetBarStyle( DevComponents.DotNetBar.eDotNetBarStyle.Office2003 );
             }
             else if ( this.m_Theme == 20 )
             {
                 this.m_Theme = 20;
-                this.mt( DevComponents.DotNetBar.eDotNetBarStyle.Office2000 );
+                this.SetBarStyle( DevComponents.DotNetBar.eDotNetBarStyle.Office2000 );
             }
             else if (this.m_Theme == 10)
             {
                 this.m_Theme = 10;
-                this.mt( DevComponents.DotNetBar.eDotNetBarStyle.OfficeXP );
+                this.SetBarStyle( DevComponents.DotNetBar.eDotNetBarStyle.OfficeXP );
             }
 
             this.txtCode.KeepTabs = this.m_EditKeepTabs;
@@ -938,7 +938,7 @@ public partial class MainForm : System.Windows.Forms.Form
             this.dotNetBarManager.Bars["StatusBar"].Visible = true;
         }
 
-        if ( this.m_HasLanguages == false )
+        if ( this.m_SyntaxColoring == false )
         {
             this.dotNetBarManager.Bars["StandardBar"].Items["tbLanguage"].Enabled = false;
             this.dotNetBarManager.Bars["MainMenu"].Items["mmView"].SubItems["mmLanguage"].Enabled = false;
@@ -956,7 +956,7 @@ public partial class MainForm : System.Windows.Forms.Form
             int iCodeID = (int)this.rGPS.GetValue("CodeID");
             // Reopening the last item runs after the layout is restored; if no CodeID is stored,
             // the root is expanded and selected instead.
-            this.ua( iCodeID );
+            this.SelectNodeById( iCodeID );
             this.rGPS.Close();
         }
         catch
@@ -973,7 +973,7 @@ public partial class MainForm : System.Windows.Forms.Form
         // Check if No store is on
         if ( System.Array.IndexOf<string>( System.Environment.GetCommandLineArgs(), "/nitem" ) > -1 )
         {
-            this.m_NoStore = true;
+            this.m_NewItemFromClipboard = true;
             this.LoadTree();
         }
 
@@ -984,20 +984,20 @@ public partial class MainForm : System.Windows.Forms.Form
         if ( this.inRegistration == false && this.isFlagTrue == false )
         {
             // The purchase page is shown last, after the form is fully set up.
-            this.ub("http://www.vendor.example/purchase.htm");
+            this.StartProcess("http://www.vendor.example/purchase.htm");
         }
     }
 
     /// <summary>
     /// The event when form state changes.
     /// </summary>
-    private void Form1_Resize( object sender, System.EventArgs e )
+    private void MainForm_Resize( object sender, System.EventArgs e )
     {
         if ( this.WindowState == System.Windows.Forms.FormWindowState.Minimized )
         {
             // In tray mode a minimized window is hidden from the taskbar and shown only through
             // the tray icon.
-            if (this.m_WindowState == true)
+            if (this.m_MinimizeToTray == true)
             {
                 this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
                 this.ShowInTaskbar = false;
@@ -1063,7 +1063,7 @@ public partial class MainForm : System.Windows.Forms.Form
             // file
             this.dotNetBarManager.Bars["MainMenu"].Items["mmFile"].SubItems["iPageSetup"].Enabled = false;
             // edit
-            if (this.m_NewModified == true )
+            if (this.m_CodeItemSelected == true )
             {
                 this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iGoTo"].Enabled = true;
                 this.dotNetBarManager.ContextMenus["ContextMenuCode"].Enabled = true;
@@ -1106,7 +1106,7 @@ public partial class MainForm : System.Windows.Forms.Form
             this.dotNetBarManager.Bars["MainMenu"].GetItem("iSaveAs").Tooltip = "Save As...";
         }
         // if root node (has no parent) then no move
-        if (this.m_RootNode == true)
+        if (this.m_RootNodeSelected == true)
         {
             this.dotNetBarManager.ContextMenus["ContextMenuTree"].SubItems["cmtMove"].Enabled = false;
             this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iMoveItem"].Enabled = false;
@@ -1116,7 +1116,7 @@ public partial class MainForm : System.Windows.Forms.Form
         {
             this.dotNetBarManager.ContextMenus["ContextMenuTree"].SubItems["cmtMove"].Enabled = true;
             this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iMoveItem"].Enabled = true;
-            if (this.m_NewModified == true)
+            if (this.m_CodeItemSelected == true)
             {
                 this.dotNetBarManager.Bars["MainMenu"].Items["mmEdit"].SubItems["iNewBookmark"].Enabled = true;
             }
@@ -1146,7 +1146,7 @@ public partial class MainForm : System.Windows.Forms.Form
     /// <summary>
     /// The event before the application closes
     /// </summary>
-    private void Form1_Closing( object sender, System.ComponentModel.CancelEventArgs e )
+    private void MainForm_Closing( object sender, System.ComponentModel.CancelEventArgs e )
     {
         // With m_CloseOnly set, closing only minimizes unless m_CloseForm was set by the tray
         // menu's Exit; settings are saved only when the app really closes.
@@ -1160,7 +1160,7 @@ public partial class MainForm : System.Windows.Forms.Form
             {
                 this.m_CloseForm = false;
                 e.Cancel = true ;
-                if ( this.m_WindowState == true )
+                if ( this.m_MinimizeToTray == true )
                 {
                     this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
                     this.ShowInTaskbar = false;
@@ -1238,7 +1238,7 @@ public partial class MainForm : System.Windows.Forms.Form
     /// </summary>
     private void ni_Visit(object sender, System.EventArgs e)
     {
-        this.ub("http://www.product.example");
+        this.StartProcess("http://www.product.example");
     }
 
     /// <summary>
@@ -1276,21 +1276,21 @@ public partial class MainForm : System.Windows.Forms.Form
     /// </summary>
     private void tv_ItemDrag(object sender, System.Windows.Forms.ItemDragEventArgs e)
     {
-        // DoDragDrop blocks until the drop ends, so the highlight of m_TmpNode is reset only after
+        // DoDragDrop blocks until the drop ends, so the highlight of m_HighlightNode is reset only after
         // the drag is finished.
         this.DoDragDrop(e.Item, System.Windows.Forms.DragDropEffects.Move);
-        if ( this.m_TmpNode != null )
+        if ( this.m_HighlightNode != null )
         {
-            this.m_TmpNode.BackColor = this.treeViewCode.BackColor;
-            this.m_TmpNode.ForeColor = this.treeViewCode.ForeColor;
-            this.m_TmpNode = null;
+            this.m_HighlightNode.BackColor = this.treeViewCode.BackColor;
+            this.m_HighlightNode.ForeColor = this.treeViewCode.ForeColor;
+            this.m_HighlightNode = null;
         }
     }
 
     /// <summary>
     /// The event when user drags over some control
     /// </summary>
-    private void tv_DragOver(object sender, System.Windows.Forms.DragEventArgs e)
+    private void treeViewCode_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
     {
         // Every position accepts Move; whether a drop is allowed is decided when the item is
         // dropped.

@@ -12,7 +12,7 @@ namespace CodeKeeper.NET
 	{
 		/// <summary>
 		/// While a drag passes over the tree, this scrolls near the edges and highlights the node
-		/// under the cursor, remembering it in m_TmpNode so the previous highlight can be undone.
+		/// under the cursor, remembering it in m_HighlightNode so the previous highlight can be undone.
 		/// </summary>
 		private void	tvwCategory_DragOver(object sender, DragEventArgs e)
 		{
@@ -41,29 +41,29 @@ namespace CodeKeeper.NET
 					}
 				}
 				// When the drop is not allowed, the last highlighted node goes back to the tree's
-				// own colours, but m_TmpNode keeps pointing at it.
+				// own colours, but m_HighlightNode keeps pointing at it.
 				if (e.Effect == DragDropEffects.None)
 				{
-					if (m_TmpNode != null)
+					if (m_HighlightNode != null)
 					{
-						m_TmpNode.BackColor = treeViewCode.BackColor;
-						m_TmpNode.ForeColor = treeViewCode.ForeColor;
+						m_HighlightNode.BackColor = treeViewCode.BackColor;
+						m_HighlightNode.ForeColor = treeViewCode.ForeColor;
 					}
 				}
 				else
 				{
 					// Colours change only when the cursor reaches a different node, so repeated
 					// DragOver events on one node cost nothing.
-					if (dropNode != m_TmpNode)
+					if (dropNode != m_HighlightNode)
 					{
-						if (m_TmpNode != null)
+						if (m_HighlightNode != null)
 						{
-							m_TmpNode.BackColor = treeViewCode.BackColor;
-							m_TmpNode.ForeColor = treeViewCode.ForeColor;
+							m_HighlightNode.BackColor = treeViewCode.BackColor;
+							m_HighlightNode.ForeColor = treeViewCode.ForeColor;
 						}
-						m_TmpNode = dropNode;
-						m_TmpNode.BackColor = Color.Cyan;
-						m_TmpNode.ForeColor = Color.Black;
+						m_HighlightNode = dropNode;
+						m_HighlightNode.BackColor = Color.Cyan;
+						m_HighlightNode.ForeColor = Color.Black;
 					}
 				}
 			}
@@ -94,103 +94,103 @@ namespace CodeKeeper.NET
 					// the name test stops a category being dropped onto one with the same name.
 					if(tni_drop.ReadOnly == true && tni_drag.ReadOnly == true && tni_drop.ParentID != -1 && tni_drop.Name != tni_drag.Name)
 					{
-						// When mn is set, every move first asks the user to confirm; otherwise it
+						// When m_ConfirmTreeDrag is set, every move first asks the user to confirm; otherwise it
 						// runs at once.
-						if(mn)
+						if(m_ConfirmTreeDrag)
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_drop.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								nv(tni_drop, tni_drag, dropNode, dragNode);
+								MoveNodeAsCategory(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							nv(tni_drop, tni_drag, dropNode, dragNode);
+							MoveNodeAsCategory(tni_drop, tni_drag, dropNode, dragNode);
 					}
 					//Move item to category (unlocked category)
 					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == false && tni_drop.ParentID !=-1 && tni_drop.ParentID != 0 && tni_drag.ParentID != -1)
 					{
-						if(mn)
+						if(m_ConfirmTreeDrag)
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_dropParent.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								nk(tni_dropParent, tni_drag, dropNode, dragNode);
+								MoveNode(tni_dropParent, tni_drag, dropNode, dragNode);
 						}
 						else
-							nk(tni_dropParent, tni_drag, dropNode, dragNode);
+							MoveNode(tni_dropParent, tni_drag, dropNode, dragNode);
 					}
 					//Move item to root (unlocked item)
 					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == false && tni_drop.ParentID == 0 && tni_drag.ParentID != -1)
 					{
-						if(mn)
+						if(m_ConfirmTreeDrag)
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								nk(tni_drop, tni_drag, dropNode, dragNode);
+								MoveNode(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							nk(tni_drop, tni_drag, dropNode, dragNode);
+							MoveNode(tni_drop, tni_drag, dropNode, dragNode);
 										
 					}
 					//Move locked category to another locked category (and its items)
 					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == true && tni_drop.ParentID == 0 && tni_drop.Name != tni_drag.Name)
 					{
-						if(mn)
+						if(m_ConfirmTreeDrag)
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_drop.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								nv(tni_drop, tni_drag, dropNode, dragNode);
+								MoveNodeAsCategory(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							nv(tni_drop, tni_drag, dropNode, dragNode);
+							MoveNodeAsCategory(tni_drop, tni_drag, dropNode, dragNode);
 										
 					}
 						//Move locked category into locked one  (and its items)
 					else if(tni_drop.ReadOnly == false && tni_drag.ReadOnly == true && tni_drop.ParentID != -1)
 					{
-						if(mn)
+						if(m_ConfirmTreeDrag)
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to " + tni_dropParent.Name + "?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								nv(tni_dropParent, tni_drag, dropNode, dragNode);
+								MoveNodeAsCategory(tni_dropParent, tni_drag, dropNode, dragNode);
 						}
 						else
-							nv(tni_dropParent, tni_drag, dropNode, dragNode);
+							MoveNodeAsCategory(tni_dropParent, tni_drag, dropNode, dragNode);
 									
 					}
 					//Move an item (unlocked) to root 
 					else if(tni_drop.ReadOnly == true && tni_drag.ReadOnly == false && tni_drop.ParentID != -1 && tni_drag.ParentID != 0 && tni_drag.ParentID != -1)
 					{
-						if(mn)
+						if(m_ConfirmTreeDrag)
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								nk(tni_drop, tni_drag, dropNode, dragNode);
+								MoveNode(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							nk(tni_drop, tni_drag, dropNode, dragNode);
+							MoveNode(tni_drop, tni_drag, dropNode, dragNode);
 					}
 					//Move an item (unlocked) into the category (unlocked)
 					else if(tni_drop.ReadOnly == true && tni_drag.ReadOnly == false && tni_drop.ParentID != -1 &&   tni_drag.ParentID == 0)
 					{
-						if(mn)
+						if(m_ConfirmTreeDrag)
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this item to " + tni_drop.Name + "?","Move Item", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								nk(tni_drop, tni_drag, dropNode, dragNode);
+								MoveNode(tni_drop, tni_drag, dropNode, dragNode);
 						}
 						else
-							nk(tni_drop, tni_drag, dropNode, dragNode);
+							MoveNode(tni_drop, tni_drag, dropNode, dragNode);
 					}
 					//Move locked category to root
 					else if(tni_drop.ParentID == -1 && tni_drag.ReadOnly == true)
 					{
-						if(mn)
+						if(m_ConfirmTreeDrag)
 						{
 							DialogResult result = MessageBox.Show(this, "Are you sure you want to move this category and all its items to root?","Move Category", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 							if(result == DialogResult.OK)
-								mt(tni_drag, dropNode, dragNode);
+								MoveNodeToRoot(tni_drag, dropNode, dragNode);
 						}
 						else
-							mt(tni_drag, dropNode, dragNode);
+							MoveNodeToRoot(tni_drag, dropNode, dragNode);
 					}
 					//Move an item to root
 					else if(tni_drop.ParentID == -1 && tni_drag.ReadOnly == false)
@@ -243,7 +243,7 @@ namespace CodeKeeper.NET
 		/// One-shot: the timer stops on its first tick, and the body does work only when m_ResetCode has
 		/// been set.
 		/// </summary>
-		private void ScrollTimer_Tick(object sender, System.EventArgs e)
+		private void timer_Tick(object sender, System.EventArgs e)
 		{
 			timer.Stop();
 			if(m_ResetCode == true)

@@ -114,58 +114,58 @@ namespace CodeKeeper.NET
 		private PanelEx panelEx2;
 
 		// Categories: the rows with parentid 0 or readonly, filled by LoadTree.
-		private ArrayList m_Languages;
+		private ArrayList m_Categories;
 		// The root node, named after the database file.
-		private TreeNode jq;
+		private TreeNode m_DatabaseNode;
 		// The highest id in codeitems; new rows take the next one.
-		private int jo = -1;
+		private int m_MaxID = -1;
 		private int m_HistoryCounter = -1;
-		private bool m_TabKey;
+		private bool m_FromHistory;
 		private string m_DataBaseFileName;
 		private string currentLanguage;
 		// Settings.xml: user name, tree and code fonts and colours, the editor's margin flags.
-		private string ka;
-		private Font ju;
-		private Font jv;
-		private Color jw;
-		private Color jx;
-		private Color jy;
-		private Color jz;
-		private bool kv;
-		private bool kw;
-		private bool kx;
-		private bool ky;
-		private bool kz;
-		private bool m_HasLanguages;
+		private string m_UserName;
+		private Font m_TreeFont;
+		private Font m_CodeFont;
+		private Color m_TreeBackColor;
+		private Color m_TreeForeColor;
+		private Color m_CodeBackColor;
+		private Color m_CodeForeColor;
+		private bool m_IndicatorMargin;
+		private bool m_LineNumberMargin;
+		private bool m_SelectionMargin;
+		private bool m_StatusBar;
+		private bool m_GridLines;
+		private bool m_SyntaxColoring;
 		// Tab size, indent size and indent code ("1" None, "2" Block, "3" Smart) for SettingForm.
-		private string lb;
-		private string lc;
-		private string ld;
+		private string m_TabSize;
+		private string m_IndentSize;
+		private string m_IndentCode;
 		private bool m_EditKeepTabs;
 		private int m_EditIndentType;
-		private bool m_AddAsChildren;
+		private bool m_ThemeAware;
 		private int m_Theme = 30;
-		private bool m_SpellLanguage;
-		private int m_DefaultLanguage = 1;
+		private bool m_Spelling;
+		private int m_SpellDictionary = 1;
 		private bool m_GermanDict;
 		private bool m_FrenchDict;
 		private bool m_SpanishDict;
 		// Ask before a drag and drop move in the tree.
-		private bool mn;
+		private bool m_ConfirmTreeDrag;
 		private bool m_CloseOnly;
-		private bool m_WindowState;
+		private bool m_MinimizeToTray;
 		private bool m_CloseForm;
 		private bool m_NodeSelected;
-		private bool m_NoStore;
-		private bool m_NewModified;
-		private bool m_RootNode;
+		private bool m_NewItemFromClipboard;
+		private bool m_CodeItemSelected;
+		private bool m_RootNodeSelected;
 		private bool m_ResetCode;
 		private bool m_SplitterOpen;
 		private string m_RTFText = "";
-		private TreeNode m_TmpNode;
+		private TreeNode m_HighlightNode;
 		private int m_CodeSize = 300;
-		private int m_BookmarkSize = 150;
-		private int m_BookmarkSize1 = 300;
+		private int m_BookmarkNameSize = 150;
+		private int m_BookmarkDescriptionSize = 300;
 
 		[STAThread]
 		private static void Main() 
@@ -254,8 +254,8 @@ namespace CodeKeeper.NET
 			this.dotNetBarManager.RightDockSite = this.barRightDockSite;
 			this.dotNetBarManager.Style = DevComponents.DotNetBar.eDotNetBarStyle.Office2003;
 			this.dotNetBarManager.TopDockSite = this.barTopDockSite;
-			this.dotNetBarManager.ContainerLoadControl += new System.EventHandler(this.dnb_ContextMenuChecking);
-			this.dotNetBarManager.ItemClick += new System.EventHandler(this.nw);
+			this.dotNetBarManager.ContainerLoadControl += new System.EventHandler(this.dotNetBarManager_ContainerLoadControl);
+			this.dotNetBarManager.ItemClick += new System.EventHandler(this.dotNetBarManager_ItemClick);
 			this.dotNetBarManager.PopupShowing += new System.EventHandler(this.Status_Update);
 			// 
 			// barBottomDockSite
@@ -322,8 +322,8 @@ namespace CodeKeeper.NET
 			this.treeViewCode.Size = new System.Drawing.Size(184, 533);
 			this.treeViewCode.TabIndex = 11;
 			this.treeViewCode.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MaintainFocusTreeview);
-			this.treeViewCode.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tv_DoubleClick);
-			this.treeViewCode.DragEnter += new System.Windows.Forms.DragEventHandler(this.tv_DragOver);
+			this.treeViewCode.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeViewCode_AfterSelect);
+			this.treeViewCode.DragEnter += new System.Windows.Forms.DragEventHandler(this.treeViewCode_DragEnter);
 			this.treeViewCode.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.tv_ItemDrag);
 			this.treeViewCode.DragOver += new System.Windows.Forms.DragEventHandler(this.tvwCategory_DragOver);
 			this.treeViewCode.DragDrop += new System.Windows.Forms.DragEventHandler(this.tvwCategory_DragDrop);
@@ -550,7 +550,7 @@ namespace CodeKeeper.NET
 			// 
 			// timer
 			// 
-			this.timer.Tick += new System.EventHandler(this.ScrollTimer_Tick);
+			this.timer.Tick += new System.EventHandler(this.timer_Tick);
 			// 
 			// MainForm
 			// 
@@ -567,9 +567,9 @@ namespace CodeKeeper.NET
 			this.MinimumSize = new System.Drawing.Size(700, 600);
 			this.Name = "MainForm";
 			this.Text = "CodeKeeper .NET";
-			this.Resize += new System.EventHandler(this.Form1_Resize);
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.Form1_Closing);
-			this.Load += new System.EventHandler(this.Form1_Load);
+			this.Resize += new System.EventHandler(this.MainForm_Resize);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.MainForm_Closing);
+			this.Load += new System.EventHandler(this.MainForm_Load);
 			this.panelCN.ResumeLayout(false);
 			this.tabControl1.ResumeLayout(false);
 			this.tabPageCode.ResumeLayout(false);
