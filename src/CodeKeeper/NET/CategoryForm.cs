@@ -380,17 +380,17 @@ namespace CodeKeeper.NET
 			this.rapidSpellDialog.CheckCompoundWords = false;
 			this.rapidSpellDialog.ConsiderationRange = 80;
 			this.rapidSpellDialog.DictFilePath = null;
-			this.rapidSpellDialog.GUILanguage = Keyoti.RapidSpell.LanguageType.English;
+			this.rapidSpellDialog.GUILanguage = Keyoti.RapidSpell.LanguageType.ENGLISH;
 			this.rapidSpellDialog.IgnoreCapitalizedWords = false;
 			this.rapidSpellDialog.IgnoreXML = false;
 			this.rapidSpellDialog.IncludeUserDictionaryInSuggestions = false;
-			this.rapidSpellDialog.LanguageParser = Keyoti.RapidSpell.LanguageType.English;
+			this.rapidSpellDialog.LanguageParser = Keyoti.RapidSpell.LanguageType.ENGLISH;
 			this.rapidSpellDialog.LookIntoHyphenatedText = true;
 			this.rapidSpellDialog.Modal = true;
 			this.rapidSpellDialog.ModalOwner = null;
 			this.rapidSpellDialog.SeparateHyphenWords = false;
 			this.rapidSpellDialog.ShowFinishedBoxAtEnd = true;
-			this.rapidSpellDialog.SuggestionsMethod = Keyoti.RapidSpell.SuggestionsMethodType.HashingSuggestions;
+			this.rapidSpellDialog.SuggestionsMethod = Keyoti.RapidSpell.SuggestionsMethodType.HASHING_SUGGESTIONS;
 			this.rapidSpellDialog.SuggestSplitWords = true;
 			this.rapidSpellDialog.TextBoxBaseToCheck = null;
 			this.rapidSpellDialog.ThirdPartyTextComponentToCheck = this.txtNotes;
@@ -515,23 +515,23 @@ namespace CodeKeeper.NET
 				if (spellDictionary == 2)	// German
 				{
 					rapidSpellAsYouType.DictFilePath = "de-german-v2.dict";
-					rapidSpellAsYouType.LanguageParser = Keyoti.RapidSpell.LanguageType.German;
-					rapidSpellAsYouType.GUILanguage = Keyoti.RapidSpell.LanguageType.German;
+					rapidSpellAsYouType.LanguageParser = Keyoti.RapidSpell.LanguageType.GERMAN;
+					rapidSpellAsYouType.GUILanguage = Keyoti.RapidSpell.LanguageType.GERMAN;
 					rapidSpellAsYouType.CheckCompoundWords = true;
 					
 				}
 				else if (spellDictionary == 3)	// French
 				{
 					rapidSpellAsYouType.DictFilePath = "fr-french-v2.dict";
-					rapidSpellAsYouType.LanguageParser = Keyoti.RapidSpell.LanguageType.French;
-					rapidSpellAsYouType.GUILanguage = Keyoti.RapidSpell.LanguageType.French;
+					rapidSpellAsYouType.LanguageParser = Keyoti.RapidSpell.LanguageType.FRENCH;
+					rapidSpellAsYouType.GUILanguage = Keyoti.RapidSpell.LanguageType.FRENCH;
 					rapidSpellAsYouType.CheckCompoundWords = false;
 				}
 				else if (spellDictionary == 4)	// Spanish
 				{
 					rapidSpellAsYouType.DictFilePath = "es-spanish-v2.dict";
-					rapidSpellAsYouType.LanguageParser = Keyoti.RapidSpell.LanguageType.Spanish;
-					rapidSpellAsYouType.GUILanguage = Keyoti.RapidSpell.LanguageType.Spanish;
+					rapidSpellAsYouType.LanguageParser = Keyoti.RapidSpell.LanguageType.SPANISH;
+					rapidSpellAsYouType.GUILanguage = Keyoti.RapidSpell.LanguageType.SPANISH;
 					rapidSpellAsYouType.CheckCompoundWords = false;
 				}
 				rapidSpellAsYouType.CheckAsYouType = true;
@@ -544,22 +544,22 @@ namespace CodeKeeper.NET
 			if (spellDictionary == 2)	// German
 			{
 				rapidSpellDialog.DictFilePath = "de-german-v2.dict";
-				rapidSpellDialog.LanguageParser = Keyoti.RapidSpell.LanguageType.German;
-				rapidSpellDialog.GUILanguage = Keyoti.RapidSpell.LanguageType.German;
+				rapidSpellDialog.LanguageParser = Keyoti.RapidSpell.LanguageType.GERMAN;
+				rapidSpellDialog.GUILanguage = Keyoti.RapidSpell.LanguageType.GERMAN;
 				rapidSpellDialog.CheckCompoundWords = true;
 			}
 			else if (spellDictionary == 3)	// French
 			{
 				rapidSpellDialog.DictFilePath = "fr-french-v2.dict";
-				rapidSpellDialog.LanguageParser = Keyoti.RapidSpell.LanguageType.French;
-				rapidSpellDialog.GUILanguage = Keyoti.RapidSpell.LanguageType.French;
+				rapidSpellDialog.LanguageParser = Keyoti.RapidSpell.LanguageType.FRENCH;
+				rapidSpellDialog.GUILanguage = Keyoti.RapidSpell.LanguageType.FRENCH;
 				rapidSpellDialog.CheckCompoundWords = false;
 			}
 			else if (spellDictionary == 4)	// Spanish
 			{
 				rapidSpellDialog.DictFilePath = "es-spanish-v2.dict";
-				rapidSpellDialog.LanguageParser = Keyoti.RapidSpell.LanguageType.Spanish;
-				rapidSpellDialog.GUILanguage = Keyoti.RapidSpell.LanguageType.Spanish;
+				rapidSpellDialog.LanguageParser = Keyoti.RapidSpell.LanguageType.SPANISH;
+				rapidSpellDialog.GUILanguage = Keyoti.RapidSpell.LanguageType.SPANISH;
 				rapidSpellDialog.CheckCompoundWords = false;
 			}
 		}
@@ -667,7 +667,7 @@ namespace CodeKeeper.NET
 					case "iPageLayout":
 						((DevComponents.DotNetBar.ButtonItem)dnbCategory.Bars["TopMainMenu"].Items["mmView"].SubItems["iNormal"]).Checked = false;
 						((DevComponents.DotNetBar.ButtonItem)dnbCategory.Bars["TopMainMenu"].Items["mmView"].SubItems["iPageLayout"]).Checked = true;
-						txtNotes.ViewMode = TXTextControl.ViewMode.PageLayout;
+						txtNotes.ViewMode = TXTextControl.ViewMode.PageView;
 						break;
 					case "iViewHeadersFooters":	teViewHeadersFooters_Click(sender, e); break;
 					case "iSwitchBetweenHeaderFooter":	teSwitchHeaderFooter_Click(sender, e); break;
@@ -696,29 +696,29 @@ namespace CodeKeeper.NET
 						txtNotes.Selection.ListFormat.Level -= 1;
 						txtNotes.Selection.ListFormat.LeftIndent -= txtNotes.Selection.ListFormat.HangingIndent;
 						break;
-					// These numbered formats all use ListType.Decimal; the visible numbering comes
+					// These numbered formats all use ListType.Numbered; the visible numbering comes
 					// from NumberFormat.
 					case "i123":
-						txtNotes.Selection.ListFormat.Type = ListType.Decimal;
-						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.Number;
+						txtNotes.Selection.ListFormat.Type = ListType.Numbered;
+						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.ArabicNumbers;
 						break;
 					case "iABCb":
-						txtNotes.Selection.ListFormat.Type = ListType.Decimal;
-						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.UppercaseLetter;
+						txtNotes.Selection.ListFormat.Type = ListType.Numbered;
+						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.CapitalLetters;
 						break;
 					case "iABCs":
-						txtNotes.Selection.ListFormat.Type = ListType.Decimal;
-						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.LowercaseLetter;
+						txtNotes.Selection.ListFormat.Type = ListType.Numbered;
+						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.Letters;
 						break;
 					case "iRomeB":
-						txtNotes.Selection.ListFormat.Type = ListType.Decimal;
-						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.UppercaseRoman;
+						txtNotes.Selection.ListFormat.Type = ListType.Numbered;
+						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.CapitalRomanNumbers;
 						break;
 					case "iRomeS":
-						txtNotes.Selection.ListFormat.Type = ListType.Decimal;
-						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.LowercaseRoman;
+						txtNotes.Selection.ListFormat.Type = ListType.Numbered;
+						txtNotes.Selection.ListFormat.NumberFormat = NumberFormat.RomanNumbers;
 						break;
-					case "iBullets":	txtNotes.Selection.ListFormat.Type = ListType.Bullet; break;
+					case "iBullets":	txtNotes.Selection.ListFormat.Type = ListType.Bulleted; break;
 						// Format
 					case "iStyles":		teStyles_Click(sender, e); break;
 					case "iFormatHeadersFooters":	teFormatHeadersFooters_Click(sender, e); break;
@@ -792,10 +792,10 @@ namespace CodeKeeper.NET
 			// Increase is allowed below level 10 and decrease above level 1, so Level stays in 1
 			// to 10 when changed through the menu.
 			dnbCategory.Bars["TopMainMenu"].Items["mmFormat"].SubItems["smBulletsNumbering"].SubItems["iIncreaseLevel"].Enabled = 
-				(txtNotes.Selection.ListFormat.Type != ListType.None) &&
+				(txtNotes.Selection.ListFormat.Type != ListType.NoList) &&
 				(txtNotes.Selection.ListFormat.Level < 10);
 			dnbCategory.Bars["TopMainMenu"].Items["mmFormat"].SubItems["smBulletsNumbering"].SubItems["iDecreaseLevel"].Enabled = 
-				(txtNotes.Selection.ListFormat.Type != ListType.None) &&
+				(txtNotes.Selection.ListFormat.Type != ListType.NoList) &&
 				(txtNotes.Selection.ListFormat.Level > 1);
 
 			dnbCategory.Bars["TopMainMenu"].Items["mmTable"].SubItems["iProperties"].Enabled = (txtNotes.Tables.GetItem() != null);
@@ -856,7 +856,7 @@ namespace CodeKeeper.NET
 			((DevComponents.DotNetBar.ButtonItem)dnbCategory.Bars["TopMainMenu"].Items["mmView"].SubItems["iNormal"]).Checked = 
 				(txtNotes.ViewMode == TXTextControl.ViewMode.Normal);
 			((DevComponents.DotNetBar.ButtonItem)dnbCategory.Bars["TopMainMenu"].Items["mmView"].SubItems["iPageLayout"]).Checked = 
-				(txtNotes.ViewMode == TXTextControl.ViewMode.PageLayout);
+				(txtNotes.ViewMode == TXTextControl.ViewMode.PageView);
 
 			// image property
 
@@ -1157,22 +1157,22 @@ namespace CodeKeeper.NET
 		
 		private void iInsertColumnLeft_Click(object sender, System.EventArgs e)
 		{
-			txtNotes.Tables.GetItem().Columns.Add(TXTextControl.TableAddPosition.Left);
+			txtNotes.Tables.GetItem().Columns.Add(TXTextControl.TableAddPosition.Before);
 		}
 		
 		private void iInsertColumnRight_Click(object sender, System.EventArgs e)
 		{
-			txtNotes.Tables.GetItem().Columns.Add(TXTextControl.TableAddPosition.Right);
+			txtNotes.Tables.GetItem().Columns.Add(TXTextControl.TableAddPosition.After);
 		}
 		
 		private void iInsertRowAbove_Click(object sender, System.EventArgs e)
 		{
-			txtNotes.Tables.GetItem().Rows.Add(TXTextControl.TableAddPosition.Above, 1);
+			txtNotes.Tables.GetItem().Rows.Add(TXTextControl.TableAddPosition.Before, 1);
 		}
 		
 		private void iInsertRowBelow_Click(object sender, System.EventArgs e)
 		{
-			txtNotes.Tables.GetItem().Rows.Add(TXTextControl.TableAddPosition.Below, 1);
+			txtNotes.Tables.GetItem().Rows.Add(TXTextControl.TableAddPosition.After, 1);
 		}
 		
 		private void iDeleteColumn_Click(object sender, System.EventArgs e)
