@@ -475,19 +475,19 @@ namespace CodeKeeper.NET
 				if (toolbarStyle == 30)
 				{
 					toolbarStyle = 30; 
-					rsComboBox1_SelectedIndexChanged(eDotNetBarStyle.Office2003);
+					doChangesStyle(eDotNetBarStyle.Office2003);
 				}
 				else if (toolbarStyle == 20)
 				{
 					toolbarStyle = 20; 
-					rsComboBox1_SelectedIndexChanged(eDotNetBarStyle.OfficeXP);
+					doChangesStyle(eDotNetBarStyle.OfficeXP);
 				}
 				else if (toolbarStyle == 10) 
 				{
 					toolbarStyle = 10; 
-					rsComboBox1_SelectedIndexChanged(eDotNetBarStyle.Office2000);
+					doChangesStyle(eDotNetBarStyle.Office2000);
 				}
-				rsCheckBox1_CheckedChanged();	// Set theme into toolbar
+				doChangesTheme();	// Set theme into toolbar
 			}
 			catch { }
 			// try to find the layout file and set it
@@ -900,9 +900,9 @@ namespace CodeKeeper.NET
 #endregion
 		
 #region Toolbar methods
-		private void rsComboBox1_SelectedIndexChanged(DevComponents.DotNetBar.eDotNetBarStyle menuItem)
+		private void doChangesStyle(DevComponents.DotNetBar.eDotNetBarStyle style)
 		{
-			switch (menuItem)
+			switch (style)
 			{
 				case DevComponents.DotNetBar.eDotNetBarStyle.Office2000:
 					{
@@ -929,7 +929,7 @@ namespace CodeKeeper.NET
 		/// Theme awareness is applied only if the manager reports an active theme; otherwise bars
 		/// are forced non-themed. RecalcLayout and Refresh are needed for the change to show.
 		/// </summary>
-		private void rsCheckBox1_CheckedChanged()
+		private void doChangesTheme()
 		{
 			if (dnbCategory.IsThemeActive == true)
 			{
