@@ -572,7 +572,7 @@ namespace CodeKeeper.NET
 		{
 			try
 			{	// Save the toolbar layout to XML
-				string strFile = Application.StartupPath.ToString() 
+				string strFile = Application.StartupPath 
 					+ "\\CategoryLayout.xml";
 				dnbCategory.SaveLayout(strFile);
 			}
