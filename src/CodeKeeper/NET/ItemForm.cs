@@ -671,7 +671,7 @@ namespace CodeKeeper.NET {
         /// </summary>
         private void frmItem_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
                 try {
-                        string sPath = System.Windows.Forms.Application.StartupPath.ToString() + "\\ItemLayout.xml";
+                        string sPath = System.Windows.Forms.Application.StartupPath + "\\ItemLayout.xml";
                         dnbItem.SaveLayout(sPath);
                 }
                 catch {
