@@ -744,7 +744,7 @@ namespace CodeKeeper.NET {
 				return;
 			switch(item.Name) {
 				case "sbSaveAs":
-					txtItem_TextChanged();
+					fm_SaveAs();
 					break;
 				case "sbSpell":
 					rapidSpellDialog.Check();
@@ -882,7 +882,7 @@ namespace CodeKeeper.NET {
 					fm_TextColor();
 					break;
 				case "iSaveAs":
-					txtItem_TextChanged();
+					fm_SaveAs();
 					break;
 				case "iSpell":
 					rapidSpellDialog.Check();
@@ -1461,11 +1461,10 @@ namespace CodeKeeper.NET {
 			}
 		}
         /// <summary>
-        /// Despite its name, this is the Save As action. The code tab saves the coloured code
-        /// through the editor, and the notes tab saves in any format with the current page size and
-        /// margins.
+        /// The code tab saves the coloured code through the editor, and the notes tab saves in any
+        /// format with the current page size and margins.
         /// </summary>
-        private void txtItem_TextChanged() {
+        private void fm_SaveAs() {
 			if(tabControl1.SelectedIndex == 0) {
 				txtCode.SaveAs();
 				return;
