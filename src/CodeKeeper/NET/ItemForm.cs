@@ -52,7 +52,7 @@ namespace CodeKeeper.NET {
 		/// the caller must pass the item's code, notes and editor options. When no entry in
 		/// arrCategory has the name strCategory, nothing is selected and OK is refused.
 		/// </summary>
-		public ItemForm(System.Collections.ArrayList arrCategory, TreeNodeItem tni, CodeItem ci, string strCategory, bool cbIndicatorMarginED, bool cbLineNumberED, bool cbSelectionMarginED, bool cbStatusBarED, bool cbUserMarginED, int StyleIF, bool ThemeIF, string LangForItemForm, System.Drawing.Font FontFromMainForm, int TabSizeFromMainForm, int IndentSizeFromMainForm, bool KeepTabsFromMainForm, string IndentTypeFromMainForm, bool cbSelMarFromMf, bool SpellIF, int ifSpellDict) {
+		public ItemForm(System.Collections.ArrayList arrCategory, TreeNodeItem tni, CodeItem ci, string strCategory, bool cbIndicatorMarginED, bool cbLineNumberED, bool cbSelectionMarginED, bool cbStatusBarED, bool cbUserMarginED, int StyleIF, bool ThemeIF, string LangForItemForm, System.Drawing.Font FontFromMainForm, int TabSizeFromMainForm, int IndentSizeFromMainForm, bool KeepTabsFromMainForm, string IndentTypeFromMainForm, bool mfIsSyntaxON, bool SpellIF, int ifSpellDict) {
 			InitializeComponent();
             cboCategory.Items.AddRange(arrCategory.ToArray());
 			bool blItem = false;
@@ -73,9 +73,7 @@ namespace CodeKeeper.NET {
 			themeAware = ThemeIF;
 			barStyle = StyleIF;
 			LangFromItemForm = LangForItemForm;
-			// In this overload the syntax-colouring flag comes from the parameter named
-			// cbSelMarFromMf.
-			syntaxColoring = cbSelMarFromMf;
+			syntaxColoring = mfIsSyntaxON;
 			txtCode.Font = FontFromMainForm;
 			txtCode.IndicatorMarginVisible = cbIndicatorMarginED;
 			txtCode.LineNumberMarginVisible = cbLineNumberED;
