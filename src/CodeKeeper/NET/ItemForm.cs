@@ -55,12 +55,12 @@ namespace CodeKeeper.NET {
 		public ItemForm(System.Collections.ArrayList arrCategory, TreeNodeItem tni, CodeItem ci, string strCategory, bool cbIndicatorMarginED, bool cbLineNumberED, bool cbSelectionMarginED, bool cbStatusBarED, bool cbUserMarginED, int StyleIF, bool ThemeIF, string LangForItemForm, System.Drawing.Font FontFromMainForm, int TabSizeFromMainForm, int IndentSizeFromMainForm, bool KeepTabsFromMainForm, string IndentTypeFromMainForm, bool mfIsSyntaxON, bool SpellIF, int ifSpellDict) {
 			InitializeComponent();
             cboCategory.Items.AddRange(arrCategory.ToArray());
-			bool blItem = false;
+			bool found = false;
 			// The loop stops at the first match, so with duplicate names the earlier index wins.
 			// Every element must be a TreeNodeItem or the cast throws.
-			for (int i=0; i < arrCategory.Count && !blItem; i++) {
+			for (int i=0; i < arrCategory.Count && !found; i++) {
 				if (((TreeNodeItem) arrCategory[i]).Name == strCategory) {
-					blItem = true;
+					found = true;
 					cboCategory.SelectedIndex = i;
 				}
 			}
