@@ -1481,8 +1481,8 @@ namespace CodeKeeper.NET {
 		}
 		private void PageSetup() {
 			if(tabControl1.SelectedIndex == 1) {
-				PageSetup c = new PageSetup();
-				c.ShowDialog(txtNotes);
+				PageSetup dlg = new PageSetup();
+				dlg.ShowDialog(txtNotes);
 			}
 		}
 		private void fm_Delete() {
