@@ -21,10 +21,10 @@ namespace Keyoti.RapidSpell
 		event EventHandler GotFocus;
 	}
 
-	public enum LanguageType { English, German, French, Spanish, ENGLISH, GERMAN, FRENCH, SPANISH }
+	public enum LanguageType { ENGLISH, GERMAN, FRENCH, SPANISH }
 
 	/// <summary>Kept as a setting only: Hunspell makes its own suggestions.</summary>
-	public enum SuggestionsMethodType { HashingSuggestions, HASHING_SUGGESTIONS }
+	public enum SuggestionsMethodType { HASHING_SUGGESTIONS }
 
 	/// <summary>Lets the as-you-type checker mark the words of a TX text control.</summary>
 	public class TXTextControlAdapter

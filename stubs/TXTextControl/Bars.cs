@@ -202,8 +202,8 @@ namespace TXTextControl
 				case Button.Italic: tx.ToggleStyle(FontStyle.Italic); break;
 				case Button.Underline: tx.ToggleStyle(FontStyle.Underline); break;
 				case Button.Strikethrough: tx.ToggleStyle(FontStyle.Strikeout); break;
-				case Button.NumberedList: list.Type = list.Type == ListType.Decimal ? ListType.None : ListType.Decimal; break;
-				case Button.BulletList: list.Type = list.Type == ListType.Bullet ? ListType.None : ListType.Bullet; break;
+				case Button.NumberedList: list.Type = list.Type == ListType.Numbered ? ListType.NoList : ListType.Numbered; break;
+				case Button.BulletList: list.Type = list.Type == ListType.Bulleted ? ListType.NoList : ListType.Bulleted; break;
 				case Button.AlignLeft:
 				case Button.AlignBlock: tx.Alignment = HorizontalAlignment.Left; break;
 				case Button.AlignCenter: tx.Alignment = HorizontalAlignment.Center; break;
@@ -259,8 +259,8 @@ namespace TXTextControl
 					case Button.AlignLeft: b.Checked = align == HorizontalAlignment.Left; break;
 					case Button.AlignCenter: b.Checked = align == HorizontalAlignment.Center; break;
 					case Button.AlignRight: b.Checked = align == HorizontalAlignment.Right; break;
-					case Button.NumberedList: b.Checked = listType == ListType.Decimal; break;
-					case Button.BulletList: b.Checked = listType == ListType.Bullet; break;
+					case Button.NumberedList: b.Checked = listType == ListType.Numbered; break;
+					case Button.BulletList: b.Checked = listType == ListType.Bulleted; break;
 					case Button.FontName: combo.Text = font == null ? "" : font.Name; break;
 					case Button.FontSize: combo.Text = font == null ? "" : font.SizeInPoints.ToString("0.#"); break;
 					case Button.Zoom: combo.Text = tx.ZoomFactor + "%"; break;

@@ -1,6 +1,6 @@
 // Stand-in for the TX Text Control library (TXTextControl): the enumerations the program names.
-// CategoryForm and ItemForm were written against different TX versions, so where the two spell a
-// member differently both spellings are declared with the same value.
+// Where CategoryForm and ItemForm spell a button differently, both spellings are declared with
+// the same value.
 using System;
 
 namespace TXTextControl
@@ -27,42 +27,29 @@ namespace TXTextControl
 	public enum ViewMode
 	{
 		Normal,
-		PageLayout,
-		PageView = PageLayout
+		PageView
 	}
 
 	public enum ListType
 	{
-		None,
-		NoList = None,
-		Bullet,
-		Bulleted = Bullet,
-		Decimal,
-		Numbered = Decimal
+		NoList,
+		Bulleted,
+		Numbered
 	}
 
 	public enum NumberFormat
 	{
-		Number,
-		ArabicNumbers = Number,
-		UppercaseLetter,
-		CapitalLetters = UppercaseLetter,
-		LowercaseLetter,
-		Letters = LowercaseLetter,
-		UppercaseRoman,
-		CapitalRomanNumbers = UppercaseRoman,
-		LowercaseRoman,
-		RomanNumbers = LowercaseRoman
+		ArabicNumbers,
+		CapitalLetters,
+		Letters,
+		CapitalRomanNumbers,
+		RomanNumbers
 	}
 
 	public enum TableAddPosition
 	{
 		Before,
-		After,
-		Left = Before,
-		Above = Before,
-		Right = After,
-		Below = After
+		After
 	}
 
 	[Flags]

@@ -86,8 +86,8 @@ namespace TXTextControl
 			{
 				Match m = this.Current;
 				if (!m.Groups[2].Success)
-					return ListType.None;
-				return m.Groups[2].Value == Bullet ? ListType.Bullet : ListType.Decimal;
+					return ListType.NoList;
+				return m.Groups[2].Value == Bullet ? ListType.Bulleted : ListType.Numbered;
 			}
 			set
 			{
@@ -105,8 +105,8 @@ namespace TXTextControl
 			set
 			{
 				this.owner.ListNumberFormat = value;
-				if (this.Type == ListType.Decimal)
-					this.Type = ListType.Decimal;
+				if (this.Type == ListType.Numbered)
+					this.Type = ListType.Numbered;
 			}
 		}
 
@@ -138,16 +138,16 @@ namespace TXTextControl
 
 		private static string Marker(ListType type, NumberFormat format, int number)
 		{
-			if (type == ListType.None)
+			if (type == ListType.NoList)
 				return "";
-			if (type == ListType.Bullet)
+			if (type == ListType.Bulleted)
 				return Bullet;
 			switch (format)
 			{
-				case NumberFormat.UppercaseLetter: return Letter(number) + ". ";
-				case NumberFormat.LowercaseLetter: return Letter(number).ToLowerInvariant() + ". ";
-				case NumberFormat.UppercaseRoman: return Roman(number) + ". ";
-				case NumberFormat.LowercaseRoman: return Roman(number).ToLowerInvariant() + ". ";
+				case NumberFormat.CapitalLetters: return Letter(number) + ". ";
+				case NumberFormat.Letters: return Letter(number).ToLowerInvariant() + ". ";
+				case NumberFormat.CapitalRomanNumbers: return Roman(number) + ". ";
+				case NumberFormat.RomanNumbers: return Roman(number).ToLowerInvariant() + ". ";
 				default: return number + ". ";
 			}
 		}

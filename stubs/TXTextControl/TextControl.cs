@@ -35,7 +35,7 @@ namespace TXTextControl
 		private Snapshot current;
 		private bool typing;
 		private DateTime lastTyping;
-		internal NumberFormat ListNumberFormat = NumberFormat.Number;
+		internal NumberFormat ListNumberFormat = NumberFormat.ArabicNumbers;
 		internal int ListLeftIndent;
 		internal int ListHangingIndent = 360;
 
@@ -688,13 +688,13 @@ namespace TXTextControl
 		{
 			string[] names = { "No list", "Bullets", "1. 2. 3.", "A. B. C.", "a. b. c.", "I. II. III.", "i. ii. iii." };
 			ListFormat list = this.Selection.ListFormat;
-			int current = list.Type == ListType.None ? 0 : list.Type == ListType.Bullet ? 1 : 2 + (int)list.NumberFormat;
+			int current = list.Type == ListType.NoList ? 0 : list.Type == ListType.Bulleted ? 1 : 2 + (int)list.NumberFormat;
 			int chosen = ChoiceDialog.Choose(this, "Bullets and numbering", names, current);
 			if (chosen < 0)
 				return;
 			if (chosen >= 2)
 				this.ListNumberFormat = (NumberFormat)(chosen - 2);
-			list.Type = chosen == 0 ? ListType.None : chosen == 1 ? ListType.Bullet : ListType.Decimal;
+			list.Type = chosen == 0 ? ListType.NoList : chosen == 1 ? ListType.Bulleted : ListType.Numbered;
 		}
 
 		public void FormattingStylesDialog()
