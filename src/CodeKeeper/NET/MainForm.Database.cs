@@ -197,8 +197,8 @@ namespace CodeKeeper.NET
 			/// </summary>
 			private void LoadFiles()
 			{
-				AlterTable();
-				AlterTable2();
+				AddLangDBColumn();
+				AddAuthorColumn();
 				listView2.Items.Clear();
 				LoadTree();
 				LoadBookmarks();
@@ -211,7 +211,7 @@ namespace CodeKeeper.NET
 			/// Older databases lack the langdb column; their items get "na", no language. Nothing
 			/// happens when the column is there or no database is open.
 			/// </summary>
-			private void AlterTable()
+			private void AddLangDBColumn()
 			{
 				try
 				{
@@ -224,9 +224,9 @@ namespace CodeKeeper.NET
 			}
 
 			/// <summary>
-			/// Older databases lack the author column; it is added empty, as AlterTable adds langdb.
+			/// Older databases lack the author column; it is added empty, as AddLangDBColumn adds langdb.
 			/// </summary>
-			private void AlterTable2()
+			private void AddAuthorColumn()
 			{
 				try
 				{

@@ -307,8 +307,8 @@ namespace CodeKeeper.NET
 				{
 					// SortColumn must be below the SubItems count of both items, or the indexer
 					// throws.
-					string1 = Listitem1.SubItems[SortColumn].Text.ToString();
-					string2 = Listitem2.SubItems[SortColumn].Text.ToString();
+					string1 = Listitem1.SubItems[SortColumn].Text;
+					string2 = Listitem2.SubItems[SortColumn].Text;
 				}
  
 				// Descending order simply flips the sign of the comparison; equal strings give 0

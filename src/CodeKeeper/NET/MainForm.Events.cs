@@ -230,7 +230,7 @@ public partial class MainForm : System.Windows.Forms.Form
     }
 
     /// <summary>
-    /// Adds a new Bookmark
+    /// Adds a first category when there is none
     /// </summary>
     private void AddFirstCategory()
     {
@@ -506,7 +506,7 @@ public partial class MainForm : System.Windows.Forms.Form
     }
 
     /// <summary>
-    /// The event when a context menu is needed.
+    /// The event when a dock container needs its control.
     /// </summary>
     private void dotNetBarManager_ContainerLoadControl( object sender, System.EventArgs e )
     {
@@ -659,14 +659,14 @@ public partial class MainForm : System.Windows.Forms.Form
         this.listView2.SelectedIndexChanged += new System.EventHandler(this.tvlv_SelectedIndexChanged);
 
         // The default database beside the executable is used when the registry has no dbPath.
-        string sConnectionString = System.Windows.Forms.Application.StartupPath + @"\Database.mdb";
+        string sDatabasePath = System.Windows.Forms.Application.StartupPath + @"\Database.mdb";
         string connString;
         try
         {
             this.rGPS = this.rk.OpenSubKey( @"Software\Elnovik.com\CodeKeeper.NET" );
-            sConnectionString = this.rGPS.GetValue( "dbPath" ).ToString();
+            sDatabasePath = this.rGPS.GetValue( "dbPath" ).ToString();
             this.rGPS.Close();
-            this.m_DataBaseFileName = System.IO.Path.GetFileName( sConnectionString );
+            this.m_DataBaseFileName = System.IO.Path.GetFileName( sDatabasePath );
 
         }
         catch 
@@ -676,16 +676,16 @@ public partial class MainForm : System.Windows.Forms.Form
 
         // A stored path that no longer exists falls back to the default file, so the title always
         // names a file that was checked for.
-        if ( System.IO.File.Exists( sConnectionString ) == false )
+        if ( System.IO.File.Exists( sDatabasePath ) == false )
         {
-            sConnectionString = System.Windows.Forms.Application.StartupPath + @"\Database.mdb";
+            sDatabasePath = System.Windows.Forms.Application.StartupPath + @"\Database.mdb";
         }
-        this.m_DataBaseFileName = System.IO.Path.GetFileName( sConnectionString );
+        this.m_DataBaseFileName = System.IO.Path.GetFileName( sDatabasePath );
         try
         {
             // The Jet 4.0 provider only runs in a 32-bit process; if opening fails, conn
             // is left unset and LoadFiles below shows "Could not open connection for:".
-            connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + sConnectionString + ";Persist Security Info=False;";
+            connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + sDatabasePath + ";Persist Security Info=False;";
             System.Data.OleDb.OleDbConnection oDbConnectionObj = new System.Data.OleDb.OleDbConnection(connString);
             oDbConnectionObj.Open();
             this.conn = oDbConnectionObj;
@@ -696,15 +696,15 @@ public partial class MainForm : System.Windows.Forms.Form
         }
 
         // Check database ...
-        this.AlterTable();
-        this.AlterTable2();
+        this.AddLangDBColumn();
+        this.AddAuthorColumn();
         try
         {
             this.LoadFiles();
         }
         catch
         {
-            System.Windows.Forms.MessageBox.Show( "Could not open connection for:\r\n" + sConnectionString, "Database Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error );
+            System.Windows.Forms.MessageBox.Show( "Could not open connection for:\r\n" + sDatabasePath, "Database Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error );
         }
         this.LoadRecentFiles();
 
@@ -1288,7 +1288,7 @@ public partial class MainForm : System.Windows.Forms.Form
     }
 
     /// <summary>
-    /// The event when user drags over some control
+    /// The event when user drags into the tree
     /// </summary>
     private void treeViewCode_DragEnter(object sender, System.Windows.Forms.DragEventArgs e)
     {

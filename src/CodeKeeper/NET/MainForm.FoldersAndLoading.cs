@@ -341,7 +341,7 @@ namespace CodeKeeper.NET
 			if( m_MaxID == -1 )
 				m_MaxID = 0;
 
-			SelectNode( childrenByParent, 0, m_DatabaseNode );
+			AddChildNodes( childrenByParent, 0, m_DatabaseNode );
 		}
 
 		//Bookmark extraction function

@@ -207,7 +207,7 @@ namespace CodeKeeper.NET
         /// Recursively adds the children of key as tree nodes. allValues maps a parent ID to an
         /// ArrayList of TreeNodeItem. A missing key means the item has no children.
         /// </summary>
-        private void SelectNode(Hashtable allValues, int key, TreeNode node)
+        private void AddChildNodes(Hashtable allValues, int key, TreeNode node)
         {
             ArrayList al = (ArrayList)allValues[key];
 
@@ -225,14 +225,14 @@ namespace CodeKeeper.NET
                         TreeNode child = new TreeNode(item.ToString(), 1, 1);
                         child.Tag = item;
                         node.Nodes.Add(child);
-                        SelectNode(allValues, item.ID, node.Nodes[i]);
+                        AddChildNodes(allValues, item.ID, node.Nodes[i]);
                     }
                     else
                     {
                         TreeNode child = new TreeNode(item.ToString(), 2, 3);
                         child.Tag = item;
                         node.Nodes.Add(child);
-                        SelectNode(allValues, item.ID, node.Nodes[i]);
+                        AddChildNodes(allValues, item.ID, node.Nodes[i]);
                     }
                 }
             }
