@@ -165,7 +165,7 @@ namespace TXTextControl
 	#endregion
 
 	#region Images
-	public class TxImageCollection
+	public class ImageCollection
 	{
 		/// <summary>Images cannot be placed in the stand-in's text; the user is told so.</summary>
 		public void Add()

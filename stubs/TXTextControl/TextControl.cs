@@ -20,7 +20,7 @@ namespace TXTextControl
 		private RichTextBox box;
 		private Selection selection;
 		private TableCollection tables;
-		private TxImageCollection images = new TxImageCollection();
+		private ImageCollection images = new ImageCollection();
 		private HeaderFooterCollection headersAndFooters = new HeaderFooterCollection();
 		private Size pageSize = new Size(850, 1100);
 		private PageMargins pageMargins = new PageMargins(100, 100, 100, 100);
@@ -280,7 +280,7 @@ namespace TXTextControl
 		}
 
 		public TableCollection Tables { get { return this.tables; } }
-		public TxImageCollection Images { get { return this.images; } }
+		public ImageCollection Images { get { return this.images; } }
 		public HeaderFooterCollection HeadersAndFooters { get { return this.headersAndFooters; } }
 
 		public bool CanCopy { get { return this.box.SelectionLength > 0; } }
